@@ -1,0 +1,51 @@
+using UnityEngine;
+
+/// <summary>
+/// 战斗结果-完成
+/// </summary>
+public class Battle_ResultByFinishManager : MonoBehaviour
+{
+	/// <summary>
+	/// 分数文本
+	/// </summary>
+	[SerializeField]
+	private tk2dDynamicText textScore;
+
+	/// <summary>
+	/// 正确个数文本
+	/// </summary>
+	[SerializeField]
+	private tk2dDynamicText textCorrect;
+
+	/// <summary>
+	/// 错误个数文本
+	/// </summary>
+	[SerializeField]
+	private tk2dDynamicText textWrong;
+
+	/// <summary>
+	/// 初始化
+	/// </summary>
+	/// <param name="totalScore">总分</param>
+	/// <param name="correctCount">正确个数</param>
+	/// <param name="wrongCount">错误个数</param>
+	public void Initial( int totalScore , int correctCount , int wrongCount ) 
+	{
+		//设置分数
+		textScore.SetText( totalScore.ToString () );
+		//设置正确个数
+		textCorrect.SetText( correctCount.ToString () );
+		//设置错误个数
+		textWrong.SetText( wrongCount.ToString () );
+	}
+
+	/// <summary>
+	/// 回到大厅
+	/// </summary>
+	private void ReturnEvent() 
+	{
+		// Same hand-off as the other result panels; the reward-or-exit choice is made in
+		// Battle_ResultManager.
+		Battle_ResultManager.Instance.ReturnEvent();
+	}
+}

@@ -1,0 +1,122 @@
+using System;
+using UnityEngine;
+using Joker.Network;
+using Joker.JokerJson;
+
+/// <summary>
+/// Fetches another player's battle profile. It keeps one shared bean and repeats the last result
+/// while the same player id is asked for again.
+/// </summary>
+public class NetworkData_PlayerInfoManager
+{
+    /// <summary>
+    /// 上一个玩家Id
+    /// </summary>
+    private static string lastPlayerId;
+    /// <summary>
+    /// 玩家信息
+    /// </summary>
+    private static NetworkData_PlayerInfoBean playerInfoBean = new NetworkData_PlayerInfoBean();
+    /// <summary>
+    /// 发送数据
+    /// </summary>
+    private static JsonObject sendData = new JsonObject();
+
+    /// <summary>
+    /// 获取玩家信息
+    /// </summary>
+    /// <param name="playerId">查询的玩家Id</param>
+    /// <param name="selfPlayerId">查询者的Id</param>
+    /// <param name="callBack">回调</param>
+    public static void GetPlayerInfo(string playerId, string selfPlayerId, Action<NetworkData_PlayerInfoBean> callBack)
+    {
+        // Only a different player id triggers a request. Asking for the same id again returns the
+        // cached bean, even if the earlier request failed. A null playerId throws here.
+        if (!playerId.Equals(lastPlayerId))
+        {
+            // The id is recorded before the reply arrives, so a second call for the same id during
+            // the request gets the bean as it is now, not yet filled.
+            lastPlayerId = playerId;
+            sendData.Clear();
+            sendData.Add("playerId", playerId);
+            sendData.Add("selfId", selfPlayerId);
+            JokerNetwork.Send("logic.playerHandler.getPlayerFightInfo", sendData, jsonObject =>
+            {
+                if (JokerNetwork.CheckDataLegitimacy(jsonObject))
+                {
+                    DebugManager.LogError("获取玩家信息：" + jsonObject);
+                    // The shared bean is reset only after a valid reply. On failure the callback
+                    // receives whatever the bean held from the previous player.
+                    playerInfoBean.Initial();
+                    var data = (JsonObject)jsonObject["info"];
+                    playerInfoBean.playerId = playerId;
+                    playerInfoBean.playerNickname = (string)data["nickName"];
+                    playerInfoBean.battleFailureCount = Convert.ToInt32(data["pvpLose"]);
+                    playerInfoBean.battleTiedCount = Convert.ToInt32(data["pvpDraw"]);
+                    playerInfoBean.battleVictoryCount = Convert.ToInt32(data["pvpWin"]);
+                    var pvpHuaTiNew = (JsonArray)data["pvpHuatiNew"];
+                    for (int i = 0; i < pvpHuaTiNew.Count; i++)
+                    {
+                        var dataItem = (JsonObject)pvpHuaTiNew[i];
+                        // Topic names are resolved through the question-type cache, which is keyed
+                        // by the local player's id, not the queried one. If that cache still needs
+                        // a server round trip, these entries are added after the callback below
+                        // has already run.
+                        NetworkData_QuestionTypeManager.GetQuestionType(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (string)dataItem["id"],
+                         (questionTypeBean) =>
+                         {
+                             if (questionTypeBean == null)
+                             {
+                                 // Topic ids that are not in the type list are skipped.
+                                 return;
+                             }
+                             int level = Convert.ToInt32(dataItem["level"]);
+                             // Dictionary.Add throws if two entries resolve to the same type name.
+                             playerInfoBean.latelyBattleQuestionTypes.Add(questionTypeBean.typeName, level);
+                         });
+                    }
+                    var huati = (JsonArray)data["huati"];
+                    for (int i = 0; i < huati.Count; i++)
+                    {
+                        var dataItem = (JsonObject)huati[i];
+                        NetworkData_QuestionTypeManager.GetQuestionType(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (string)dataItem["id"],
+                         (questionTypeBean) =>
+                         {
+                             if (questionTypeBean == null)
+                             {
+                                 return;
+                             }
+                             int level = Convert.ToInt32(dataItem["level"]);
+                             playerInfoBean.bestSkilfulQuestionTypes.Add(questionTypeBean.typeName, level);
+                         });
+                    }
+                    playerInfoBean.answerTotalTime = Convert.ToInt32(data["pvpAnswerSecond"]);
+                    playerInfoBean.totalScore = Convert.ToInt32(data["pvpScore"]);
+                    playerInfoBean.totalQuestion = Convert.ToInt32(data["pvpTotalQuestion"]);
+                    playerInfoBean.endlessBestScore = Convert.ToInt32(data["ydddBestScore"]);
+                    // The server sends friendship as an integer, and only 1 means friend.
+                    playerInfoBean.isFriend = Convert.ToInt32(data["isFriend"]) == 1;
+                }
+                else
+                {
+                    DebugManager.LogError("获取玩家信息失败！");
+                }
+                #region 回调
+                if (callBack != null)
+                {
+                    callBack(playerInfoBean);
+                }
+                #endregion
+            });
+        }
+        else
+        {
+            #region 回调
+            if (callBack != null)
+            {
+                callBack(playerInfoBean);
+            }
+            #endregion
+        }
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// 倒计时类型
+/// </summary>
+public enum eCountdownType : byte
+{
+    /// <summary>
+    /// Byte-backed, so any added member must fit in 0 through 255.
+    /// </summary>
+    None = 0x00,
+
+}

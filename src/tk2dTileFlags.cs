@@ -1,0 +1,16 @@
+using System;
+
+/// <summary>
+/// Tk2d标志
+/// </summary>
+[Flags]
+public enum tk2dTileFlags
+{
+    /// <summary>
+    /// Flags use bits 24 to 26; e.g. FlipX | Rot90 is 0x05000000.
+    /// </summary>
+    None = 0x00000000,
+    FlipX = 0x01000000,
+    FlipY = 0x02000000,
+    Rot90 = 0x04000000
+}
