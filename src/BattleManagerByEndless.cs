@@ -654,7 +654,7 @@ public class BattleManagerByEndless : MonoBehaviour {
 		SingletonManager<PromptBoxManager>.Instance.Open(
 			"52", 
 			(ePromptBoxOperationType promptBoxOperationType)  => {
-				if(promptBoxOperationType == ePromptBoxOperationType.BackHome){
+				if(promptBoxOperationType == ePromptBoxOperationType.Confirm){
 					BattleManager.Instance.FailLevel();
 					SceneManager.LoadScene("Scene_Lobby");
 				}

@@ -200,7 +200,7 @@ public class BattleManagerByPractice : MonoBehaviour
 		// Left abandons the round and returns to the lobby; any other choice resumes the clock.
 		SingletonManager<PromptBoxManager>.Instance.Open("52", delegate (ePromptBoxOperationType promptBoxOperationType)
 		{
-			if (promptBoxOperationType == ePromptBoxOperationType.Left)
+			if (promptBoxOperationType == ePromptBoxOperationType.Confirm)
 			{
 				BattleManager.Instance.FailLevel();
 				SceneManager.LoadScene("Scene_Lobby");

@@ -920,7 +920,7 @@ public class BattleManagerByWatch : MonoBehaviour
 
 		// The pause flag is set before the answer is checked. A "No" answer clears it again here,
 		// and a "Yes" answer leaves the battle.
-		if (promptBoxOperationType == ePromptBoxOperationType.Yes)
+		if (promptBoxOperationType == ePromptBoxOperationType.Confirm)
 		{
 			BattleManager.Instance.FailLevel ();
 

@@ -31,7 +31,7 @@ public class Battle_PropUseProperty : MonoBehaviour
 		{
 			animationName = "Play2";
 		}
-		animationController.Play( animationName , AnimationFinish );
+		animationController.Play( animationName , AnimationFinish , null );
 	}
 
 	/// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utils.Common;
 
 // 详情
 public class Battle_ResultByRewardAnalysisManager : MonoBehaviour {

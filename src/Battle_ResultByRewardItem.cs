@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils.Common;
 
 // 奖励物品
 public class Battle_ResultByRewardItem : MonoBehaviour {

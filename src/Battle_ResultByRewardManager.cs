@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Utils.Common;
 
 // 奖励
 public class Battle_ResultByRewardManager : MonoBehaviour {

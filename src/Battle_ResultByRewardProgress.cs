@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Utils.Common;
 
 // 进度条
 public class Battle_ResultByRewardProgress : MonoBehaviour {

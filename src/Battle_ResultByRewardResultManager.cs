@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Utils.Common;
 using Joker.Network;
 using Joker.JokerJson;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils.Common;
 
 // 对话按钮
 public class Battle_TalkItem : MonoBehaviour {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Utils.Common;
 
 public class Battle_TalkProperty : MonoBehaviour {
 	

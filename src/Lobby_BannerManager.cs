@@ -232,7 +232,7 @@ public class Lobby_BannerManager : MonoBehaviour
                     {
                         switch (operationType)
                         {
-                            case ePromptBoxOperationType.Left:
+                            case ePromptBoxOperationType.Confirm:
                                 // Only the left button buys; any other choice closes the prompt
                                 // without a request.
                                 NetworkData_StoreManager.BuyCoin(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), storeItemBean.itemId, delegate (int stateCode)
@@ -279,7 +279,7 @@ public class Lobby_BannerManager : MonoBehaviour
                     {
                         switch (operationType)
                         {
-                            case ePromptBoxOperationType.Left:
+                            case ePromptBoxOperationType.Confirm:
                                 NetworkData_StoreManager.BuyPhysical(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), storeItemBean.itemId, delegate (int stateCode)
                                 {
                                     if (stateCode == 200)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using AssemblyCSharp;
 
 public class Lobby_DressingRoomChange : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AssemblyCSharp;
 
 /// <summary>
 /// Three-slot outfit carousel: slot 0 is in front, slot 2 is the hidden slot that is refilled

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
-using Sfs2X.Entities.Data;
 using Joker.JokerJson;
 using Joker.Network;
-using AssemblyCSharp;
 
 public class Lobby_EndlessManager : MonoBehaviour
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using System;
 using Joker.Network;
 using Joker.JokerJson;
-using AssemblyCSharp;
-using Sfs2X.Entities.Data;
 
 /// <summary>
 /// 好友状态

@@ -51,7 +51,7 @@ public class Lobby_SettingManager : MonoBehaviour
         // reply.
         SingletonManager<PromptBoxManager>.Instance.Open("43", (ePromptBoxOperationType operationType) =>
         {
-            if (operationType == ePromptBoxOperationType.Yes)
+            if (operationType == ePromptBoxOperationType.Confirm)
             {
                 LoadingManager.Instance.Open();
                 JsonObject jsonObject = new JsonObject();

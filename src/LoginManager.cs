@@ -101,7 +101,7 @@ public class LoginManager : MonoBehaviour
                 // 提示更新
                 SingletonManager<PromptBoxManager>.Instance.Open("58", (operationType) =>
                 {
-                    if (operationType == ePromptBoxOperationType.Comfirm)
+                    if (operationType == ePromptBoxOperationType.Confirm)
                     {
                         Application.OpenURL(versionBean.appDownloadAddress);
                         Application.Quit();

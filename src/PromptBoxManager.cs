@@ -3,44 +3,6 @@ using Joker.JokerJson;
 using UnityEngine;
 
 /// <summary>
-/// 跑马通知类型
-/// </summary>
-public enum ePromptBoxType
-{
-    Ask,
-    ArticleInfo
-};
-
-/// <summary>
-/// 提示框坐标位置类型
-/// </summary>
-public enum ePromptBoxPositionType
-{
-    X,
-    Y,
-    Z
-}
-
-/// <summary>
-/// 提示框操作类型
-/// </summary>
-public enum ePromptBoxOperationType
-{
-    /// <summary>
-    /// 确认操作
-    /// </summary>
-    Confirm,
-    /// <summary>
-    /// 取消操作
-    /// </summary>
-    Cancel,
-    /// <summary>
-    /// 超时操作
-    /// </summary>
-    TimeOut
-};
-
-/// <summary>
 /// 提示框管理类
 /// </summary>
 public class PromptBoxManager : SingletonManager<PromptBoxManager>

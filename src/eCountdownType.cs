@@ -7,5 +7,9 @@ public enum eCountdownType : byte
     /// Byte-backed, so any added member must fit in 0 through 255.
     /// </summary>
     None = 0x00,
+    /// <summary>
+    /// 未指定类型
+    /// </summary>
+    Unspecified = 0x01,
 
 }

@@ -10,5 +10,6 @@ public enum eMatchType
     Endless,
     Practice,
     Friend,
-    Watch
+    Watch,
+    Playback
 }

@@ -38,7 +38,7 @@ public class tk2dLayerAnalysis : MonoBehaviour
 		{
 			tk2dDynamicTextIntegrationNativeAnimation.textLayer = layer.Value;
 		}
-		return tk2dDynamicTextIntegrationNativeAnimation.textLayer;
+		return (int)tk2dDynamicTextIntegrationNativeAnimation.textLayer;
 	}
 
 	private static int SetSpriteIntegrationNativeAnimation(Component component, int? layer = null)
@@ -48,7 +48,7 @@ public class tk2dLayerAnalysis : MonoBehaviour
 		{
 			tk2dSpriteIntegrationNativeAnimation.spriteLayer = layer.Value;
 		}
-		return tk2dSpriteIntegrationNativeAnimation.spriteLayer;
+		return (int)tk2dSpriteIntegrationNativeAnimation.spriteLayer;
 	}
 
 	private static int SetSprite(Component component, int? layer = null)

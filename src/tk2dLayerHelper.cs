@@ -47,14 +47,14 @@ public class tk2dLayerHelper : MonoBehaviour
 	{
 		tk2dDynamicTextIntegrationNativeAnimation component = node.GetComponent<tk2dDynamicTextIntegrationNativeAnimation>();
 		component.textLayer += (isPlus ? addLayer : (-addLayer));
-		return component.textLayer;
+		return (int)component.textLayer;
 	}
 
 	private static int SetSpriteIntegrationNativeAnimation(Transform node, int addLayer, bool isPlus)
 	{
 		tk2dSpriteIntegrationNativeAnimation component = node.GetComponent<tk2dSpriteIntegrationNativeAnimation>();
 		component.spriteLayer += (isPlus ? addLayer : (-addLayer));
-		return component.spriteLayer;
+		return (int)component.spriteLayer;
 	}
 
 	private static int SetSprite(Transform node, int addLayer, bool isPlus)

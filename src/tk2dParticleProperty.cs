@@ -22,7 +22,7 @@ public class tk2dParticleProperty : MonoBehaviour
 		if (this.performanceSwitch)
 		{
 			PerformanceManager.ePerformanceLevel performanceLevel = PerformanceManager.Instance.GetPerformanceLevel();
-			if (performanceLevel == PerformanceManager.ePerformanceLevel.High)
+			if (performanceLevel == PerformanceManager.ePerformanceLevel.Hight)
 			{
 				return;
 			}

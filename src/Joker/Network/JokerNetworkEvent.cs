@@ -74,12 +74,12 @@ namespace Joker.Network
 
                 foreach (var property in tPropertys)
                 {
-                    // Every finished slot is reinitialised, not just the first one. With two idle
-                    // slots for a code, both take this id and both start a timeout.
+                    // The first finished slot is reinitialised for this request.
                     if (property.isRun)
                     {
                         hasCallback = true;
                         property.Initial(id, operationCode, sendMessage, callBack, surplusRequestCount, totalRequestCount);
+                        break;
                     }
                 }
 
@@ -151,11 +151,10 @@ namespace Joker.Network
                 List<JokerNetworkSendCallbackProperty> tPropertys = sendCallBacks[operationCode];
                 foreach (JokerNetworkSendCallbackProperty tProperty in tPropertys)
                 {
-                    // Assigning false to something already false changes nothing, so pending
-                    // callbacks for the code still fire.
+                    // Retiring each pending slot keeps its callback from firing.
                     if (tProperty.isRun == false)
                     {
-                        tProperty.isRun = false;
+                        tProperty.Remove();
                     }
                 }
             }

@@ -157,19 +157,14 @@ namespace Joker.Network
                 && Application.platform != RuntimePlatform.WebGLPlayer
                 && Application.platform != RuntimePlatform.WindowsWebPlayer)
             {
-                // This blocks the calling thread for up to timeOut milliseconds. It continues only
-                // when the connect callback has signalled; if the wait expires without a signal,
-                // nothing happens here.
-                if (timeoutEvent.WaitOne(this.timeOut, false))
+                // This blocks the calling thread for up to timeOut milliseconds, or until the
+                // connect callback has signalled; a connect still pending then is a timeout.
+                timeoutEvent.WaitOne(this.timeOut, false);
+                if (networkState != eNetworkState.Connected && networkState != eNetworkState.Error)
                 {
-                    // This covers a signal that arrived while the state was still Connecting or
-                    // TimeOut.
-                    if (networkState != eNetworkState.Connected && networkState != eNetworkState.Error)
-                    {
-                        // Timeout error. 
-                        NetworkChanged(eNetworkState.TimeOut);
-                        Dispose();
-                    }
+                    // Timeout error. 
+                    NetworkChanged(eNetworkState.TimeOut);
+                    Dispose();
                 }
             }
 

@@ -75,8 +75,8 @@ namespace Joker.Network
         /// <param name="callBack"></param>
         public void Initial(uint requestId, string operationCode, JsonObject sendMessage, Action<JsonObject> callBack, int surplusRequestCount, int totalRequestCount)
         {
-            // The slot is overwritten for each new request. A timer from an earlier use may still
-            // fire against the new values.
+            // The slot is overwritten for each new request. A timer from an earlier use checks
+            // its request id and does nothing.
             this.requestId = requestId;
             this.operationCode = operationCode;
             this.sendMessage = sendMessage;
@@ -89,7 +89,7 @@ namespace Joker.Network
 
             #region 开始超时
 
-            // Every Initial starts a new timer. Earlier timers are not cancelled.
+            // Every Initial starts a new timer for this request id.
             StartTimeout();
 
             #endregion
@@ -102,7 +102,8 @@ namespace Joker.Network
         {
             #region 开启计时器
 
-            JokerNetworkCountdown.Instance.StartCountdown(timeOut, EndTimeout);
+            uint timeoutRequestId = requestId;
+            JokerNetworkCountdown.Instance.StartCountdown(timeOut, () => { if (requestId == timeoutRequestId) EndTimeout(); });
 
             #endregion
         }

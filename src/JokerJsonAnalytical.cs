@@ -1,4 +1,4 @@
-using SimpleJson;
+using Joker.JokerJson;
 using System;
 using UnityEngine;
 
@@ -6,7 +6,7 @@ using UnityEngine;
 /// Every getter logs and returns a default (null, 0 or 0f) rather than throwing, so a caller cannot
 /// tell a failed read from a stored null or zero.
 /// </summary>
-public class SimpleJsonAnalytical
+public class JokerJsonAnalytical
 {
 
     /// <summary>
