@@ -639,6 +639,7 @@ public class tk2dDynamicText : MonoBehaviour {
 		SetColorTop(textProperty.fontColorTop);	
 		SetColorBottom(textProperty.fontColorBottom);
 		
+		int mainPassStart = originalPosition;
 		foreach (char character in textChars){ 
 			
 			//text with multiple color
@@ -647,8 +648,9 @@ public class tk2dDynamicText : MonoBehaviour {
 				foreach(KeyValuePair<int, Color> item in textColors)
 				{
 					// A matching key switches the colour. It stays in effect for following
-					// characters until another key matches.
-					if(originalPosition==item.Key)
+					// characters until another key matches. Keys count from the main pass's
+					// first character.
+					if(originalPosition-mainPassStart==item.Key)
 					{
 						SetColorTop(item.Value);	
 						SetColorBottom(item.Value);
@@ -1231,10 +1233,9 @@ public class tk2dDynamicText : MonoBehaviour {
 				if(getSizeSwitch)
 				{
 					counterIndex = i+4;
-					if( counterIndex<charactersCount )
 					{
 						//range:0~999
-						if(textCharacters[i]=='[' && textCharacters[counterIndex]==']')
+						if(counterIndex<charactersCount && textCharacters[i]=='[' && textCharacters[counterIndex]==']')
 						{
 							//下一個判斷
 							if(counterIndex+2<charactersCount && textCharacters[counterIndex+1]=='\\'
@@ -1262,7 +1263,7 @@ public class tk2dDynamicText : MonoBehaviour {
 							//斷最後一個字
 							if(i+1<charactersCount)
 							{
-								if(textCharacters[i]!='\\' && textCharacters[i+1]!='n')
+								if(!(textCharacters[i]=='\\' && textCharacters[i+1]=='n'))
 								{
 									currentIndex++;
 								}
@@ -1323,10 +1324,9 @@ public class tk2dDynamicText : MonoBehaviour {
 				if(getColorSwitch)
 				{
 					counterIndex = i+9;
-					if( counterIndex<charactersCount)
 					{
 						//range:0~9, A~F
-						if(textCharacters[i]=='[' && textCharacters[counterIndex]==']')
+						if(counterIndex<charactersCount && textCharacters[i]=='[' && textCharacters[counterIndex]==']')
 						{
 							//下一個判斷
 							if(counterIndex+2<charactersCount && textCharacters[counterIndex+1]=='\\'
@@ -1349,7 +1349,7 @@ public class tk2dDynamicText : MonoBehaviour {
 							//斷最後一個字
 							if(i+1<charactersCount)
 							{
-								if(textCharacters[i]!='\\' && textCharacters[i+1]!='n' )
+								if(!(textCharacters[i]=='\\' && textCharacters[i+1]=='n'))
 								{
 									currentIndex++;
 								}
@@ -1438,6 +1438,7 @@ public class tk2dDynamicText : MonoBehaviour {
 			return textContext;
 		}else if(textProperty.maxChar>0 &&  textProperty.text!=tChars && tChars != null && tChars!=string.Empty)
 		{
+			lineCount =1;
 			char[] textCharacters = tChars.ToCharArray();
 			string textContext = string.Empty;
 			int charsWidth = 0;

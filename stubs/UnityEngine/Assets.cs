@@ -59,7 +59,7 @@ namespace UnityEngine
 		public bool flipped;
 	}
 
-	/// <summary>A blank font: every character has a glyph, half the size wide for ASCII, the size wide otherwise.</summary>
+	/// <summary>A blank font: every printable character has a glyph, half the size wide for ASCII, the size wide otherwise.</summary>
 	public class Font : Object
 	{
 		public delegate void FontTextureRebuildCallback ();
@@ -69,6 +69,10 @@ namespace UnityEngine
 		public Material material { get; set; } = new Material ();
 
 		public bool GetCharacterInfo (char ch, out CharacterInfo info, int size) {
+			if (char.IsControl (ch)) {
+				info = new CharacterInfo ();
+				return false;
+			}
 			float width = ch < 128 ? size / 2f : size;
 			info = new CharacterInfo { width = width, vert = new Rect (0, 0, width, -size), uv = new Rect (0, 0, 0, 0) };
 			return true;

@@ -223,23 +223,32 @@ namespace UnityEngine
 			}
 			placeholderLevel++;
 			try {
-				foreach (FieldInfo f in Fields (c.GetType ()).Where (Serialized)) {
-					if (f.GetValue (c) != null) {
-						continue;
-					}
-					if (f.FieldType.IsArray && typeof (Object).IsAssignableFrom (f.FieldType.GetElementType ())) {
-						Type element = f.FieldType.GetElementType ();
-						Array array = Array.CreateInstance (element, PlaceholderArrayCount);
-						for (int i = 0; i < array.Length; i++) {
-							array.SetValue (Placeholder (element, f.Name + i, c.transform), i);
-						}
-						f.SetValue (c, array);
-					} else if (typeof (Object).IsAssignableFrom (f.FieldType)) {
-						f.SetValue (c, Placeholder (f.FieldType, f.Name, c.transform));
-					}
-				}
+				FillFields (c, c.GetType (), c.transform);
 			} finally {
 				placeholderLevel--;
+			}
+		}
+
+		/// <summary>Fills the Unity object fields of target, and of the serializable classes it holds.</summary>
+		static void FillFields (object c, Type type, Transform owner) {
+			foreach (FieldInfo f in Fields (type).Where (Serialized)) {
+				object value = f.GetValue (c);
+				if (value != null) {
+					if (f.FieldType.IsClass && f.FieldType.IsDefined (typeof (SerializableAttribute), false) && !typeof (Object).IsAssignableFrom (f.FieldType)) {
+						FillFields (value, f.FieldType, owner);
+					}
+					continue;
+				}
+				if (f.FieldType.IsArray && typeof (Object).IsAssignableFrom (f.FieldType.GetElementType ())) {
+					Type element = f.FieldType.GetElementType ();
+					Array array = Array.CreateInstance (element, PlaceholderArrayCount);
+					for (int i = 0; i < array.Length; i++) {
+						array.SetValue (Placeholder (element, f.Name + i, owner), i);
+					}
+					f.SetValue (c, array);
+				} else if (typeof (Object).IsAssignableFrom (f.FieldType)) {
+					f.SetValue (c, Placeholder (f.FieldType, f.Name, owner));
+				}
 			}
 		}
 
