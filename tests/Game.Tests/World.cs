@@ -31,7 +31,7 @@ namespace Game.Tests
             Assert.True(condition(), "condition not met in time");
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Engine.DestroyAll();
             try { Directory.Delete(Application.persistentDataPath, true); } catch (IOException) { }

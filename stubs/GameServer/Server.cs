@@ -1,0 +1,142 @@
+// Stand-in for the game server: not the real server, a plain program that lets the client's code
+// run end to end. It speaks the client's wire protocol (JokerNetworkProtocol's packages and
+// messages) on 127.0.0.1 and answers each route it knows from the request and a small in-memory
+// state; a route it does not know gets no answer.
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Joker.JokerJson;
+using Joker.Network;
+
+namespace GameServer
+{
+	public class Server
+	{
+		public const int HeartbeatSeconds = 3;
+
+		readonly TcpListener listener;
+		readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> routes = new Dictionary<string, Func<Session, JsonObject, JsonObject>> ();
+
+		public Server (int port) {
+			listener = new TcpListener (IPAddress.Loopback, port);
+			Routes.Register (this);
+		}
+
+		public int Port { get { return ((IPEndPoint)listener.LocalEndpoint).Port; } }
+
+		public readonly List<Session> sessions = new List<Session> ();
+
+		public void Route (string route, Func<Session, JsonObject, JsonObject> handler) { routes[route] = handler; }
+
+		public void Start () {
+			listener.Start ();
+			new Thread (() => {
+				try {
+					while (true) {
+						Session session = new Session (this, listener.AcceptTcpClient ());
+						lock (sessions) sessions.Add (session);
+						new Thread (session.Run) { IsBackground = true }.Start ();
+					}
+				} catch (SocketException) {
+				} catch (ObjectDisposedException) {
+				}
+			}) { IsBackground = true }.Start ();
+		}
+
+		public void Stop () {
+			listener.Stop ();
+			lock (sessions) {
+				foreach (Session s in sessions.ToArray ()) s.Close ();
+			}
+		}
+
+		internal JsonObject Handle (Session session, string route, JsonObject body) {
+			Func<Session, JsonObject, JsonObject> handler;
+			if (!routes.TryGetValue (route, out handler)) {
+				Console.WriteLine ("no route " + route);
+				return null;
+			}
+			lock (this) return handler (session, body);
+		}
+	}
+
+	/// <summary>One client's connection: handshake, heartbeats, requests and pushes.</summary>
+	public class Session
+	{
+		readonly Server server;
+		readonly TcpClient client;
+		readonly NetworkStream stream;
+
+		public string PlayerId;
+		public object Match;
+
+		public Session (Server server, TcpClient client) {
+			this.server = server;
+			this.client = client;
+			stream = client.GetStream ();
+		}
+
+		public void Run () {
+			try {
+				byte[] head = new byte[4];
+				while (Read (head)) {
+					byte[] body = new byte[(head[1] << 16) | (head[2] << 8) | head[3]];
+					if (!Read (body)) break;
+					switch ((PackageType)head[0]) {
+						case PackageType.HandShake:
+							JsonObject sys = new JsonObject ();
+							sys.Add ("heartbeat", Server.HeartbeatSeconds);
+							JsonObject reply = new JsonObject ();
+							reply.Add ("code", 200);
+							reply.Add ("sys", sys);
+							Write (PackageType.HandShake, Encoding.UTF8.GetBytes (reply.ToString ()));
+							break;
+						case PackageType.HeartBeat:
+							Write (PackageType.HeartBeat, new byte[0]);
+							break;
+						case PackageType.Data:
+							JokerNetworkMessage message = JokerNetworkProtocol.Decode (body);
+							JsonObject answer = server.Handle (this, message.operationCode, message.data);
+							if (answer != null && message.type == JokerNetworkMessageType.Request) {
+								Write (PackageType.Data, JokerNetworkProtocol.Encode (JokerNetworkMessageType.Response, message.id, null, answer));
+							}
+							break;
+					}
+				}
+			} catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException) {
+			}
+			Close ();
+		}
+
+		bool Read (byte[] buffer) {
+			int read = 0;
+			while (read < buffer.Length) {
+				int count = stream.Read (buffer, read, buffer.Length - read);
+				if (count <= 0) return false;
+				read += count;
+			}
+			return true;
+		}
+
+		void Write (PackageType type, byte[] body) {
+			byte[] package = JokerNetworkProtocol.Package (type, body);
+			lock (stream) stream.Write (package, 0, package.Length);
+		}
+
+		/// <summary>Sends a push to this client.</summary>
+		public void Push (string route, JsonObject data) {
+			try {
+				Write (PackageType.Data, JokerNetworkProtocol.Encode (JokerNetworkMessageType.Push, 0, route, data));
+			} catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException) {
+			}
+		}
+
+		public void Close () {
+			lock (server.sessions) server.sessions.Remove (this);
+			client.Close ();
+		}
+	}
+}

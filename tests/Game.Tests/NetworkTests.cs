@@ -1,0 +1,114 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using GameServer;
+using Joker.JokerJson;
+using Joker.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The client's network layer against the server stand-in on loopback.</summary>
+    public class NetworkTests : World
+    {
+        readonly Server server = new Server(0);
+
+        public NetworkTests()
+        {
+            server.Start();
+            JokerNetwork.ResetConfig();
+            JokerNetwork.SetServer("127.0.0.1", server.Port);
+        }
+
+        void Connect()
+        {
+            bool connected = false;
+            JokerNetwork.Connect(ok => connected = ok);
+            RunUntil(() => connected);
+        }
+
+        static JsonObject Talk()
+        {
+            JsonObject talk = new JsonObject();
+            talk.Add("playerId", "7");
+            talk.Add("talkId", "3");
+            return talk;
+        }
+
+        [Fact]
+        public void RequestIsAnsweredOnTheMainThread()
+        {
+            Connect();
+            JsonObject reply = null;
+            int thread = 0;
+
+            JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), r => { reply = r; thread = Thread.CurrentThread.ManagedThreadId; });
+            RunUntil(() => reply != null);
+
+            Assert.Equal(server.Port, System.Convert.ToInt32(reply["port"]));
+            Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
+        }
+
+        [Fact]
+        public void PushReachesItsReceiveHandler()
+        {
+            Connect();
+            JsonObject pushed = null;
+            JokerNetwork.Receive("onTalk", p => pushed = p);
+
+            JokerNetwork.Send("logic.matchHandler.talk", Talk(), null);
+            RunUntil(() => pushed != null);
+
+            Assert.Equal("3", pushed["talkId"]);
+        }
+
+        [Fact]
+        public void UnansweredRequestGetsTimeoutCodeAfterItsRetries()
+        {
+            Connect();
+            JokerNetwork.GetConfig().sendTimeout = 0.2f;
+            JsonObject reply = null;
+
+            JokerNetwork.Send("logic.unknownHandler.nothing", new JsonObject(), r => reply = r, 2);
+            RunUntil(() => reply != null);
+
+            Assert.True(JokerNetwork.CheckTimeout(reply));
+        }
+
+        [Fact]
+        public void RemovedCallbackDoesNotFire()
+        {
+            Connect();
+            bool fired = false, later = false;
+
+            JokerNetwork.Send("logic.matchHandler.talk", Talk(), r => fired = true);
+            JokerNetwork.RemoveSendCallback("logic.matchHandler.talk");
+            JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), r => later = true);
+            RunUntil(() => later);
+
+            Assert.False(fired);
+        }
+
+        [Fact]
+        public void RefusedConnectIsReportedAsError()
+        {
+            TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            int port = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
+            JokerNetwork.SetServer("127.0.0.1", port);
+            eNetworkState state = eNetworkState.Closed;
+            JokerNetwork.AddNetworkStateChangedCallback(s => state = s);
+
+            JokerNetwork.Connect(ok => { });
+            RunUntil(() => state == eNetworkState.Error);
+        }
+
+        public override void Dispose()
+        {
+            JokerNetwork.Disconnect();
+            server.Stop();
+            base.Dispose();
+        }
+    }
+}
