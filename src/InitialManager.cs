@@ -24,11 +24,6 @@ public class InitialManager : MonoBehaviour {
 			LocalDataManager.SetInitialSwitch (true);
 			LocalDataManager.Initial ();
 		}
-
-		// Both course switches are always set to false at the end, so anything set to true above
-		// does not outlast this Awake.
-		LocalDataManager.SetCourseSwitch (eCourseType.PVP, false);
-		LocalDataManager.SetCourseSwitch (eCourseType.PVE, false);
 	}
 
 }

@@ -479,10 +479,10 @@ public class LoginManager : MonoBehaviour
   
                         JsonArray tClothes = (JsonArray)tTempData["clothes"];
 
+                        // The list is refilled from the reply, so a repeated fetch adds no duplicates.
+                        tTempRoleInfo.unlockPlayerClothes.Clear();
                         for (int i = 0; i < tClothes.Count; i++)
                         {
-                            // Clothes are appended without clearing first, so a repeated fetch
-                            // adds duplicates.
                             tTempRoleInfo.unlockPlayerClothes.Add(tClothes[i].ToString());
                         }
 

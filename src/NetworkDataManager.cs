@@ -70,8 +70,9 @@ public class NetworkDataManager : MonoBehaviour
                         tRoleInfo.maxExperience = Convert.ToInt32(jsonRoleInfo["maxExp"]);
                         tRoleInfo.currentClothe = (string)jsonRoleInfo["curClothe"];
                         JsonArray jsonClothes = (JsonArray)jsonRoleInfo["clothes"];
-                        // Clothes are appended and never cleared, so calling Initial again adds
-                        // the same entries to unlockPlayerClothes a second time.
+                        // The list is refilled from the reply, so calling Initial again adds no
+                        // duplicates.
+                        tRoleInfo.unlockPlayerClothes.Clear();
                         for (int i = 0; i < jsonClothes.Count; i++)
                         {
                             tRoleInfo.unlockPlayerClothes.Add(jsonClothes[i].ToString());

@@ -210,7 +210,7 @@ public class PlayerLoginManager : MonoBehaviour
 
         // The callback removed here is registered under a different route name from the one sent
         // below.
-        JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCode");
+        JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCodeLogin");
 
         JsonObject tSendData = new JsonObject();
         tSendData.Add("phoneNumber", textPhoneNumber.GetInputText());
@@ -247,7 +247,7 @@ public class PlayerLoginManager : MonoBehaviour
             }
             else
             {
-                JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCode");
+                JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCodeLogin");
 
                 SingletonManager<PromptBoxManager>.Instance.Open("23");
             }
