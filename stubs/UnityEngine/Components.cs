@@ -128,8 +128,6 @@ namespace UnityEngine
 
 		public float spatialBlend { get; set; }
 
-		public bool mute { get; set; }
-
 		public bool isPlaying { get; private set; }
 
 		public void Play () { isPlaying = clip != null && loop; }

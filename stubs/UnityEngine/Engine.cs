@@ -122,7 +122,7 @@ namespace UnityEngine
 			try {
 				object result = m.Invoke (c, m.GetParameters ().Length == 1 ? new[] { value } : null);
 				if (result is IEnumerator e && c is MonoBehaviour mb) {
-					Start (mb, e, name);
+					Start (mb, e);
 				}
 			} catch (TargetInvocationException ex) {
 				Debug.LogException (ex.InnerException);
@@ -364,11 +364,8 @@ namespace UnityEngine
 		{
 			internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator> ();
 			internal Coroutine handle;
-			internal string methodName;
 			internal object waitFor;
 			internal float until;
-
-			internal bool Contains (IEnumerator e) { return stack.Contains (e); }
 
 			internal bool Ready () {
 				switch (waitFor) {
@@ -393,8 +390,8 @@ namespace UnityEngine
 			internal float rate;
 		}
 
-		internal static Coroutine Start (MonoBehaviour mb, IEnumerator e, string methodName) {
-			Routine r = new Routine { handle = new Coroutine (), methodName = methodName };
+		internal static Coroutine Start (MonoBehaviour mb, IEnumerator e) {
+			Routine r = new Routine { handle = new Coroutine () };
 			r.stack.Push (e);
 			mb.routines.Add (r);
 			Step (mb, r);

@@ -175,16 +175,12 @@ namespace UnityEngine
 			return found;
 		}
 
-		public T GetComponentInChildren<T> () { return GetComponentsInChildren<T> ().FirstOrDefault (); }
-
 		public T[] GetComponentsInChildren<T> () { return GetComponentsInChildren<T> (false); }
 
 		public T[] GetComponentsInChildren<T> (bool includeInactive) {
 			return transform.Subtree ().Where (go => includeInactive || go.activeInHierarchy)
 				.SelectMany (go => go.components).Where (c => !c.destroyed).OfType<T> ().ToArray ();
 		}
-
-		public T[] GetComponents<T> () { return components.Where (c => !c.destroyed).OfType<T> ().ToArray (); }
 
 		public void SendMessage (string methodName) { SendMessage (methodName, null, SendMessageOptions.RequireReceiver); }
 
@@ -202,10 +198,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver) {
 				Debug.LogError ("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public static GameObject Find (string name) {
-			return Engine.liveObjects.FirstOrDefault (go => go.activeInHierarchy && go.name == name);
 		}
 	}
 
@@ -245,13 +237,9 @@ namespace UnityEngine
 
 		public Component GetComponent (Type type) { return owner.GetComponent (type); }
 
-		public T GetComponentInChildren<T> () { return owner.GetComponentInChildren<T> (); }
-
 		public T[] GetComponentsInChildren<T> () { return owner.GetComponentsInChildren<T> (); }
 
 		public T[] GetComponentsInChildren<T> (bool includeInactive) { return owner.GetComponentsInChildren<T> (includeInactive); }
-
-		public T[] GetComponents<T> () { return owner.GetComponents<T> (); }
 
 		public void SendMessage (string methodName) { owner.SendMessage (methodName); }
 
@@ -276,8 +264,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -287,10 +273,8 @@ namespace UnityEngine
 		internal List<Engine.Routine> routines = new List<Engine.Routine> ();
 		internal List<Engine.Invocation> invocations = new List<Engine.Invocation> ();
 
-		public static void print (object message) { Debug.Log (message); }
-
 		public Coroutine StartCoroutine (IEnumerator routine) {
-			return Engine.Start (this, routine, null);
+			return Engine.Start (this, routine);
 		}
 
 		public Coroutine StartCoroutine (string methodName) { return StartCoroutine (methodName, null); }
@@ -298,16 +282,8 @@ namespace UnityEngine
 		public Coroutine StartCoroutine (string methodName, object value) {
 			MethodInfo m = Engine.FindMethod (GetType (), methodName, value != null ? 1 : 0);
 			IEnumerator e = (IEnumerator)m.Invoke (this, value != null ? new[] { value } : null);
-			return Engine.Start (this, e, methodName);
+			return Engine.Start (this, e);
 		}
-
-		public void StopCoroutine (IEnumerator routine) { routines.RemoveAll (r => r.Contains (routine)); }
-
-		public void StopCoroutine (Coroutine routine) { routines.RemoveAll (r => r.handle == routine); }
-
-		public void StopCoroutine (string methodName) { routines.RemoveAll (r => r.methodName == methodName); }
-
-		public void StopAllCoroutines () { routines.Clear (); }
 
 		public void Invoke (string methodName, float time) { InvokeRepeating (methodName, time, -1f); }
 
@@ -318,8 +294,6 @@ namespace UnityEngine
 		public void CancelInvoke () { invocations.Clear (); }
 
 		public void CancelInvoke (string methodName) { invocations.RemoveAll (i => i.methodName == methodName); }
-
-		public bool IsInvoking (string methodName) { return invocations.Any (i => i.methodName == methodName); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -390,8 +364,6 @@ namespace UnityEngine
 			Vector3 local = Quaternion.Inverse (rotation) * (p - position);
 			return new Vector3 (s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
 		}
-
-		public void Translate (Vector3 v) { localPosition += v; }
 
 		internal IEnumerable<GameObject> Subtree () {
 			yield return gameObject;
