@@ -220,6 +220,9 @@ public class AssetBundleManager : MonoBehaviour
     {
         loadedSwitch = false;
         localAssetSwitch = true;
+        assetBundles.Clear();
+        assetBundleNames.Clear();
+        checkIndex = 0;
 
         if (!string.IsNullOrEmpty(LocalDataManager.GetUpdateAssetBundles()))
         {
@@ -370,8 +373,12 @@ public class AssetBundleManager : MonoBehaviour
         Debug.Log("资源路径：" + assetBundleProperty.GetPath() + " UpdateSwitch：" + assetBundleProperty.GetUpdateSwitch());
 
         loadAssetName = assetBundleProperty.GetAssetName();
+        while (!assetBundle.isDone)
+        {
+            loadAssetProgress = assetBundle.progress;
+            yield return null;
+        }
         loadAssetProgress = assetBundle.progress;
-        yield return assetBundle;
 
         assetBundleProperty.SetAssetObject(assetBundle.assetBundle.mainAsset);
         assetBundleProperty.SetAssetState(AssetBundleProperty.eAssetState.Loaded);
@@ -388,6 +395,7 @@ public class AssetBundleManager : MonoBehaviour
     {
         try
         {
+            File.WriteAllBytes(GetDynamicPath(assetName), bytes);
         }
         catch (Exception ex)
         {
@@ -398,13 +406,13 @@ public class AssetBundleManager : MonoBehaviour
     //读取资源包
     private byte[] ReadAssetBundle(string assetName)
     {
-        string path = GetDynamicPath(assetName) + assetName;
+        string path = GetDynamicPath(assetName);
 
         byte[] bytes = null;
 
         try
         {
-            FileStream fs = new FileStream(path, FileMode.OpenOrCreate);
+            FileStream fs = new FileStream(path, FileMode.Open);
             try
             {
                 BinaryReader br = new BinaryReader(fs);

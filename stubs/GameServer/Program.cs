@@ -1,5 +1,6 @@
 // Stand-in for the game server: the console program. It listens on 127.0.0.1 at the port that
-// Resources/JokerNetworkConfig.json names (or the first argument) until it is stopped.
+// Resources/JokerNetworkConfig.json names (or the first argument), and the asset update over HTTP
+// on the next port, until it is stopped.
 using System;
 using System.IO;
 using System.Threading;
@@ -11,9 +12,9 @@ namespace GameServer
 	{
 		public static void Main (string[] args) {
 			int port = args.Length > 0 ? int.Parse (args[0]) : ConfiguredPort ();
-			Server server = new Server (port);
+			Server server = new Server (port, port + 1);
 			server.Start ();
-			Console.WriteLine ("game server stand-in on 127.0.0.1:" + server.Port);
+			Console.WriteLine ("game server stand-in on 127.0.0.1:" + server.Port + ", asset update on http://127.0.0.1:" + (port + 1) + "/");
 			Thread.Sleep (Timeout.Infinite);
 		}
 

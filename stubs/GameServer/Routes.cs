@@ -17,7 +17,120 @@ namespace GameServer
 			return reply;
 		}
 
+		const string NewestVersion = "1.0.0";
+		const int MaxLevel = 10;
+		const int MaxPhysical = 30;
+		static readonly System.Random random = new System.Random ();
+
+		static string Text (JsonObject body, string key) {
+			return body.ContainsKey (key) && body[key] != null ? System.Convert.ToString (body[key]) : string.Empty;
+		}
+
+		static JsonObject Object (params object[] pairs) {
+			JsonObject o = new JsonObject ();
+			for (int i = 0; i + 1 < pairs.Length; i += 2) {
+				o[(string)pairs[i]] = pairs[i + 1];
+			}
+			return o;
+		}
+
+		static JsonArray List<T> (IEnumerable<T> items) {
+			JsonArray a = new JsonArray ();
+			foreach (T item in items) a.Add (item);
+			return a;
+		}
+
+		/// <summary>province -> city -> district -> institutions, offered at registration.</summary>
+		static JsonObject RegisterInfo () {
+			JsonArray institutions = new JsonArray { "第一中学", "第二中学" };
+			return Object ("江苏省", Object ("南京市", Object ("玄武区", institutions)), "浙江省", Object ("杭州市", Object ("西湖区", new JsonArray { "实验小学" })));
+		}
+
+		static JsonObject PlayerInfo (Player p) {
+			int games = p.victories + p.defeats;
+			return Object ("nickName", p.nickName, "title", p.institution, "spine", p.spine,
+				"victoryProbability", (games == 0 ? 0 : (float)p.victories / games).ToString (System.Globalization.CultureInfo.InvariantCulture),
+				"correctProbability", "0", "averageAnswerTime", "0", "ydddBestScore", p.bestScore);
+		}
+
+		static JsonObject RoleInfo (Player p) {
+			JsonObject roles = new JsonObject ();
+			foreach (KeyValuePair<string, Role> r in p.roles) {
+				roles.Add (r.Key, Object ("currentLevel", r.Value.level, "currentExp", r.Value.experience, "maxExp", r.Value.level * 100,
+					"curClothe", r.Value.clothe, "clothes", List (r.Value.clothes)));
+			}
+			return roles;
+		}
+
 		public static void Register (Server server) {
+			Players players = server.players;
+			System.Func<Session, Player> self = s => s.PlayerId != null && players.byId.TryGetValue (s.PlayerId, out Player p) ? p : null;
+			System.Func<JsonObject, Player> named = body => players.byId.TryGetValue (Text (body, "playerId"), out Player p) ? p : null;
+
+			server.Route ("connector.entryHandler.getAppNewestVersion", (s, body) => Reply (200, "appVersion", NewestVersion, "appDownloadAddress", string.Empty));
+			server.Route ("rank.rankHandler.GetNotice2", (s, body) => Reply (200, "notice", "服务器公告：当前共有" + players.byId.Count + "名玩家。"));
+			server.Route ("rank.rankHandler.GetNotice", (s, body) => Reply (200, "notice", "游戏公告：每天答题可获得体力奖励。"));
+
+			// The SMS stand-in: a new code for the phone, printed on this console.
+			System.Func<JsonObject, bool, JsonObject> verifyCode = (body, forLogin) => {
+				string phone = Text (body, "phoneNumber");
+				if (forLogin && players.ByPhone (phone) == null) return Reply (1001);
+				if (!forLogin && players.ByPhone (phone) != null) return Reply (1006);
+				string code = random.Next (100000, 1000000).ToString ();
+				players.codes[phone] = code;
+				System.Console.WriteLine ("verification code for " + phone + ": " + code);
+				return Reply (200);
+			};
+			server.Route ("logic.playerHandler.GetVerifyCode", (s, body) => verifyCode (body, false));
+			server.Route ("logic.playerHandler.GetVerifyCodeLogin", (s, body) => verifyCode (body, true));
+			server.Route ("connector.entryHandler.getRegisterInfo", (s, body) => Reply (200, "info", RegisterInfo ()));
+			server.Route ("logic.playerHandler.createPlayer", (s, body) => {
+				string phone = Text (body, "phoneNumber"), code = Text (body, "verifyCode"), nickName = Text (body, "nickName");
+				if (players.ByPhone (phone) != null) return Reply (1006);
+				if (nickName.Length == 0 || players.ByNickName (nickName) != null) return Reply (1007);
+				if (!players.codes.TryGetValue (phone, out string sent)) return Reply (1011);
+				if (sent != code) return Reply (1010);
+				Player p = players.Create (phone, code, nickName, Text (body, "institution"));
+				s.PlayerId = p.id;
+				return Reply (200, "playerId", p.id, "phoneNumber", phone);
+			});
+			server.Route ("connector.entryHandler.login", (s, body) => {
+				Player p = players.ByPhone (Text (body, "phoneNumber"));
+				if (p == null) return Reply (1001);
+				string code = Text (body, "verifyCode");
+				if (code != p.code && !(players.codes.TryGetValue (p.phone, out string sent) && sent == code)) return Reply (1010);
+				p.code = code;
+				s.PlayerId = p.id;
+				return Reply (200, "playerId", p.id);
+			});
+			server.Route ("connector.entryHandler.exit", (s, body) => { s.PlayerId = null; return Reply (200); });
+			server.Route ("connector.entryHandler.getPlayerInfo", (s, body) => named (body) is Player p ? Reply (200, "playerInfo", PlayerInfo (p)) : Reply (500));
+			server.Route ("logic.playerHandler.getPlayerRoleInfo", (s, body) => named (body) is Player p ? Reply (200, "maxLevel", MaxLevel, "roleInfo", RoleInfo (p)) : Reply (500));
+			server.Route ("logic.playerHandler.GetPlayerCurrency", (s, body) => named (body) is Player p
+				? Reply (200, "coin", p.coin, "diamond", p.diamond, "physical", p.physical, "maxPhysical", MaxPhysical, "physicalRecoveryTime", 300,
+					"physicalRecoverySurplusTime", 300, "diamondExchangeCoin", 100, "diamondExchangePhysical", 5)
+				: Reply (500));
+			server.Route ("logic.playerHandler.getItem", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				JsonObject props = new JsonObject ();
+				foreach (KeyValuePair<string, int> item in p.props) props.Add (item.Key, item.Value);
+				return Reply (200, "props", props);
+			});
+			server.Route ("logic.playerHandler.getPlayerHuatiExpNew", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				JsonArray types = new JsonArray ();
+				foreach (string[] t in new[] { new[] { "1", "常识", "生活中的常识" }, new[] { "2", "历史地理", "历史与地理知识" }, new[] { "3", "算术", "心算小题" } }) {
+					p.typeExperience.TryGetValue (t[0], out int exp);
+					types.Add (Object ("questionTypeId", t[0], "questionTypeName", t[1], "questionTypeBrief", t[2], "currentLevel", exp / 100 + 1, "currentExp", exp % 100, "maxExp", 100));
+				}
+				return Reply (200, "maxLevel", MaxLevel, "huatiExp", types);
+			});
+			server.Route ("logic.playerHandler.GetTalkConfig", (s, body) => Reply (200, "talkMaxCount", 3, "talkLimitTime", 5,
+				"talkContexts", Object ("1", "你好！", "2", "厉害！", "3", "再来一局！")));
+			server.Route ("logic.playerHandler.getMails", (s, body) => named (body) is Player p ? Reply (200, "mails", List (p.mails)) : Reply (500));
+			server.Route ("logic.playerHandler.getMailsChallengeOffline", (s, body) => Reply (200, "mails", new JsonArray ()));
+			server.Route ("logic.playerHandler.getMailsMatchResult", (s, body) => Reply (200, "mails", new JsonArray ()));
+
 			// The gate answers its own address: the client then reconnects there.
 			server.Route ("gate.gateHandler.queryEntry", (s, body) => Reply (200, "host", "127.0.0.1", "port", server.Port));
 

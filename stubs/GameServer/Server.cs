@@ -20,8 +20,13 @@ namespace GameServer
 		readonly TcpListener listener;
 		readonly Dictionary<string, Func<Session, JsonObject, JsonObject>> routes = new Dictionary<string, Func<Session, JsonObject, JsonObject>> ();
 
-		public Server (int port) {
+		readonly int httpPort;
+		HttpListener http;
+
+		/// <summary>A server on port; with an httpPort it also serves the asset update over HTTP there.</summary>
+		public Server (int port, int httpPort = 0) {
 			listener = new TcpListener (IPAddress.Loopback, port);
+			this.httpPort = httpPort;
 			Routes.Register (this);
 		}
 
@@ -29,10 +34,18 @@ namespace GameServer
 
 		public readonly List<Session> sessions = new List<Session> ();
 
+		public readonly Players players = new Players ();
+
 		public void Route (string route, Func<Session, JsonObject, JsonObject> handler) { routes[route] = handler; }
 
 		public void Start () {
 			listener.Start ();
+			if (httpPort > 0) {
+				http = new HttpListener ();
+				http.Prefixes.Add ("http://127.0.0.1:" + httpPort + "/");
+				http.Start ();
+				new Thread (ServeHttp) { IsBackground = true }.Start ();
+			}
 			new Thread (() => {
 				try {
 					while (true) {
@@ -46,8 +59,42 @@ namespace GameServer
 			}) { IsBackground = true }.Start ();
 		}
 
+		/// <summary>The update manifest (a newer version than the shipped one) and the bundles it lists.</summary>
+		void ServeHttp () {
+			try {
+				while (true) {
+					HttpListenerContext context = http.GetContext ();
+					string path = context.Request.Url.AbsolutePath;
+					byte[] body = null;
+					if (path == "/UpdateAssetBundles") {
+						JsonObject bundle = new JsonObject ();
+						bundle.Add ("assetName", "Notice");
+						bundle.Add ("assetVersion", UpdateVersion);
+						bundle.Add ("basePath", string.Empty);
+						bundle.Add ("downloadPath", "http://127.0.0.1:" + httpPort + "/bundles/Notice");
+						JsonObject manifest = new JsonObject ();
+						manifest.Add ("UpdateAddress", "http://127.0.0.1:" + httpPort + "/UpdateAssetBundles");
+						manifest.Add ("Version", UpdateVersion);
+						manifest.Add ("assetBundles", new JsonArray { bundle });
+						body = Encoding.UTF8.GetBytes (manifest.ToString ());
+					} else if (path.StartsWith ("/bundles/")) {
+						body = Encoding.UTF8.GetBytes ("bundle " + path.Substring (9) + " version " + UpdateVersion);
+					}
+					Console.WriteLine ("http " + path + (body == null ? " 404" : " 200"));
+					context.Response.StatusCode = body == null ? 404 : 200;
+					if (body != null) context.Response.OutputStream.Write (body, 0, body.Length);
+					context.Response.Close ();
+				}
+			} catch (HttpListenerException) {
+			} catch (ObjectDisposedException) {
+			}
+		}
+
+		public const string UpdateVersion = "2";
+
 		public void Stop () {
 			listener.Stop ();
+			http?.Close ();
 			lock (sessions) {
 				foreach (Session s in sessions.ToArray ()) s.Close ();
 			}

@@ -14,8 +14,8 @@ namespace UnityEngine
 		/// <summary>Scene name -> builder of that scene's root objects (the host fills it).</summary>
 		public static readonly Dictionary<string, Action> Scenes = new Dictionary<string, Action> ();
 
-		/// <summary>How many placeholder levels the placeholder rule fills below a component.</summary>
-		public const int PlaceholderDepth = 2;
+		/// <summary>How many levels of placeholder objects the placeholder rule makes below a component (blank assets go at every level).</summary>
+		public const int PlaceholderDepth = 5;
 
 		/// <summary>How many placeholders an unwired array field gets.</summary>
 		public const int PlaceholderArrayCount = 3;
@@ -215,10 +215,12 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The placeholder rule: each serialized field of a Unity object type that is still null gets
-		/// a blank object named after the field (an array gets PlaceholderArrayCount of them).
+		/// a blank object named after the field (an array gets PlaceholderArrayCount of them). As
+		/// Unity's serializer does, other serialized fields are never null: a string is empty, an
+		/// array or list of plain values is empty, and a serializable class gets an instance.
 		/// </summary>
 		internal static void FillPlaceholders (Component c) {
-			if (placeholderLevel >= PlaceholderDepth || !(c is MonoBehaviour)) {
+			if (!(c is MonoBehaviour)) {
 				return;
 			}
 			placeholderLevel++;
@@ -239,7 +241,19 @@ namespace UnityEngine
 					}
 					continue;
 				}
-				if (f.FieldType.IsArray && typeof (Object).IsAssignableFrom (f.FieldType.GetElementType ())) {
+				Type ft = f.FieldType;
+				if (ft == typeof (string)) {
+					f.SetValue (c, string.Empty);
+				} else if (ft.IsArray && !typeof (Object).IsAssignableFrom (ft.GetElementType ())) {
+					f.SetValue (c, Array.CreateInstance (ft.GetElementType (), 0));
+				} else if (ft.IsGenericType && ft.GetGenericTypeDefinition () == typeof (List<>)) {
+					f.SetValue (c, Activator.CreateInstance (ft));
+				} else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined (typeof (SerializableAttribute), false) && !typeof (Object).IsAssignableFrom (ft)
+					&& ft.GetConstructor (Type.EmptyTypes) != null) {
+					object created = Activator.CreateInstance (ft);
+					f.SetValue (c, created);
+					FillFields (created, ft, owner);
+				} else if (f.FieldType.IsArray && typeof (Object).IsAssignableFrom (f.FieldType.GetElementType ())) {
 					Type element = f.FieldType.GetElementType ();
 					Array array = Array.CreateInstance (element, PlaceholderArrayCount);
 					for (int i = 0; i < array.Length; i++) {
@@ -256,9 +270,25 @@ namespace UnityEngine
 			if (type.IsAbstract) {
 				return null;
 			}
+			if (typeof (Component).IsAssignableFrom (type)) {
+				// A field of a type the object or one of its parents already holds is wired to that
+				// one, as a child's reference to its manager is.
+				for (Transform t = parent; t != null; t = t.parent) {
+					Component owner = t.gameObject.components.FirstOrDefault (c => !c.destroyed && type.IsInstanceOfType (c));
+					if (owner != null) {
+						return owner;
+					}
+				}
+			}
 			if (type == typeof (GameObject) || typeof (Component).IsAssignableFrom (type)) {
+				if (placeholderLevel > PlaceholderDepth) {
+					return null;
+				}
+				// Under a blank parent of its own, as a widget sits in a panel of the prefab.
+				GameObject frame = new GameObject (name + "Parent") { isPlaceholder = true };
+				frame.transform.SetParent (parent, false);
 				GameObject go = new GameObject (name) { isPlaceholder = true };
-				go.transform.SetParent (parent, false);
+				go.transform.SetParent (frame.transform, false);
 				return type == typeof (GameObject) ? (Object)go : go.GetComponent (type);
 			}
 			Object asset = (Object)Activator.CreateInstance (type, true);
@@ -266,9 +296,18 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>A blank prefab (an asset, outside the scene) named after its path.</summary>
+		/// <summary>
+		/// A blank prefab (an asset, outside the scene) named after its path; a prefab named after a
+		/// script carries that script, as a prefab is named after its root component.
+		/// </summary>
 		internal static GameObject BlankPrefab (string name) {
-			return new GameObject (name, true) { isPlaceholder = true };
+			GameObject prefab = new GameObject (name, true) { isPlaceholder = true };
+			Type script = AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType (name, false))
+				.FirstOrDefault (t => t != null && typeof (MonoBehaviour).IsAssignableFrom (t));
+			if (script != null) {
+				prefab.AddComponent (script);
+			}
+			return prefab;
 		}
 
 		internal static GameObject Clone (GameObject original, Transform parent) {

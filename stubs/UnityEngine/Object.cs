@@ -182,6 +182,8 @@ namespace UnityEngine
 				.SelectMany (go => go.components).Where (c => !c.destroyed).OfType<T> ().ToArray ();
 		}
 
+		public T[] GetComponents<T> () { return components.Where (c => !c.destroyed).OfType<T> ().ToArray (); }
+
 		public void SendMessage (string methodName) { SendMessage (methodName, null, SendMessageOptions.RequireReceiver); }
 
 		public void SendMessage (string methodName, object value) { SendMessage (methodName, value, SendMessageOptions.RequireReceiver); }

@@ -17,7 +17,7 @@ public class tk2dSpriteCollectionData : MonoBehaviour
 {
 	public string spriteCollectionName;
 	public Material[] materials = { new Material () };
-	public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
+	public tk2dSpriteDefinition[] spriteDefinitions = { new tk2dSpriteDefinition { name = "blank" } };
 
 	public int GetSpriteIdByName (string name) {
 		int id = Array.FindIndex (spriteDefinitions, d => d.name == name);
