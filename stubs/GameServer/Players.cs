@@ -19,6 +19,10 @@ namespace GameServer
 		public string code;
 		public string nickName;
 		public string institution;
+		public string province;
+		public string city;
+		public string district;
+		public readonly HashSet<string> physicalGivenTo = new HashSet<string> ();
 		public string spine = "WangMuTou";
 		public int coin = 1000;
 		public int diamond = 10;
@@ -26,6 +30,10 @@ namespace GameServer
 		public int bestScore;
 		public int victories;
 		public int defeats;
+		public int draws;
+		public int score;
+		public int questions;
+		public int answerSeconds;
 		public readonly Dictionary<string, int> props = new Dictionary<string, int> { { "Tomato", 1 }, { "Mirror", 1 }, { "Sandglass", 1 } };
 		public readonly Dictionary<string, Role> roles = new Dictionary<string, Role> { { "WangMuTou", new Role () } };
 		public readonly Dictionary<string, int> typeExperience = new Dictionary<string, int> ();
@@ -55,8 +63,12 @@ namespace GameServer
 			return null;
 		}
 
-		public Player Create (string phone, string code, string nickName, string institution) {
-			Player p = new Player { id = (nextId++).ToString (), phone = phone, code = code, nickName = nickName, institution = institution };
+		public Player Create (string phone, string code, string nickName, JsonObject address) {
+			Player p = new Player { id = (nextId++).ToString (), phone = phone, code = code, nickName = nickName };
+			p.province = address.ContainsKey ("province") ? (string)address["province"] : string.Empty;
+			p.city = address.ContainsKey ("city") ? (string)address["city"] : string.Empty;
+			p.district = address.ContainsKey ("district") ? (string)address["district"] : string.Empty;
+			p.institution = address.ContainsKey ("institution") ? (string)address["institution"] : string.Empty;
 			JsonObject rewards = new JsonObject ();
 			rewards.Add ("Coin", 500);
 			rewards.Add ("Tomato", 2);

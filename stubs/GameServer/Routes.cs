@@ -34,6 +34,36 @@ namespace GameServer
 			return o;
 		}
 
+		const int DiamondPrice = 1;
+		const int CoinPerDiamondPack = 100;
+		const int PhysicalPerPack = 5;
+		const int ClothePrice = 50;
+		const int RolePrice = 1000;
+		static readonly Dictionary<string, int> PropPrices = new Dictionary<string, int> { { "Tomato", 100 }, { "Mirror", 150 }, { "Sandglass", 200 } };
+
+		static JsonObject StoreItem (string id, string icon, string name, int count, int price) {
+			return Object ("diamondStoreItemId", id, "diamondStoreItemIcon", icon, "diamondStoreItemName", name, "diamondStoreItemCount", count,
+				"diamondStoreItemPrice", price.ToString (), "diamondStoreItemMultiple", 1);
+		}
+
+		/// <summary>Spends price of the currency and does the purchase, or answers 1019 when short.</summary>
+		static JsonObject Spend (Player p, string currency, int price, System.Action purchase) {
+			if ((currency == "Coin" ? p.coin : p.diamond) < price) return Reply (1019);
+			if (currency == "Coin") p.coin -= price; else p.diamond -= price;
+			purchase ();
+			return Reply (200);
+		}
+
+		/// <summary>Adds a reward: a currency or a prop.</summary>
+		static void Credit (Player p, string article, int count) {
+			switch (article.ToLowerInvariant ()) {
+				case "coin": p.coin += count; break;
+				case "diamond": p.diamond += count; break;
+				case "physical": p.physical += count; break;
+				default: p.props[article] = (p.props.TryGetValue (article, out int n) ? n : 0) + count; break;
+			}
+		}
+
 		static JsonArray List<T> (IEnumerable<T> items) {
 			JsonArray a = new JsonArray ();
 			foreach (T item in items) a.Add (item);
@@ -90,7 +120,7 @@ namespace GameServer
 				if (nickName.Length == 0 || players.ByNickName (nickName) != null) return Reply (1007);
 				if (!players.codes.TryGetValue (phone, out string sent)) return Reply (1011);
 				if (sent != code) return Reply (1010);
-				Player p = players.Create (phone, code, nickName, Text (body, "institution"));
+				Player p = players.Create (phone, code, nickName, body);
 				s.PlayerId = p.id;
 				return Reply (200, "playerId", p.id, "phoneNumber", phone);
 			});
@@ -128,6 +158,107 @@ namespace GameServer
 			server.Route ("logic.playerHandler.GetTalkConfig", (s, body) => Reply (200, "talkMaxCount", 3, "talkLimitTime", 5,
 				"talkContexts", Object ("1", "你好！", "2", "厉害！", "3", "再来一局！")));
 			server.Route ("logic.playerHandler.getMails", (s, body) => named (body) is Player p ? Reply (200, "mails", List (p.mails)) : Reply (500));
+			server.Route ("logic.playerHandler.receiveMail", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				JsonObject mail = p.mails.FirstOrDefault (m => System.Convert.ToString (m["mailId"]) == Text (body, "mailId"));
+				if (mail == null || System.Convert.ToInt32 (mail["isRecive"]) == 1) return Reply (500);
+				mail["isRecive"] = 1;
+				foreach (KeyValuePair<string, object> reward in (JsonObject)mail["rewards"]) Credit (p, reward.Key, System.Convert.ToInt32 (reward.Value));
+				return Reply (200);
+			});
+
+			// Stores: coins and stamina are bought with diamonds, props with their price type;
+			// diamonds cost real money, which the billing stand-in never receives.
+			server.Route ("getDiamondStore", (s, body) => Reply (200, "diamond", List (new[] { StoreItem ("d1", "Icon_Diamond", "60钻石", 60, 6), StoreItem ("d2", "Icon_Diamond", "300钻石", 300, 30) })));
+			server.Route ("getCoinStore", (s, body) => Reply (200, "coin", StoreItem ("c1", "Icon_Coin", "金币", CoinPerDiamondPack, DiamondPrice)));
+			server.Route ("getPhysicalStore", (s, body) => Reply (200, "physical", StoreItem ("p1", "Icon_Physical", "体力", PhysicalPerPack, DiamondPrice)));
+			server.Route ("buyDiamond", (s, body) => Reply (1020));
+			server.Route ("buyCoin", (s, body) => named (body) is Player p ? Spend (p, "Diamond", DiamondPrice, () => p.coin += CoinPerDiamondPack) : Reply (500));
+			server.Route ("buyPhysical", (s, body) => named (body) is Player p ? Spend (p, "Diamond", DiamondPrice, () => p.physical += PhysicalPerPack) : Reply (500));
+			server.Route ("logic.playerHandler.buyItem", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				string item = Text (body, "itemId");
+				int count = System.Convert.ToInt32 (body.ContainsKey ("count") ? body["count"] : 1);
+				if (!PropPrices.TryGetValue (item, out int price) || count <= 0) return Reply (1018);
+				return Spend (p, "Coin", price * count, () => p.props[item] = (p.props.TryGetValue (item, out int n) ? n : 0) + count);
+			});
+			server.Route ("logic.playerHandler.buyClothe", (s, body) => {
+				if (!(named (body) is Player p) || !p.roles.TryGetValue (Text (body, "spine"), out Role role)) return Reply (500);
+				if (role.clothes.Contains (Text (body, "clothe"))) return Reply (1018);
+				return Spend (p, "Diamond", ClothePrice, () => role.clothes.Add (Text (body, "clothe")));
+			});
+			server.Route ("logic.playerHandler.EquipClothe", (s, body) => {
+				if (!(named (body) is Player p) || !p.roles.TryGetValue (Text (body, "spine"), out Role role) || !role.clothes.Contains (Text (body, "clothe"))) return Reply (500);
+				role.clothe = Text (body, "clothe");
+				return Reply (200);
+			});
+			server.Route ("logic.playerHandler.buyRole", (s, body) => {
+				if (!(named (body) is Player p) || p.roles.ContainsKey (Text (body, "spine"))) return Reply (500);
+				return Spend (p, "Coin", RolePrice, () => p.roles[Text (body, "spine")] = new Role ());
+			});
+			server.Route ("logic.playerHandler.useRole", (s, body) => {
+				if (!(named (body) is Player p) || !p.roles.ContainsKey (Text (body, "spine"))) return Reply (500);
+				p.spine = Text (body, "spine");
+				return Reply (200);
+			});
+
+			// Friends.
+			server.Route ("logic.playerHandler.getFriendList", (s, body) => named (body) is Player p
+				? Reply (200, "info", List (p.friends.Select (id => players.byId[id]).Select (f => Object ("playerId", f.id, "nickName", f.nickName, "headImg", f.spine,
+					"title", f.institution, "state", server.IsOnline (f.id) ? 1 : 0, "isSendTili", p.physicalGivenTo.Contains (f.id) ? 1 : 0))))
+				: Reply (500));
+			server.Route ("logic.playerHandler.addFriend", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				if (!players.byId.TryGetValue (Text (body, "friendId"), out Player f)) return Reply (1021);
+				if (f == p) return Reply (1023);
+				if (p.friends.Contains (f.id)) return Reply (1022);
+				p.friends.Add (f.id);
+				f.friends.Add (p.id);
+				return Reply (200);
+			});
+			server.Route ("logic.playerHandler.delFriend", (s, body) => {
+				if (!(named (body) is Player p) || !p.friends.Remove (Text (body, "friendId"))) return Reply (500);
+				players.byId[Text (body, "friendId")].friends.Remove (p.id);
+				return Reply (200);
+			});
+			server.Route ("logic.playerHandler.sendTili", (s, body) => {
+				if (!(named (body) is Player p) || !players.byId.TryGetValue (Text (body, "friendId"), out Player f) || !p.friends.Contains (f.id)
+					|| !p.physicalGivenTo.Add (f.id)) return Reply (500);
+				f.physical += 1;
+				return Reply (200);
+			});
+			server.Route ("logic.playerHandler.getPlayerFightInfo", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				JsonArray types = List (p.typeExperience.Select (t => Object ("id", t.Key, "level", t.Value / 100 + 1)));
+				return Reply (200, "info", Object ("nickName", p.nickName, "pvpWin", p.victories, "pvpLose", p.defeats, "pvpDraw", p.draws,
+					"pvpHuatiNew", types, "huati", types, "pvpAnswerSecond", p.answerSeconds, "pvpScore", p.score, "pvpTotalQuestion", p.questions,
+					"ydddBestScore", p.bestScore, "isFriend", named (Object ("playerId", Text (body, "selfId"))) is Player self && self.friends.Contains (p.id) ? 1 : 0));
+			});
+
+			// Ranks, from the players this server knows.
+			server.Route ("rank.rankHandler.getYdddRank", (s, body) => {
+				List<Player> ranked = players.byId.Values.OrderByDescending (o => o.bestScore).ToList ();
+				Player p = named (body);
+				return Reply (200, "selfRank", p == null ? 0 : ranked.IndexOf (p) + 1, "selfScore", p == null ? 0 : p.bestScore,
+					"rank", List (ranked.Select (o => Object ("nickName", o.nickName, "province", o.province, "city", o.city, "district", o.district,
+						"institution", o.institution, "score", o.bestScore.ToString ()))));
+			});
+			server.Route ("rank.rankHandler.getInstitutionRank", (s, body) => {
+				var groups = players.byId.Values.GroupBy (o => o.institution).OrderByDescending (g => g.Count ()).ToList ();
+				Player p = named (body);
+				return Reply (200, "institutionRank", p == null ? 0 : groups.FindIndex (g => g.Key == p.institution) + 1, "institutionCount", groups.Count,
+					"rank", List (groups.Select (g => Object ("province", g.First ().province, "city", g.First ().city, "district", g.First ().district,
+						"institution", g.Key, "count", g.Count ().ToString ()))));
+			});
+
+			// Proposed questions: counted, none reviewed.
+			server.Route ("logic.playerHandler.GetQACount", (s, body) => named (body) is Player p
+				? Reply (200, "applyQACount", p.questionsSent, "verifyQACount", p.questionsSent, "passQACount", 0) : Reply (500));
+			server.Route ("logic.playerHandler.sendQA", (s, body) => {
+				if (named (body) is Player p) p.questionsSent++;
+				return Reply (200);
+			});
+
 			server.Route ("logic.playerHandler.getMailsChallengeOffline", (s, body) => Reply (200, "mails", new JsonArray ()));
 			server.Route ("logic.playerHandler.getMailsMatchResult", (s, body) => Reply (200, "mails", new JsonArray ()));
 

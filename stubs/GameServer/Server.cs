@@ -4,6 +4,7 @@
 // state; a route it does not know gets no answer.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -35,6 +36,10 @@ namespace GameServer
 		public readonly List<Session> sessions = new List<Session> ();
 
 		public readonly Players players = new Players ();
+
+		public bool IsOnline (string playerId) {
+			lock (sessions) return sessions.Any (s => s.PlayerId == playerId);
+		}
 
 		public void Route (string route, Func<Session, JsonObject, JsonObject> handler) { routes[route] = handler; }
 

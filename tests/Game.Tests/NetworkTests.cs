@@ -1,7 +1,6 @@
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
-using GameServer;
 using Joker.JokerJson;
 using Joker.Network;
 using Xunit;
@@ -9,24 +8,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>The client's network layer against the server stand-in on loopback.</summary>
-    public class NetworkTests : World
+    public class NetworkTests : ServerWorld
     {
-        readonly Server server = new Server(0);
-
-        public NetworkTests()
-        {
-            server.Start();
-            JokerNetwork.ResetConfig();
-            JokerNetwork.SetServer("127.0.0.1", server.Port);
-        }
-
-        void Connect()
-        {
-            bool connected = false;
-            JokerNetwork.Connect(ok => connected = ok);
-            RunUntil(() => connected);
-        }
-
         static JsonObject Talk()
         {
             JsonObject talk = new JsonObject();
@@ -102,13 +85,6 @@ namespace Game.Tests
 
             JokerNetwork.Connect(ok => { });
             RunUntil(() => state == eNetworkState.Error);
-        }
-
-        public override void Dispose()
-        {
-            JokerNetwork.Disconnect();
-            server.Stop();
-            base.Dispose();
         }
     }
 }

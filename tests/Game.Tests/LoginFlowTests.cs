@@ -1,0 +1,65 @@
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Joker.JokerJson;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The boot path: the asset update and what a login loads.</summary>
+    public class LoginFlowTests : ServerWorld
+    {
+        static readonly int HttpPort = FreePort();
+
+        public LoginFlowTests() : base(HttpPort) { }
+
+        static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        [Fact]
+        public void AssetUpdateDownloadsOnceAndIsReadFromTheCacheNextTime()
+        {
+            LocalDataManager.SetUpdateAssetBundles(Body("UpdateAddress", "http://127.0.0.1:" + HttpPort + "/UpdateAssetBundles", "Version", "1",
+                "assetBundles", new JsonArray()).ToString());
+            AssetBundleManager first = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+
+            first.LoadAssetBundles();
+            RunUntil(first.GetLoadedSwitch);
+            first.LoadAssetBundles();
+            RunUntil(first.GetLoadedSwitch);
+            server.Stop();
+            Object.DestroyImmediate(first.gameObject);
+            AssetBundleManager next = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+            next.LoadAssetBundles();
+            RunUntil(next.GetLoadedSwitch);
+
+            Assert.Equal("bundle Notice version 2", File.ReadAllText(Path.Combine(Application.persistentDataPath, "Notice")));
+            Assert.Equal("bundle Notice version 2", ((TextAsset)next.GetObject("Notice")).text);
+        }
+
+        [Fact]
+        public void RoleClothesAreNotRepeatedAfterASecondLoad()
+        {
+            Connect();
+            PlayerInfoManager.GetSelfPlayerInfo().SetPlayerId(Register("13900000011", "阿乐"));
+            RoleInfoBean role = LocalData_RoleInfoManager.GetRoleInfo(ValueManager.defaultRole);
+            NetworkDataManager data = new GameObject("NetworkDataManager").AddComponent<NetworkDataManager>();
+
+            for (int load = 0; load < 2; load++)
+            {
+                role.isUnlock = false;
+                data.Initial();
+                RunUntil(() => role.isUnlock);
+            }
+
+            Assert.Equal(new[] { ValueManager.defaultClothe }, role.unlockPlayerClothes);
+        }
+    }
+}
