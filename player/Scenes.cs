@@ -1,7 +1,8 @@
 // Stand-in for the Unity player: the scene table. A scene here is only its root components, the
 // managers that the scene file would hold (read from the code: the managers whose static
 // Instance the scene's code reaches, and the persistent ones kept by DontDestroyOnLoad); what
-// the code loads from a prefab or creates itself is not listed.
+// the code loads from a prefab or creates itself is not listed. Beside it, the root script of each
+// prefab the code loads, which the editor would have put there.
 using System;
 using UnityEngine;
 
@@ -15,25 +16,52 @@ namespace Player
 			}
 		}
 
+		/// <summary>
+		/// The editor's wiring of the prefabs that the code loads and then reaches only through their
+		/// root script (its Awake, Start, Instance or a message): the script each prefab carries.
+		/// A prefab the code asks for a component with GetComponent needs no entry.
+		/// </summary>
+		static readonly (string path, Type script)[] prefabs = {
+			("Prefab/Login/Register/RegisterManager", typeof (RegisterManager)),
+			("Prefab/Login/Login/LoginManager", typeof (PlayerLoginManager)),
+			("Prefab/Public/Course/CourseManager", typeof (CourseManager)),
+			("Prefab/Lobby/DiamondStore/DiamondStoreManager", typeof (Lobby_DiamondStoreManager)),
+			("Prefab/Lobby/DressingRoom/DressingRoomManager", typeof (Lobby_DressingRoomManager)),
+			("Prefab/Lobby/Friend/FriendManager", typeof (Lobby_FriendManager)),
+			("Prefab/Lobby/Mail/MailManager", typeof (Lobby_MailManager)),
+			("Prefab/Lobby/Match/MatchManager", typeof (Lobby_MatchManager)),
+			("Prefab/Lobby/PlayerInfo/PlayerInfoManager", typeof (Lobby_PlayerInfoManager)),
+			("Prefab/Lobby/PropStore/PropStoreManager", typeof (Lobby_PropStoreManager)),
+			("Prefab/Lobby/ProposeQuestion/ProposeQuestionManager", typeof (Lobby_ProposeQuestionManager)),
+			("Prefab/Lobby/Rank/RankManager", typeof (Lobby_RankManager)),
+			("Prefab/Lobby/SelectQuestionType/SelectQuestionTypeManager", typeof (Lobby_SelectQuestionTypeManager)),
+			("Prefab/Lobby/Setting/SettingManager", typeof (Lobby_SettingManager)),
+			("Prefab/Battle/Endless/Battle", typeof (BattleManagerByEndless)),
+			("Prefab/Public/PromptBox/AutomaticallyDisappear", typeof (PromptBoxPropertyByAsk)),
+			("Prefab/Public/PromptBox/Ask", typeof (PromptBoxPropertyByAsk)),
+			("Prefab/Public/PromptBox/AskByConfirm", typeof (PromptBoxPropertyByAsk)),
+			("Prefab/Public/PromptBox/ArticleByConfirm", typeof (PromptBoxPropertyByArticle)),
+		};
+
 		public static void Register () {
+			foreach ((string path, Type script) in prefabs) {
+				Resources.Load<GameObject> (path).AddComponent (script);
+			}
 			Engine.Scenes[GameSceneManager.sceneSplash] = () => Roots (typeof (InitialManager), typeof (SplashManager), typeof (AssetBundleManager),
 				typeof (NetworkManager), typeof (LoadingManager), typeof (PublicManager), typeof (PerformanceManager), typeof (UmengManager));
 			Engine.Scenes[GameSceneManager.sceneLogin] = () => Roots (typeof (LoginManager), typeof (AudioManager), typeof (GameAudioManager),
 				typeof (AnalyticsManager));
 			Engine.Scenes[GameSceneManager.sceneLobby] = () => Roots (typeof (LobbyManager), typeof (NetworkDataManager), typeof (AudioManager),
-				typeof (AnalyticsManager), typeof (CourseManager), typeof (CameraManager), typeof (Lobby_BannerManager), typeof (Lobby_ChallengeManager),
-				typeof (Lobby_EndlessManager), typeof (Lobby_FindManager), typeof (Lobby_DressingRoomManager), typeof (Lobby_DressingRoomRoleManager),
-				typeof (Lobby_RoleManager), typeof (Lobby_MailManager), typeof (Lobby_PropStoreManager), typeof (Lobby_SelectQuestionTypeManager),
-				typeof (BattleManagerByEndless), typeof (Battle_WarningTime));
+				typeof (AnalyticsManager), typeof (CameraManager), typeof (Lobby_BannerManager), typeof (Lobby_ChallengeManager),
+				typeof (Lobby_EndlessManager), typeof (Lobby_FindManager), typeof (Lobby_DressingRoomRoleManager), typeof (Lobby_RoleManager),
+				typeof (Battle_WarningTime));
 			Engine.Scenes[GameSceneManager.sceneBattle] = () => Roots (typeof (BattleManagerByChallenge), typeof (AudioManager), typeof (AnalyticsManager),
-				typeof (CameraManager), typeof (Battle_AnswerManager), typeof (Battle_PropManager), typeof (Battle_QuestionManager),
-				typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
+				typeof (CameraManager), typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
 			Engine.Scenes[GameSceneManager.sceneBattleByPractice] = () => Roots (typeof (BattleManagerByPractice), typeof (AudioManager),
-				typeof (AnalyticsManager), typeof (CameraManager), typeof (Battle_AnswerManager), typeof (Battle_QuestionManager),
-				typeof (Battle_ResultManager), typeof (Battle_WarningTime));
+				typeof (AnalyticsManager), typeof (CameraManager), typeof (Battle_ResultManager), typeof (Battle_WarningTime));
 			Engine.Scenes[GameSceneManager.sceneWatch] = () => Roots (typeof (BattleManagerByWatch), typeof (AudioManager), typeof (AnalyticsManager),
-				typeof (CameraManager), typeof (VideoManager), typeof (Battle_AnswerManager), typeof (Battle_PropManager), typeof (Battle_QuestionManager),
-				typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
+				typeof (CameraManager), typeof (VideoManager), typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager),
+				typeof (Battle_WarningTime));
 			Engine.Scenes[GameSceneManager.sceneLoading] = () => { };
 		}
 	}

@@ -296,18 +296,9 @@ namespace UnityEngine
 			return asset;
 		}
 
-		/// <summary>
-		/// A blank prefab (an asset, outside the scene) named after its path; a prefab named after a
-		/// script carries that script, as a prefab is named after its root component.
-		/// </summary>
+		/// <summary>A blank prefab (an asset, outside the scene) named after its path.</summary>
 		internal static GameObject BlankPrefab (string name) {
-			GameObject prefab = new GameObject (name, true) { isPlaceholder = true };
-			Type script = AppDomain.CurrentDomain.GetAssemblies ().Select (a => a.GetType (name, false))
-				.FirstOrDefault (t => t != null && typeof (MonoBehaviour).IsAssignableFrom (t));
-			if (script != null) {
-				prefab.AddComponent (script);
-			}
-			return prefab;
+			return new GameObject (name, true) { isPlaceholder = true };
 		}
 
 		internal static GameObject Clone (GameObject original, Transform parent) {

@@ -194,10 +194,11 @@ namespace UnityEngine
 			} else if (typeof (ScriptableObject).IsAssignableFrom (type)) {
 				string file = FindFile (path, ".json");
 				result = file == null ? null : ScriptableObject.FromJson (type, File.ReadAllText (file));
-			} else if (type == typeof (GameObject) || type == typeof (Object)) {
-				result = Engine.BlankPrefab (name);
-			} else if (typeof (Component).IsAssignableFrom (type)) {
-				result = Engine.BlankPrefab (name).GetComponent (type);
+			} else if (type == typeof (GameObject) || type == typeof (Object) || typeof (Component).IsAssignableFrom (type)) {
+				if (!loaded.TryGetValue ("prefab:" + path, out Object prefab) || !prefab) {
+					loaded["prefab:" + path] = prefab = Engine.BlankPrefab (name);
+				}
+				result = typeof (Component).IsAssignableFrom (type) ? ((GameObject)prefab).GetComponent (type) : prefab;
 			} else {
 				result = (Object)Activator.CreateInstance (type, true);
 				result.name = name;
