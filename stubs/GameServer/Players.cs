@@ -38,6 +38,9 @@ namespace GameServer
 		public readonly Dictionary<string, Role> roles = new Dictionary<string, Role> { { "WangMuTou", new Role () } };
 		public readonly Dictionary<string, int> typeExperience = new Dictionary<string, int> ();
 		public readonly List<JsonObject> mails = new List<JsonObject> ();
+		public readonly List<JsonObject> challengeMails = new List<JsonObject> ();
+		public readonly List<JsonObject> resultMails = new List<JsonObject> ();
+		public readonly Dictionary<string, JsonObject> resultDetails = new Dictionary<string, JsonObject> ();
 		public readonly List<string> friends = new List<string> ();
 		public int questionsSent;
 	}
@@ -77,6 +80,81 @@ namespace GameServer
 			return p;
 		}
 
+		static string Now () { return System.DateTime.Now.ToString ("yyyy-MM-dd HH:mm"); }
+
+		/// <summary>A challenge from a friend who was not here, to be played later.</summary>
+		public void AddChallengeMail (Player to, Player from, string questionTypeId) {
+			to.typeExperience.TryGetValue (questionTypeId, out int exp);
+			JsonObject mail = new JsonObject ();
+			mail.Add ("mailId", nextMail++);
+			mail.Add ("photo", from.spine);
+			mail.Add ("title", "新的挑战");
+			mail.Add ("context", from.nickName + "向你发起了挑战！");
+			mail.Add ("friendId", from.id);
+			mail.Add ("nickName", from.nickName);
+			mail.Add ("questionTypeId", questionTypeId);
+			mail.Add ("questionTypeLevel", exp / 100 + 1);
+			mail.Add ("questionTypeMaxLevel", 10);
+			mail.Add ("currentExp", exp % 100);
+			mail.Add ("maxExp", 100);
+			mail.Add ("sender", from.nickName);
+			mail.Add ("time", Now ());
+			to.challengeMails.Add (mail);
+		}
+
+		public JsonObject TakeChallengeMail (Player p, string mailId) {
+			JsonObject mail = p.challengeMails.Find (m => System.Convert.ToString (m["mailId"]) == mailId);
+			if (mail != null) p.challengeMails.Remove (mail);
+			return mail;
+		}
+
+		/// <summary>A finished match: the player's record, experience, rewards and match-history mail.</summary>
+		public void Record (Player p, Match m, Seat seat, int result, int exp, JsonObject rewards, bool isFriend) {
+			if (result == 1) p.victories++; else if (result == 0) p.defeats++; else p.draws++;
+			p.score += seat.score;
+			p.questions += m.questions.Count;
+			p.typeExperience.TryGetValue (m.questionTypeId, out int typeExp);
+			p.typeExperience[m.questionTypeId] = typeExp + exp;
+			if (p.roles.TryGetValue (seat.spine, out Role role)) role.experience += exp;
+			foreach (KeyValuePair<string, object> reward in rewards) Routes.Credit (p, reward.Key, System.Convert.ToInt32 (reward.Value));
+			Seat other = m.seats.Find (o => o != seat);
+			JsonObject mail = new JsonObject ();
+			int mailId = nextMail++;
+			mail.Add ("mailId", mailId);
+			mail.Add ("photo", other.spine);
+			mail.Add ("title", "对战记录");
+			mail.Add ("context", "与" + other.nickName + "的对战");
+			mail.Add ("challengerId", other.playerId);
+			mail.Add ("challengerNickname", other.nickName);
+			mail.Add ("matchResult", result);
+			mail.Add ("questionTypeId", m.questionTypeId);
+			mail.Add ("questionTypeLevel", (typeExp + exp) / 100 + 1);
+			mail.Add ("questionTypeMaxLevel", 10);
+			mail.Add ("currentExp", (typeExp + exp) % 100);
+			mail.Add ("maxExp", 100);
+			mail.Add ("isFriend", isFriend ? 1 : 0);
+			mail.Add ("sender", "系统");
+			mail.Add ("time", Now ());
+			mail.Add ("isRobot", other.IsRobot ? 1 : 0);
+			p.resultMails.Add (mail);
+			JsonArray questions = new JsonArray ();
+			for (int i = 0; i < m.questions.Count; i++) {
+				JsonObject q = new JsonObject ();
+				q.Add ("question", m.questions[i].text);
+				q.Add ("rightAnswer", m.questions[i].answers[m.questions[i].right]);
+				q.Add ("select", i < seat.selects.Count ? seat.selects[i] : -1);
+				q.Add ("anlysis", m.questions[i].analysis);
+				questions.Add (q);
+			}
+			JsonObject detail = new JsonObject ();
+			detail.Add ("exp", exp);
+			detail.Add ("huatiExp", exp);
+			detail.Add ("matchResult", result);
+			detail.Add ("rewards", rewards);
+			detail.Add ("questionContexts", questions);
+			p.resultDetails[mailId.ToString ()] = detail;
+		}
+
 		public void AddMail (Player p, string title, string context, JsonObject rewards) {
 			JsonObject mail = new JsonObject ();
 			mail.Add ("mailId", nextMail++);
@@ -86,7 +164,7 @@ namespace GameServer
 			mail.Add ("rewards", rewards);
 			mail.Add ("sender", "系统");
 			mail.Add ("isRecive", 0);
-			mail.Add ("time", System.DateTime.Now.ToString ("yyyy-MM-dd HH:mm"));
+			mail.Add ("time", Now ());
 			p.mails.Add (mail);
 		}
 	}

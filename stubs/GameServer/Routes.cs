@@ -8,7 +8,7 @@ namespace GameServer
 {
 	public static class Routes
 	{
-		static JsonObject Reply (int code, params object[] pairs) {
+		internal static JsonObject Reply (int code, params object[] pairs) {
 			JsonObject reply = new JsonObject ();
 			reply.Add ("code", code);
 			for (int i = 0; i + 1 < pairs.Length; i += 2) {
@@ -55,7 +55,7 @@ namespace GameServer
 		}
 
 		/// <summary>Adds a reward: a currency or a prop.</summary>
-		static void Credit (Player p, string article, int count) {
+		internal static void Credit (Player p, string article, int count) {
 			switch (article.ToLowerInvariant ()) {
 				case "coin": p.coin += count; break;
 				case "diamond": p.diamond += count; break;
@@ -64,7 +64,7 @@ namespace GameServer
 			}
 		}
 
-		static JsonArray List<T> (IEnumerable<T> items) {
+		internal static JsonArray List<T> (IEnumerable<T> items) {
 			JsonArray a = new JsonArray ();
 			foreach (T item in items) a.Add (item);
 			return a;
@@ -259,8 +259,35 @@ namespace GameServer
 				return Reply (200);
 			});
 
-			server.Route ("logic.playerHandler.getMailsChallengeOffline", (s, body) => Reply (200, "mails", new JsonArray ()));
-			server.Route ("logic.playerHandler.getMailsMatchResult", (s, body) => Reply (200, "mails", new JsonArray ()));
+			server.Route ("logic.playerHandler.getMailsChallengeOffline", (s, body) => named (body) is Player p ? Reply (200, "mails", List (p.challengeMails)) : Reply (500));
+			server.Route ("logic.playerHandler.getMailsMatchResult", (s, body) => named (body) is Player p ? Reply (200, "mails", List (p.resultMails)) : Reply (500));
+			server.Route ("logic.playerHandler.getMatchResultInfo", (s, body) => named (body) is Player p && p.resultDetails.TryGetValue (Text (body, "mailId"), out JsonObject detail)
+				? Reply (200, "detail", detail) : Reply (500));
+
+			// Matches and battles (Matches.cs).
+			Matches matches = server.matches;
+			System.Func<Session, JsonObject, Match> match = (s, body) => s.Match ?? (body.ContainsKey ("matchId") && matches.byId.TryGetValue (System.Convert.ToInt32 (body["matchId"]), out Match m) ? m : null);
+			server.Route ("logic.matchHandler.join", (s, body) => named (body) is Player p ? matches.Join (s, p, body) : Reply (500));
+			server.Route ("logic.matchHandler.cancelMatch", (s, body) => named (body) is Player p ? matches.Cancel (p) : Reply (500));
+			server.Route ("logic.matchHandler.challengeFriend", (s, body) => named (body) is Player p ? matches.ChallengeFriend (s, p, body) : Reply (500));
+			server.Route ("logic.matchHandler.answerChallenge", (s, body) => named (body) is Player p ? matches.AnswerChallenge (s, p, body) : Reply (500));
+			server.Route ("logic.matchHandler.startChallengeOffLine", (s, body) => named (body) is Player p ? matches.StartOffline (s, p, body) : Reply (500));
+			server.Route ("logic.matchHandler.cancelChallengeOffLine", (s, body) => named (body) is Player p && players.TakeChallengeMail (p, Text (body, "mailId")) != null
+				? Reply (200) : Reply (500));
+			server.Route ("logic.matchHandler.getQuestion", (s, body) => match (s, body) is Match m ? matches.GetQuestion (m) : Reply (500));
+			server.Route ("logic.matchHandler.answer", (s, body) => {
+				if (!(match (s, body) is Match m) || !(m.seats.FirstOrDefault (o => o.playerId == Text (body, "playerId")) is Seat seat)) return Reply (500);
+				matches.Answer (m, seat, System.Convert.ToInt32 (body["select"]), System.Convert.ToSingle (body["countDown"]));
+				return Reply (200);
+			});
+			server.Route ("logic.matchHandler.useItem", (s, body) => named (body) is Player p ? matches.UseItem (s, p, match (s, body), Text (body, "itemId")) : Reply (500));
+			server.Route ("logic.matchHandler.exitMatch", (s, body) => matches.Exit (s, match (s, body)));
+			server.Route ("logic.matchHandler.getCompetitionList", (s, body) => matches.List ());
+			server.Route ("logic.matchHandler.playerCompetitionJoin", (s, body) => named (body) is Player p ? matches.JoinRoom (s, p, body) : Reply (500));
+			server.Route ("logic.matchHandler.observeCompetitionJoin", (s, body) => matches.Watch (s, body));
+			server.Route ("logic.matchHandler.startYDDD", (s, body) => named (body) is Player p ? Reply (200, "countDown", 60) : Reply (500));
+			server.Route ("logic.matchHandler.getYDDDQuestion", (s, body) => matches.EndlessQuestions ());
+			server.Route ("logic.matchHandler.sendYDDDResult", (s, body) => named (body) is Player p ? matches.EndlessResult (p, body) : Reply (500));
 
 			// The gate answers its own address: the client then reconnects there.
 			server.Route ("gate.gateHandler.queryEntry", (s, body) => Reply (200, "host", "127.0.0.1", "port", server.Port));
@@ -271,7 +298,7 @@ namespace GameServer
 				talk.Add ("playerId", body["playerId"]);
 				talk.Add ("talkId", body["talkId"]);
 				List<Session> listeners;
-				lock (server.sessions) listeners = server.sessions.Where (o => o == s || (s.Match != null && o.Match == s.Match)).ToList ();
+				lock (server.sessions) listeners = server.sessions.Where (o => o == s || (s.Match != null && (o.Match == s.Match || s.Match.watchers.Contains (o)))).ToList ();
 				foreach (Session o in listeners) o.Push ("onTalk", talk);
 				return Reply (200);
 			});

@@ -28,6 +28,7 @@ namespace GameServer
 		public Server (int port, int httpPort = 0) {
 			listener = new TcpListener (IPAddress.Loopback, port);
 			this.httpPort = httpPort;
+			matches = new Matches (this);
 			Routes.Register (this);
 		}
 
@@ -36,6 +37,8 @@ namespace GameServer
 		public readonly List<Session> sessions = new List<Session> ();
 
 		public readonly Players players = new Players ();
+
+		public readonly Matches matches;
 
 		public bool IsOnline (string playerId) {
 			lock (sessions) return sessions.Any (s => s.PlayerId == playerId);
@@ -123,7 +126,7 @@ namespace GameServer
 		readonly NetworkStream stream;
 
 		public string PlayerId;
-		public object Match;
+		public Match Match;
 
 		public Session (Server server, TcpClient client) {
 			this.server = server;
@@ -188,6 +191,7 @@ namespace GameServer
 
 		public void Close () {
 			lock (server.sessions) server.sessions.Remove (this);
+			lock (server) server.matches.Leave (this);
 			client.Close ();
 		}
 	}

@@ -47,10 +47,16 @@ namespace Game.Tests
         /// <summary>Asks for a code for the phone and reads it from the server's console, as the SMS would.</summary>
         protected static string VerificationCode(string route, string phone)
         {
+            return PrintedCode(phone, () => Request(route, Body("phoneNumber", phone)));
+        }
+
+        /// <summary>The code that the server prints for the phone while ask runs.</summary>
+        protected static string PrintedCode(string phone, Action ask)
+        {
             TextWriter console = Console.Out;
             StringWriter printed = new StringWriter();
             Console.SetOut(printed);
-            try { Request(route, Body("phoneNumber", phone)); }
+            try { ask(); }
             finally { Console.SetOut(console); }
             string line = Array.Find(printed.ToString().Split('\n'), l => l.StartsWith("verification code for " + phone));
             return line?.Substring(line.LastIndexOf(' ') + 1).Trim();

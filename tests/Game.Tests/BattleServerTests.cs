@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+using Joker.JokerJson;
+using Joker.Network;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Matches and battles on the server stand-in, played by two clients or one and the robot.</summary>
+    public class BattleServerTests : ServerWorld
+    {
+        /// <summary>A second client beside JokerNetwork: a peer of its own.</summary>
+        JokerNetworkPeer SecondClient()
+        {
+            JokerNetworkPeer peer = new JokerNetworkPeer();
+            bool connected = false;
+            peer.Initial("127.0.0.1", server.Port, ProtocolType.Tcp, 5000, () => connected = true);
+            RunUntil(() => connected);
+            peer.Connect();
+            return peer;
+        }
+
+        static JsonObject PeerRequest(JokerNetworkPeer peer, string route, JsonObject body)
+        {
+            JsonObject reply = null;
+            peer.Send(route, body, r => reply = r);
+            RunUntil(() => reply != null);
+            return reply;
+        }
+
+        static JsonObject Join(string playerId)
+        {
+            return Body("playerId", playerId, "spine", ValueManager.defaultRole, "clothe", "1", "questionTypeId", "2");
+        }
+
+        /// <summary>Plays every round: each client asks for the question and answers with its own pick.</summary>
+        static List<JsonObject> Play(int questionNum, Func<JsonObject, JsonObject> ask, Action<int> answer, List<JsonObject> pushes)
+        {
+            for (int round = 1; round <= questionNum; round++)
+            {
+                JsonObject question = ask(Body());
+                Assert.Equal(round, Convert.ToInt32(((JsonObject)question["info"])["round"]));
+                answer(round);
+                RunUntil(() => pushes.Count(p => Convert.ToInt32(p["state"]) == 1) == round);
+            }
+            RunUntil(() => pushes.Any(p => Convert.ToInt32(p["state"]) == 2));
+            return pushes;
+        }
+
+        [Fact]
+        public void TwoPlayersAreMatchedAndTheHigherScoreWins()
+        {
+            Connect();
+            string a = Register("13700000001", "甲");
+            JokerNetworkPeer peer = SecondClient();
+            string code = PrintedCode("13700000002", () => PeerRequest(peer, "logic.playerHandler.GetVerifyCode", Body("phoneNumber", "13700000002")));
+            string b = Convert.ToString(PeerRequest(peer, "logic.playerHandler.createPlayer", Body("nickName", "乙", "phoneNumber", "13700000002", "verifyCode", code))["playerId"]);
+            JsonObject beginA = null, beginB = null;
+            List<JsonObject> pushesA = new List<JsonObject>(), pushesB = new List<JsonObject>();
+            JokerNetwork.Receive("onMatchBegin", m => beginA = m);
+            peer.Receive("onMatchBegin", m => beginB = m);
+            JokerNetwork.Receive("onPlayerAnswer", pushesA.Add);
+            peer.Receive("onPlayerAnswer", pushesB.Add);
+
+            Request("logic.matchHandler.join", Join(a));
+            PeerRequest(peer, "logic.matchHandler.join", Join(b));
+            RunUntil(() => beginA != null && beginB != null);
+            object matchId = beginA["matchId"];
+            Play(Convert.ToInt32(beginA["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", a, "matchId", matchId)), round =>
+            {
+                PeerRequest(peer, "logic.matchHandler.getQuestion", Body("playerId", b, "matchId", matchId));
+                Request("logic.matchHandler.answer", Body("matchId", matchId, "playerId", a, "select", 0, "countDown", 5));
+                PeerRequest(peer, "logic.matchHandler.answer", Body("matchId", matchId, "playerId", b, "select", 1, "countDown", 5));
+            }, pushesA);
+            RunUntil(() => pushesB.Any(p => Convert.ToInt32(p["state"]) == 2));
+
+            Assert.Equal(beginA["matchId"], beginB["matchId"]);
+            Assert.Equal(new[] { a, b }.OrderBy(x => x), ((JsonObject)beginA["info"]).Keys.OrderBy(x => x));
+            int scoreA = pushesA.Where(p => Convert.ToInt32(p["state"]) == 0 && (string)p["playerId"] == a).Sum(p => Convert.ToInt32(p["score"]));
+            int scoreB = pushesA.Where(p => Convert.ToInt32(p["state"]) == 0 && (string)p["playerId"] == b).Sum(p => Convert.ToInt32(p["score"]));
+            string winner = scoreA > scoreB ? a : scoreB > scoreA ? b : "-1";
+            JsonObject end = pushesA.Single(p => Convert.ToInt32(p["state"]) == 2);
+            Assert.Equal(winner, end["winnerId"]);
+            Assert.Equal(end.ToString(), pushesB.Single(p => Convert.ToInt32(p["state"]) == 2).ToString());
+            JsonObject history = Request("logic.playerHandler.getMailsMatchResult", Body("playerId", a));
+            Assert.Single((JsonArray)history["mails"]);
+            peer.Disconnect();
+        }
+
+        [Fact]
+        public void AloneAPlayerMeetsTheRobotWhichAnswersEveryRound()
+        {
+            Connect();
+            string a = Register("13700000003", "丙");
+            JsonObject begin = null;
+            List<JsonObject> pushes = new List<JsonObject>();
+            JokerNetwork.Receive("onMatchBegin", m => begin = m);
+            JokerNetwork.Receive("onPlayerAnswer", pushes.Add);
+
+            Request("logic.matchHandler.join", Join(a));
+            RunUntil(() => begin != null);
+            Assert.Equal(new[] { "1" }, ((JsonObject)begin["info"]).Keys.Where(k => k != a));
+            object matchId = begin["matchId"];
+            Play(Convert.ToInt32(begin["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", a, "matchId", matchId)),
+                round => Request("logic.matchHandler.answer", Body("matchId", matchId, "playerId", a, "select", 2, "countDown", 3)), pushes);
+
+            Assert.Equal(Convert.ToInt32(begin["questionNum"]), pushes.Count(p => Convert.ToInt32(p["state"]) == 0 && (string)p["playerId"] == "1"));
+        }
+    }
+}
