@@ -8,6 +8,8 @@
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -66,7 +68,7 @@ namespace Player
 				case "send" when words.Length >= 3:
 					string[] call = words[2].Split (new[] { ' ' }, 2);
 					if (target == null) Console.WriteLine ("> no active object " + words[1]);
-					else target.SendMessage (call[0], call.Length > 1 ? call[1] : null);
+					else target.SendMessage (call[0], call.Length > 1 ? Argument (target, call[0], call[1]) : null);
 					return;
 				case "type" when words.Length >= 2:
 					tk2dUIDynamicTextInput field = target?.GetComponent<tk2dUIDynamicTextInput> ();
@@ -77,6 +79,21 @@ namespace Player
 					Console.WriteLine ("> commands: send OBJECT METHOD [ARG] | type OBJECT TEXT | show | quit");
 					return;
 			}
+		}
+
+		/// <summary>The ARG as the receiving method takes it (a number or an enum name), as an animation event passes it.</summary>
+		static object Argument (GameObject target, string method, string text) {
+			foreach (Component c in target.GetComponents<Component> ()) {
+				for (Type t = c.GetType (); t != null; t = t.BaseType) {
+					MethodInfo m = t.GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+						.FirstOrDefault (x => x.Name == method && x.GetParameters ().Length == 1);
+					if (m != null) {
+						Type p = m.GetParameters ()[0].ParameterType;
+						return p.IsEnum ? Enum.Parse (p, text) : p.IsAssignableFrom (typeof (string)) ? text : Convert.ChangeType (text, p, CultureInfo.InvariantCulture);
+					}
+				}
+			}
+			return text;
 		}
 
 		static void Show () {

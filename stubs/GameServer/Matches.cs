@@ -12,6 +12,7 @@ namespace GameServer
 {
 	public class Question
 	{
+		public string type;
 		public string text;
 		public string analysis;
 		public string[] answers;
@@ -71,7 +72,7 @@ namespace GameServer
 			this.server = server;
 			string file = Path.Combine (AppContext.BaseDirectory, "Resources", "File", "Question.json");
 			foreach (JsonObject q in (JsonArray)((JsonObject)JokerJson.DeserializeObject (File.ReadAllText (file)))["questions"]) {
-				questionSet.Add (new Question { text = (string)q["question"], analysis = (string)q["annotation"],
+				questionSet.Add (new Question { type = (string)q["type"], text = (string)q["question"], analysis = (string)q["annotation"],
 					answers = new[] { (string)q["a"], (string)q["b"], (string)q["c"], (string)q["d"] }, right = 0 });
 			}
 			foreach (string room in new[] { "一号房间", "二号房间" }) {
@@ -85,16 +86,18 @@ namespace GameServer
 			return o;
 		}
 
-		/// <summary>A question with its answers shuffled; right is where the right one went.</summary>
-		Question Draw () {
-			Question q = questionSet[random.Next (questionSet.Count)];
+		/// <summary>A question of the type (any type when it has none) with its answers shuffled; right is where the right one went.</summary>
+		Question Draw (string type) {
+			List<Question> set = questionSet.Where (x => x.type == type).ToList ();
+			if (set.Count == 0) set = questionSet;
+			Question q = set[random.Next (set.Count)];
 			int[] order = Enumerable.Range (0, 4).OrderBy (i => random.Next ()).ToArray ();
 			return new Question { text = q.text, analysis = q.analysis, answers = order.Select (i => q.answers[i]).ToArray (), right = Array.IndexOf (order, 0) };
 		}
 
 		Match NewMatch (string questionTypeId, string roomName) {
 			Match m = new Match { id = nextId++, questionTypeId = questionTypeId ?? "1", roomName = roomName };
-			for (int i = 0; i < QuestionNum; i++) m.questions.Add (Draw ());
+			for (int i = 0; i < QuestionNum; i++) m.questions.Add (Draw (m.questionTypeId));
 			byId[m.id] = m;
 			return m;
 		}
@@ -337,7 +340,7 @@ namespace GameServer
 		#region endless
 
 		public JsonObject EndlessQuestions () {
-			return Routes.Reply (200, "info", Routes.List (Enumerable.Range (0, 10).Select (_ => Draw ())
+			return Routes.Reply (200, "info", Routes.List (Enumerable.Range (0, 10).Select (_ => Draw (null))
 				.Select (q => Object ("question", q.text, "answer", Routes.List (q.answers), "rightIdx", q.right, "anlysis", q.analysis)).ToList ()));
 		}
 

@@ -126,6 +126,8 @@ namespace UnityEngine
 				}
 			} catch (TargetInvocationException ex) {
 				Debug.LogException (ex.InnerException);
+			} catch (ArgumentException) {
+				Debug.LogError ("Failed to call function " + name + " of class " + c.GetType ().Name);
 			}
 			return true;
 		}
