@@ -1067,7 +1067,7 @@ public class LobbyManager : MonoBehaviour
                         if (!ToolManager.CheckMatchData(jsonObject))
                         {
 
-                            CloseChallenge();
+                            CloseNewChallenge();
                             CalcelChallengeCallback();
 
                         }
@@ -1078,7 +1078,7 @@ public class LobbyManager : MonoBehaviour
 
                         // On timeout the challenge is torn down the same way as on a refusal, so a
                         // late onMatchBegin cannot start a battle.
-                        CloseChallenge();
+                        CloseNewChallenge();
                         CalcelChallengeCallback();
 
                     }

@@ -189,9 +189,11 @@ public class Lobby_BannerManager : MonoBehaviour
                 textPhysicalRecoveryTime.gameObject.SetActive(false);
 
             // The countdown has run out: energy goes up by one, capped at the maximum, and
-            // CheckUpdatePhysicalRecoveryTime starts the next cycle or hides the timer.
+            // CheckUpdatePhysicalRecoveryTime starts the next cycle, a full recovery time long, or
+            // hides the timer.
             if (NetworkData_CurrencyManager.GetCurrencys().physicalCount < NetworkData_CurrencyManager.GetCurrencys().maxPhysicalCount)
                 NetworkData_CurrencyManager.GetCurrencys().physicalCount++;
+            NetworkData_CurrencyManager.GetCurrencys().physicalRecoverySurplusTime = NetworkData_CurrencyManager.GetCurrencys().physicalRecoveryTime;
             textPhysical.SetText(NetworkData_CurrencyManager.GetCurrencys().physicalCount + "/" + NetworkData_CurrencyManager.GetCurrencys().maxPhysicalCount);
             CheckUpdatePhysicalRecoveryTime();
         }

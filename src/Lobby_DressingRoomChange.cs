@@ -45,6 +45,7 @@ public class Lobby_DressingRoomChange : MonoBehaviour
                 // The clip is expected to reach DressingRoomChange through an animation event;
                 // without it the role never changes on this path.
                 dressingRoomChange.Play(animationName);
+                playFinishSwitch = false;
             }
             else
             {
@@ -79,8 +80,7 @@ public class Lobby_DressingRoomChange : MonoBehaviour
     /// </summary>
     private void DressingRoomChangeFinish()
     {
-        // Nothing in this class sets playFinishSwitch to false, so IsCanChange only reports false
-        // if that happens elsewhere.
+        // The clip's end event lets clicks through again.
         playFinishSwitch = true;
     }
     //========判断是否播放变身动画========//

@@ -177,6 +177,7 @@ public class Lobby_FriendItem : MonoBehaviour
                 if (stateCode == 200)
                 {
                     SingletonManager<PromptBoxManager>.Instance.Open("30");
+                    friendBean.isGivePhysical = true;
                     buttonGivePhysical.SetActive(false);
                 }
                 else

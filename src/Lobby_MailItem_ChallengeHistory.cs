@@ -360,8 +360,8 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
             hashtable.Add("enemyNickname", mailBean.challengerNickname);
             hashtable.Add("isFriend", isFriend);
 
-            hashtable.Add("roleId", "1");
-            hashtable.Add("questionTypeId", "1");
+            hashtable.Add("roleId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerRole());
+            hashtable.Add("questionTypeId", mailBean.questionType);
 
             hashtable.Add("roleLevel", 1);
             hashtable.Add("exp", 0);

@@ -490,6 +490,8 @@ public class Lobby_MailManager : MonoBehaviour
       questionType = mailBean.questionType,
       questionTypeLevel = mailBean.questionTypeLevel,
       questionTypeMaxLevel = mailBean.questionTypeMaxLevel,
+      questionTypeCurrentExperience = mailBean.questionTypeCurrentExperience,
+      questionTypeMaxExperience = mailBean.questionTypeMaxExperience,
       mailSender = mailBean.mailSender,
       mailTime = mailBean.mailTime,
       isRead = mailBean.isRead
@@ -510,10 +512,13 @@ public class Lobby_MailManager : MonoBehaviour
       questionType = mailBean.questionType,
       questionTypeLevel = mailBean.questionTypeLevel,
       questionTypeMaxLevel = mailBean.questionTypeMaxLevel,
+      questionTypeCurrentExperience = mailBean.questionTypeCurrentExperience,
+      questionTypeMaxExperience = mailBean.questionTypeMaxExperience,
       isFriend = mailBean.isFriend,
       mailSender = mailBean.mailSender,
       mailTime = mailBean.mailTime,
       isRead = mailBean.isRead,
+      isRobot = mailBean.isRobot,
       resultData = mailBean.resultData
     };
   }

@@ -23,6 +23,7 @@ public class Lobby_MatchItem : MonoBehaviour
   public void Initial(NetworkData_MatchItemBean matchBean)
   {
     this.matchBean = matchBean;
+    textName.SetText(matchBean.roomName);
     PlayerJoin(matchBean);
     NetworkData_MatchManager.ReceivePlayerJoin(matchBean.matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<string>) (playerNickname => PlayerJoin(playerNickname)));
   }
@@ -41,10 +42,12 @@ public class Lobby_MatchItem : MonoBehaviour
 
   /// <summary>
   /// Every slot is reset to the placeholder first, so a recycled view shows no names from its
-  /// previous match. Names beyond the number of slots are ignored.
+  /// previous match. Names beyond the number of slots are ignored. The button joins a match with a
+  /// free slot and watches a full one (two players).
   /// </summary>
   private void PlayerJoin(NetworkData_MatchItemBean matchBean)
   {
+    buttonText.SetText(IsFull() ? "观战" : "加入");
     for (int index = 0; index < textNicknames.Length; ++index)
       textNicknames[index].SetText("暂无");
     for (int index = 0; index < matchBean.playerNicknames.Count; ++index)
@@ -59,8 +62,17 @@ public class Lobby_MatchItem : MonoBehaviour
     }
   }
 
+  private bool IsFull()
+  {
+    return matchBean.playerNicknames.Count >= 2;
+  }
+
   private void JoinEvent()
   {
+    if (IsFull())
+      Lobby_MatchManager.Instance.WatchEvent(matchBean.matchId);
+    else
+      Lobby_MatchManager.Instance.JoinEvent(matchBean.matchId);
   }
 
   /// <summary>

@@ -134,9 +134,8 @@ public class Lobby_PlayerInfoManager : MonoBehaviour
         }
         else
         {
-            // With no battles played, the chart shows a full victory ring (100%) rather than an
-            // empty one.
-            victoryProbability = 1.0f;
+            // With no battles played, every rate is 0.
+            victoryProbability = 0.0f;
             tiedProbability = 0.0f;
             failureProbability = 0.0f;
         }
@@ -254,13 +253,19 @@ public class Lobby_PlayerInfoManager : MonoBehaviour
     private void DeleteFriendEvent()
     {
         LoadingManager.Instance.Open();
-        // The prompt opens and the button hides whatever stateCode comes back, since the code does
-        // not check it.
+        // Only a deletion the server accepts hides the button and shows the success prompt.
         NetworkData_FriendManager.DeleteFriend(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), playerInfoBean.playerId, delegate(int stateCode)
         {
             LoadingManager.Instance.Close();
-            buttonDeleteFriend.SetActive(false);
-            SingletonManager<PromptBoxManager>.Instance.Open("50");
+            if (stateCode == 200)
+            {
+                buttonDeleteFriend.SetActive(false);
+                SingletonManager<PromptBoxManager>.Instance.Open("50");
+            }
+            else
+            {
+                SingletonManager<PromptBoxManager>.Instance.Open("51");
+            }
         });
     }
 

@@ -61,7 +61,7 @@ public class Lobby_ProposeQuestionManager : MonoBehaviour
         Joker.Network.JokerNetwork.Send("logic.playerHandler.GetQACount", sendData, delegate(Joker.JokerJson.JsonObject jsonObject)
         {
             // 检测数据合法性
-            if (Joker.Network.JokerNetwork.CheckDataLegitimacy(jsonObject))
+            if (!Joker.Network.JokerNetwork.CheckDataLegitimacy(jsonObject))
             {
                 // 初始化
                 questionTotalCount = 0;

@@ -105,10 +105,9 @@ public class Lobby_RankManager : MonoBehaviour
         }
         AnalyticsManager.Instance.InvokeEvent(AnalyticsEventManager.OpenRankByPersonalInterface);
 
-        // The personal tab shows companyInfoParent and the company tab shows personalInfoParent;
-        // each tab shows the other holder's summary.
-        companyInfoParent.SetActive(true);
-        personalInfoParent.SetActive(false);
+        // Each tab shows its own summary.
+        companyInfoParent.SetActive(false);
+        personalInfoParent.SetActive(true);
 
         buttonPersonalBackground.SetActive(true);
         buttonCompanyBackground.SetActive(false);
@@ -126,8 +125,8 @@ public class Lobby_RankManager : MonoBehaviour
         }
         AnalyticsManager.Instance.InvokeEvent(AnalyticsEventManager.OpenRankByCompanyInterface);
 
-        companyInfoParent.SetActive(false);
-        personalInfoParent.SetActive(true);
+        companyInfoParent.SetActive(true);
+        personalInfoParent.SetActive(false);
 
         buttonPersonalBackground.SetActive(false);
         buttonCompanyBackground.SetActive(true);

@@ -293,7 +293,7 @@ public class Lobby_SelectQuestionTypeManager : MonoBehaviour
 
     private void CloseEvent()
     {
-        LobbyManager.Instance.CloseFriend();
+        LobbyManager.Instance.CloseSelectQuestionType();
     }
 
     public void Release()

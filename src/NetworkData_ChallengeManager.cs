@@ -354,7 +354,7 @@ public class NetworkData_ChallengeManager
         // 请求移除.
         JokerNetwork.Send("logic.matchHandler.cancelChallengeOffLine", recieveData, (jsonObject) =>
         {
-            if (!JokerNetwork.CheckDataLegitimacy(jsonObject))
+            if (JokerNetwork.CheckDataLegitimacy(jsonObject))
             {
                 if (null != callBack)
                 {

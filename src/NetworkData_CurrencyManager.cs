@@ -27,11 +27,11 @@ public class NetworkData_CurrencyManager
             DebugManager.Log("获取货币：" + jsonObject);
             if (JokerNetwork.CheckDataLegitimacy(jsonObject))
             {
-                // The reset happens before the code check, so a legitimate reply with a code other
-                // than 200 leaves every value at zero.
-                currencyBean.Initial();
+                // Only a reply with code 200 replaces the balances; any other keeps the previous
+                // snapshot.
                 if (Convert.ToInt32(jsonObject["code"]) == 200)
                 {
+                    currencyBean.Initial();
                     currencyBean.coinCount = Convert.ToInt32(jsonObject["coin"]);
                     currencyBean.diamondCount = Convert.ToInt32(jsonObject["diamond"]);
                     currencyBean.physicalCount = Convert.ToInt32(jsonObject["physical"]);

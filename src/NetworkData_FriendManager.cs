@@ -148,13 +148,12 @@ public class NetworkData_FriendManager
         JokerNetwork.Send("logic.playerHandler.addFriend", sendData, (jsonObject) =>
         {
             DebugManager.LogError("加为好友：" + jsonObject.ToString());
-            // Only a timeout counts as failure here, and the server's code is not read, so any
-            // reply that is not a timeout reports 200.
+            // A reply that is not a timeout reports the server's code; a timeout reports 500.
             if (!JokerNetwork.CheckTimeout(jsonObject))
             {
                 if (callBack != null)
                 {
-                    callBack.Invoke(200);
+                    callBack.Invoke(Convert.ToInt32(jsonObject["code"]));
                 }
             }
             else

@@ -30,13 +30,10 @@ public class NetworkData_PlayerInfoManager
     /// <param name="callBack">回调</param>
     public static void GetPlayerInfo(string playerId, string selfPlayerId, Action<NetworkData_PlayerInfoBean> callBack)
     {
-        // Only a different player id triggers a request. Asking for the same id again returns the
-        // cached bean, even if the earlier request failed. A null playerId throws here.
+        // Only a different player id triggers a request. Asking again for the id of the last valid
+        // reply returns the cached bean. A null playerId throws here.
         if (!playerId.Equals(lastPlayerId))
         {
-            // The id is recorded before the reply arrives, so a second call for the same id during
-            // the request gets the bean as it is now, not yet filled.
-            lastPlayerId = playerId;
             sendData.Clear();
             sendData.Add("playerId", playerId);
             sendData.Add("selfId", selfPlayerId);
@@ -48,6 +45,8 @@ public class NetworkData_PlayerInfoManager
                     // The shared bean is reset only after a valid reply. On failure the callback
                     // receives whatever the bean held from the previous player.
                     playerInfoBean.Initial();
+                    // The id is recorded only with a valid reply, so a failed fetch is asked again.
+                    lastPlayerId = playerId;
                     var data = (JsonObject)jsonObject["info"];
                     playerInfoBean.playerId = playerId;
                     playerInfoBean.playerNickname = (string)data["nickName"];
