@@ -218,8 +218,9 @@ namespace UnityEngine
 		/// <summary>
 		/// The placeholder rule: each serialized field of a Unity object type that is still null gets
 		/// a blank object named after the field (an array gets PlaceholderArrayCount of them). As
-		/// Unity's serializer does, other serialized fields are never null: a string is empty, an
-		/// array or list of plain values is empty, and a serializable class gets an instance.
+		/// Unity's serializer does, other serialized fields are never null: a string is empty, a list
+		/// or an array of classes is empty, an array of values (positions, numbers) has
+		/// PlaceholderArrayCount default ones, and a serializable class gets an instance.
 		/// </summary>
 		internal static void FillPlaceholders (Component c) {
 			if (!(c is MonoBehaviour)) {
@@ -247,7 +248,7 @@ namespace UnityEngine
 				if (ft == typeof (string)) {
 					f.SetValue (c, string.Empty);
 				} else if (ft.IsArray && !typeof (Object).IsAssignableFrom (ft.GetElementType ())) {
-					f.SetValue (c, Array.CreateInstance (ft.GetElementType (), 0));
+					f.SetValue (c, Array.CreateInstance (ft.GetElementType (), ft.GetElementType ().IsValueType ? PlaceholderArrayCount : 0));
 				} else if (ft.IsGenericType && ft.GetGenericTypeDefinition () == typeof (List<>)) {
 					f.SetValue (c, Activator.CreateInstance (ft));
 				} else if (ft.IsClass && !ft.IsAbstract && ft.IsDefined (typeof (SerializableAttribute), false) && !typeof (Object).IsAssignableFrom (ft)

@@ -65,10 +65,8 @@ namespace Game.Tests
         {
             Connect();
             string playerId = Register("13900000005", "阿亮");
-            NetworkData_MailNormalBean mails = null;
-            NetworkData_MailManager.GetMailByNormal(playerId, m => mails = m);
-            RunUntil(() => mails != null && mails.itemBeans.Count > 0);
-            int mailId = mails.itemBeans[0].mailId;
+            JsonObject mails = Request("logic.playerHandler.getMails", Body("playerId", playerId));
+            object mailId = ((JsonObject)((JsonArray)mails["mails"])[0])["mailId"];
 
             JsonObject first = Request("logic.playerHandler.receiveMail", Body("playerId", playerId, "mailId", mailId));
             JsonObject second = Request("logic.playerHandler.receiveMail", Body("playerId", playerId, "mailId", mailId));
