@@ -111,9 +111,8 @@ public class BattleManager
 		switch (matchType)
 		{
 		case eMatchType.Challenge:
-			BattleManagerByChallenge.Instance.UseProp(propId);
-			break;
 		case eMatchType.Friend:
+			BattleManagerByChallenge.Instance.UseProp(propId);
 			break;
 		case eMatchType.Endless:
 			break;

@@ -483,7 +483,7 @@ public class BattleManagerByEndless : MonoBehaviour {
 
 	// 得到得分
 	int GetScore(float surplusTime, bool doubleSwitch){
-		return ToolManager.GetScore(surplusTime, questionCharCount, doubleSwitch);
+		return ToolManager.GetScore(surplusTime, questionContexts[currentIndex].questionContext.Length, doubleSwitch);
 	}
 
 	void Update(){
@@ -668,8 +668,8 @@ public class BattleManagerByEndless : MonoBehaviour {
 
 	// 移除网络事件
 	void RemoveNetworkEvent(){
-		JokerNetwork.RemoveReceive("logic.matchHandler.sendYDDDResult");
-		JokerNetwork.RemoveReceive("logic.matchHandler.getYDDDQuestion");
+		JokerNetwork.RemoveSendCallback("logic.matchHandler.sendYDDDResult");
+		JokerNetwork.RemoveSendCallback("logic.matchHandler.getYDDDQuestion");
 	}
 
 	void OnDestroy(){

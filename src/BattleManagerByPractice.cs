@@ -100,10 +100,9 @@ public class BattleManagerByPractice : MonoBehaviour
 
 		battleState = eBattleState.Battle;
 		questionIndex = 0;
-		// ReadQuestion runs before the enemy profile is read, so CalculationEnemyAnswer clamps and
-		// uses the default probability of 0, which becomes 0.25, not the profile value.
-		ReadQuestion();
+		// The enemy profile is read before ReadQuestion, whose CalculationEnemyAnswer uses it.
 		enemyCorrectProbability = PlayerInfoManager.GetEnemyPlayerInfo().GetCorrectProbability();
+		ReadQuestion();
 		enemyAverageAnswerTime = (int)PlayerInfoManager.GetEnemyPlayerInfo().GetAverageAnswerTime();
 
 		ourRoleInfo.Initial();
@@ -180,7 +179,7 @@ public class BattleManagerByPractice : MonoBehaviour
 		totalTime = tQuestionBean.countdownTime;
 		surplusTime = totalTime;
 		enemyAnswerTime = enemyAverageAnswerTime;
-		questionCharCount = tQuestionBean.answerContexts.Length;
+		questionCharCount = tQuestionBean.questionContext.Length;
 		// A profile answer time of zero or less falls back to half the countdown, e.g. 15 seconds
 		// gives an enemy answer after 7.
 		if (enemyAnswerTime <= 0)
@@ -227,7 +226,7 @@ public class BattleManagerByPractice : MonoBehaviour
 			ourAnswerSwitch = true;
 			answerManager.SetClickState(false);
 			AddAnswer(answerIndex);
-			AnswerResult();
+			AnswerResult(true);
 
 			// Once the player has answered, a pending enemy answer is pulled in to 0.5–1.5 seconds
 			// so the round does not wait out the full profile time.
@@ -246,7 +245,7 @@ public class BattleManagerByPractice : MonoBehaviour
 			enemyAnswerIndex = answerIndex;
 			enemySurplusTime = surplusTime;
 			enemyAnswerSwitch = true;
-			AnswerResult();
+			AnswerResult(false);
 		}
 	}
 
@@ -336,10 +335,10 @@ public class BattleManagerByPractice : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Called once per side. The first answer shows only that side's result, and when both have
+	/// Called once per side. Our answer shows our result whenever it comes, and when both have
 	/// answered the question is scored, counted and advanced.
 	/// </summary>
-	private void AnswerResult()
+	private void AnswerResult(bool ourAnswer)
 	{
 		int tRightAnswerIndex = questionContexts[questionIndex].correctAnswerIndex;
 		int tScoreValue = 0;
@@ -349,7 +348,7 @@ public class BattleManagerByPractice : MonoBehaviour
 		{
 			tDoubleSwitch = true;
 		}
-		if (ourAnswerSwitch && !enemyAnswerSwitch)
+		if (ourAnswer)
 		{
 			DebugManager.LogError("显示我方回答结果:" + ourAnswerIndex);
 			if (ourAnswerIndex == tRightAnswerIndex)
@@ -530,8 +529,7 @@ public class BattleManagerByPractice : MonoBehaviour
 
 	private int GetScore(float surplusTime, bool doubleSwitch)
 	{
-		// The score depends on the option count stored in questionCharCount, not the question text
-		// length.
+		// The score depends on the question text's length, stored in questionCharCount.
 		return ToolManager.GetScore(surplusTime, questionCharCount, doubleSwitch);
 	}
 

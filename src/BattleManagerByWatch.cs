@@ -581,12 +581,12 @@ public class BattleManagerByWatch : MonoBehaviour
 					if (answerTime < ourShortestAnswerTime || ourShortestAnswerTime == 0) ourShortestAnswerTime = answerTime;
 				}
 
-				// The average divides by the number of questions, not the number of answers given.
-				// For example, 12 s spread over 4 questions with 3 answers gives 3 s.
-				float ourAverageAnswerTime = ourTotalAnswerTime / questionContexts.Count;
+				// The average divides by the number of answers given. For example, 12 s over 3
+				// answers gives 4 s.
+				float ourAverageAnswerTime = ourTotalAnswerTime / ourAnswerTimes.Count;
 				// The guard runs after the division. Dividing a float by a zero count gives NaN or
 				// infinity rather than an exception, and the guard then replaces it with 0.
-				if (ourTotalAnswerTime <= 0 || questionContexts.Count <= 0) ourAverageAnswerTime = 0;
+				if (ourTotalAnswerTime <= 0 || ourAnswerTimes.Count <= 0) ourAverageAnswerTime = 0;
 
 				// The percentage is truncated later by the int cast. For example, 2 right out of 3
 				// questions gives 66.67, shown as "66%".
@@ -607,8 +607,8 @@ public class BattleManagerByWatch : MonoBehaviour
 					if (answerTime < enemyShortestAnswerTime || enemyShortestAnswerTime == 0) enemyShortestAnswerTime = answerTime;
 				}
 
-				float enemyAverageAnswerTime = enemyTotalAnswerTime / questionContexts.Count;
-				if (enemyTotalAnswerTime <= 0 || questionContexts.Count <= 0) enemyAverageAnswerTime = 0;
+				float enemyAverageAnswerTime = enemyTotalAnswerTime / enemyAnswerTimes.Count;
+				if (enemyTotalAnswerTime <= 0 || enemyAnswerTimes.Count <= 0) enemyAverageAnswerTime = 0;
 
 				float enemyCorrectProbability = ((float)enemyRightCount / (float)questionContexts.Count) * 100;
 				if (enemyRightCount <= 0 || questionContexts.Count <= 0) enemyCorrectProbability = 0;
@@ -888,9 +888,9 @@ public class BattleManagerByWatch : MonoBehaviour
     private Battle_PropProperty CreateProp(string propId)
     {
         // The prefab path is built from the item id. The instantiated object must carry a
-        // Battle_PropProperty component. Unity appends "(Clone)" to the instance name, so the
-        // cache match in GetProp depends on that name.
+        // Battle_PropProperty component. It is named after the item id, which GetProp matches.
         GameObject propObject = Instantiate(Resources.Load("Prefab/Battle/Spine/Prop/" + propId, typeof(GameObject)), Vector3.zero, Quaternion.identity) as GameObject;
+        propObject.name = propId;
 
         // 设置道具
         Battle_PropProperty propProperty = propObject.GetComponent<Battle_PropProperty>();
