@@ -60,6 +60,7 @@ public class Battle_ResultByRewardProgress : MonoBehaviour {
 		// Any earlier animation is stopped so that two repeating invokes never drive the bar at
 		// once.
 		CancelInvoke ("UpdateExperience");
+		experienceAnimationCount = 0;
 
 		textExperience.SetText ("+" + addExperience);
 
@@ -82,8 +83,6 @@ public class Battle_ResultByRewardProgress : MonoBehaviour {
 				// = 0.25. The levels must be listed in ascending order.
 				if (experiences [i].level >= currentLevel && addExperienceMax - experiences [i].experienceValue >= 0) {
 					addExperienceMax -= experiences [i].experienceValue;
-					// This count is never reset here, so it carries over from an earlier call on
-					// the same component.
 					experienceAnimationCount++;
 				} else {
 					isInitial = false;
