@@ -18,7 +18,7 @@ namespace UnityEngine
 		public const int PlaceholderDepth = 5;
 
 		/// <summary>How many placeholders an unwired array field gets.</summary>
-		public const int PlaceholderArrayCount = 3;
+		public const int PlaceholderArrayCount = 4;
 
 		internal static readonly List<GameObject> liveObjects = new List<GameObject> ();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>> ();
