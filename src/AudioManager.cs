@@ -275,7 +275,7 @@ public class AudioManager : SingletonManager<AudioManager>
         {
             AudioDataManager.audioScene = AudioDefine.eAudioScene.Lobby;
         }
-        else if (GameSceneManager.IsScene("Scene_Battle"))
+        else if (GameSceneManager.IsScene("Scene_Battle") || GameSceneManager.IsScene("Scene_BattleByPractice") || GameSceneManager.IsScene("Scene_Watch"))
         {
             AudioDataManager.audioScene = AudioDefine.eAudioScene.Battle;
         }

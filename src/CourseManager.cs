@@ -146,6 +146,49 @@ public class CourseManager : MonoBehaviour
     /// <param name="courseId">教程Id</param>
     public void Open(string courseId)
     {
+        // The step's own data places each part it uses; an id with no step closes the course, as
+        // NextEvent does.
+        this.courseId = courseId;
+        CourseProperty courseProperty = GetCourseProperty(courseId);
+        if (courseProperty == null)
+        {
+            CloseEvent();
+            return;
+        }
+        courseProperty.invokeFinishSwitch = true;
+
+        CourseMaskProperty maskProperty = courseProperty.maskProperty;
+        courseMask.SetActive(maskProperty.useSwitch);
+        SetMask(maskTop, maskProperty.topSize, maskProperty.topPosition + maskProperty.topOffset + maskOffsetByTop);
+        SetMask(maskBottom, maskProperty.bottomSize, maskProperty.bottomPosition + maskProperty.bottomOffset + maskOffsetByBottom);
+        SetMask(maskLeft, maskProperty.leftSize, maskProperty.leftPosition + maskProperty.leftOffset + maskOffsetByLeft);
+        SetMask(maskRight, maskProperty.rightSize, maskProperty.rightPosition + maskProperty.rightOffset + maskOffsetByRight);
+
+        // The circle sprite is circleSize across, so it is scaled to the step's size.
+        courseCircle.SetActive(courseProperty.circleProperty.useSwitch);
+        courseCircle.transform.localPosition = courseProperty.circleProperty.circlePosition + circleOffset;
+        courseCircle.transform.localScale = new Vector3(courseProperty.circleProperty.circleSize.x / circleSize.x, courseProperty.circleProperty.circleSize.y / circleSize.y, 1);
+
+        courseRectangle.gameObject.SetActive(courseProperty.rectangleProperty.useSwitch);
+        courseRectangle.dimensions = courseProperty.rectangleProperty.rectangleSize;
+        courseRectangle.transform.localPosition = courseProperty.rectangleProperty.rectanglePosition;
+
+        talkBox.SetActive(courseProperty.talkBoxProperty.useSwitch);
+        talkBox.transform.localPosition = courseProperty.talkBoxProperty.talkBoxPosition;
+        textTalk.SetText(courseProperty.talkBoxProperty.talkBoxContext);
+
+        courseFinger.SetActive(courseProperty.fingerProperty.useSwitch);
+        courseFinger.transform.localPosition = courseProperty.fingerProperty.fingerPosition;
+        courseFinger.transform.localEulerAngles = new Vector3(0, 0, courseProperty.fingerProperty.fingerAngle);
+    }
+
+    /// <summary>
+    /// 设置遮罩
+    /// </summary>
+    private void SetMask(tk2dSlicedSprite mask, Vector2 maskSize, Vector2 maskPosition)
+    {
+        mask.dimensions = maskSize;
+        mask.transform.localPosition = maskPosition;
     }
 
     /// <summary>

@@ -181,6 +181,10 @@ public class VideoManager : MonoBehaviour
     /// </summary>
     public void Clear()
     {
+        // The camera textures are static; clearing lets the next Open create them anew.
+        Close();
+        cameraTextureByA = null;
+        cameraTextureByB = null;
     }
 
     /// <summary>
@@ -188,6 +192,7 @@ public class VideoManager : MonoBehaviour
     /// </summary>
     public void Open()
     {
+        StartCoroutine(UpdateDesplay());
     }
 
     /// <summary>
@@ -195,7 +200,16 @@ public class VideoManager : MonoBehaviour
     /// </summary>
     public void Close()
     {
-        
+        if (cameraTextureByA != null)
+        {
+            cameraTextureByA.Stop();
+        }
+        if (cameraTextureByB != null)
+        {
+            cameraTextureByB.Stop();
+        }
+        isPlayByA = false;
+        isPlayByB = false;
     }
 
     private void OnDestroy()
