@@ -647,10 +647,10 @@ public class BattleManagerByChallenge : MonoBehaviour
                             data.Add("isFriend", isFriend);
 
                             //角色ID
-                            data.Add("roleId", "1");
+                            data.Add("roleId", PlayerInfoManager.GetOurPlayerInfo().GetPlayerRole());
 
                             //主题ID
-                            data.Add("questionTypeId", "1");
+                            data.Add("questionTypeId", BattleManager.Instance.GetQuestionTypeId());
 
                             //角色的经验等级
                             data.Add("roleLevel", 1);

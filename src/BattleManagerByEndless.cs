@@ -457,7 +457,7 @@ public class BattleManagerByEndless : MonoBehaviour {
 
 					// 角色基本信息
 					ht.Add("battleResult", 3);
-					ht.Add("roleId", "1");
+					ht.Add("roleId", PlayerInfoManager.GetOurPlayerInfo().GetPlayerRole());
 					ht.Add("roleLevel",  1);
 					ht.Add("exp", 0);
 					ht.Add("roleGetExperience", exp);

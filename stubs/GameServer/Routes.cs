@@ -39,7 +39,7 @@ namespace GameServer
 		const int PhysicalPerPack = 5;
 		const int ClothePrice = 50;
 		const int RolePrice = 1000;
-		static readonly Dictionary<string, int> PropPrices = new Dictionary<string, int> { { "Tomato", 100 }, { "Mirror", 150 }, { "Sandglass", 200 } };
+		static readonly Dictionary<string, int> PropPrices = new Dictionary<string, int> { { "Tomato", 100 }, { "Mirror", 150 }, { "Sandglass", 200 }, { "Shield", 120 } };
 
 		static JsonObject StoreItem (string id, string icon, string name, int count, int price) {
 			return Object ("diamondStoreItemId", id, "diamondStoreItemIcon", icon, "diamondStoreItemName", name, "diamondStoreItemCount", count,
