@@ -89,14 +89,7 @@ namespace UnityEngine
 
 		public bool isPlaying { get { return false; } }
 
-		public string lastPlayed { get; private set; }
-
-		public bool Play () { return Play (clip != null ? clip.name : string.Empty); }
-
-		public bool Play (string animation) {
-			lastPlayed = animation;
-			return true;
-		}
+		public bool Play (string animation) { return true; }
 
 		public void Stop () { }
 
@@ -111,9 +104,7 @@ namespace UnityEngine
 	{
 		public float speed { get; set; } = 1f;
 
-		public string lastPlayed { get; private set; }
-
-		public void Play (string stateName, int layer, float normalizedTime) { lastPlayed = stateName; }
+		public void Play (string stateName, int layer, float normalizedTime) { }
 	}
 
 	public class AudioSource : Behaviour

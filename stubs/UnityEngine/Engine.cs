@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal static readonly List<GameObject> liveObjects = new List<GameObject> ();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>> ();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo> ();
-		static readonly object mainThreadLock = new object ();
 		static DateTime lastFrame = DateTime.UtcNow;
 		static int placeholderLevel;
 		internal static string pendingScene;
@@ -31,41 +30,39 @@ namespace UnityEngine
 
 		/// <summary>Runs one frame.</summary>
 		public static void RunFrame () {
-			lock (mainThreadLock) {
-				DateTime now = DateTime.UtcNow;
-				Time.deltaTime = Math.Min ((float)(now - lastFrame).TotalSeconds, 0.3333f);
-				lastFrame = now;
-				Time.time += Time.deltaTime;
-				Time.frameCount++;
-				if (pendingScene != null && (pendingOperation == null || pendingOperation.allowSceneActivation)) {
-					LoadNow ();
+			DateTime now = DateTime.UtcNow;
+			Time.deltaTime = Math.Min ((float)(now - lastFrame).TotalSeconds, 0.3333f);
+			lastFrame = now;
+			Time.time += Time.deltaTime;
+			Time.frameCount++;
+			if (pendingScene != null && (pendingOperation == null || pendingOperation.allowSceneActivation)) {
+				LoadNow ();
+			}
+			List<MonoBehaviour> behaviours = Behaviours ();
+			foreach (MonoBehaviour mb in behaviours.Where (Running)) {
+				if (!mb.started) {
+					mb.started = true;
+					CallByName (mb, "Start", null);
 				}
-				List<MonoBehaviour> behaviours = Behaviours ();
-				foreach (MonoBehaviour mb in behaviours.Where (Running)) {
-					if (!mb.started) {
-						mb.started = true;
-						CallByName (mb, "Start", null);
+			}
+			foreach (MonoBehaviour mb in behaviours.Where (b => Running (b) && b.started)) {
+				CallByName (mb, "Update", null);
+			}
+			foreach (MonoBehaviour mb in behaviours.Where (b => !b.destroyed && b.gameObject.activeInHierarchy)) {
+				RunInvokes (mb);
+				foreach (Routine r in mb.routines.ToList ()) {
+					if (mb.routines.Contains (r) && !mb.destroyed && mb.gameObject.activeInHierarchy && r.Ready ()) {
+						Step (mb, r);
 					}
 				}
-				foreach (MonoBehaviour mb in behaviours.Where (b => Running (b) && b.started)) {
-					CallByName (mb, "Update", null);
-				}
-				foreach (MonoBehaviour mb in behaviours.Where (b => !b.destroyed && b.gameObject.activeInHierarchy)) {
-					RunInvokes (mb);
-					foreach (Routine r in mb.routines.ToList ()) {
-						if (mb.routines.Contains (r) && !mb.destroyed && mb.gameObject.activeInHierarchy && r.Ready ()) {
-							Step (mb, r);
-						}
-					}
-				}
-				foreach (MonoBehaviour mb in behaviours.Where (b => Running (b) && b.started)) {
-					CallByName (mb, "LateUpdate", null);
-				}
-				foreach (KeyValuePair<Object, float> d in destroyQueue.Where (d => d.Value <= Time.time).ToList ()) {
-					destroyQueue.Remove (d);
-					if (d.Key) {
-						DestroyNow (d.Key);
-					}
+			}
+			foreach (MonoBehaviour mb in behaviours.Where (b => Running (b) && b.started)) {
+				CallByName (mb, "LateUpdate", null);
+			}
+			foreach (KeyValuePair<Object, float> d in destroyQueue.Where (d => d.Value <= Time.time).ToList ()) {
+				destroyQueue.Remove (d);
+				if (d.Key) {
+					DestroyNow (d.Key);
 				}
 			}
 		}
@@ -78,13 +75,6 @@ namespace UnityEngine
 			destroyQueue.Clear ();
 			pendingScene = null;
 			pendingOperation = null;
-		}
-
-		/// <summary>Runs an action between frames on the game's thread (for threads of the host).</summary>
-		public static void OnMainThread (Action action) {
-			lock (mainThreadLock) {
-				action ();
-			}
 		}
 
 		static bool Running (MonoBehaviour b) { return !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy; }
