@@ -80,11 +80,7 @@ namespace GameServer
 			}
 		}
 
-		static JsonObject Object (params object[] pairs) {
-			JsonObject o = new JsonObject ();
-			for (int i = 0; i + 1 < pairs.Length; i += 2) o[(string)pairs[i]] = pairs[i + 1];
-			return o;
-		}
+		static JsonObject Object (params object[] pairs) { return Routes.Object (pairs); }
 
 		/// <summary>A question of the type (any type when it has none) with its answers shuffled; right is where the right one went.</summary>
 		Question Draw (string type) {

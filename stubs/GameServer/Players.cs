@@ -72,10 +72,7 @@ namespace GameServer
 			p.city = address.ContainsKey ("city") ? (string)address["city"] : string.Empty;
 			p.district = address.ContainsKey ("district") ? (string)address["district"] : string.Empty;
 			p.institution = address.ContainsKey ("institution") ? (string)address["institution"] : string.Empty;
-			JsonObject rewards = new JsonObject ();
-			rewards.Add ("Coin", 500);
-			rewards.Add ("Tomato", 2);
-			AddMail (p, "欢迎", "欢迎加入答题对战，送你一份见面礼！", rewards);
+			AddMail (p, "欢迎", "欢迎加入答题对战，送你一份见面礼！", Routes.Object ("Coin", 500, "Tomato", 2));
 			byId[p.id] = p;
 			return p;
 		}
@@ -85,21 +82,9 @@ namespace GameServer
 		/// <summary>A challenge from a friend who was not here, to be played later.</summary>
 		public void AddChallengeMail (Player to, Player from, string questionTypeId) {
 			to.typeExperience.TryGetValue (questionTypeId, out int exp);
-			JsonObject mail = new JsonObject ();
-			mail.Add ("mailId", nextMail++);
-			mail.Add ("photo", from.spine);
-			mail.Add ("title", "新的挑战");
-			mail.Add ("context", from.nickName + "向你发起了挑战！");
-			mail.Add ("friendId", from.id);
-			mail.Add ("nickName", from.nickName);
-			mail.Add ("questionTypeId", questionTypeId);
-			mail.Add ("questionTypeLevel", exp / 100 + 1);
-			mail.Add ("questionTypeMaxLevel", 10);
-			mail.Add ("currentExp", exp % 100);
-			mail.Add ("maxExp", 100);
-			mail.Add ("sender", from.nickName);
-			mail.Add ("time", Now ());
-			to.challengeMails.Add (mail);
+			to.challengeMails.Add (Routes.Object ("mailId", nextMail++, "photo", from.spine, "title", "新的挑战", "context", from.nickName + "向你发起了挑战！",
+				"friendId", from.id, "nickName", from.nickName, "questionTypeId", questionTypeId, "questionTypeLevel", exp / 100 + 1, "questionTypeMaxLevel", 10,
+				"currentExp", exp % 100, "maxExp", 100, "sender", from.nickName, "time", Now ()));
 		}
 
 		public JsonObject TakeChallengeMail (Player p, string mailId) {
@@ -118,54 +103,22 @@ namespace GameServer
 			if (p.roles.TryGetValue (seat.spine, out Role role)) role.experience += exp;
 			foreach (KeyValuePair<string, object> reward in rewards) Routes.Credit (p, reward.Key, System.Convert.ToInt32 (reward.Value));
 			Seat other = m.seats.Find (o => o != seat);
-			JsonObject mail = new JsonObject ();
 			int mailId = nextMail++;
-			mail.Add ("mailId", mailId);
-			mail.Add ("photo", other.spine);
-			mail.Add ("title", "对战记录");
-			mail.Add ("context", "与" + other.nickName + "的对战");
-			mail.Add ("challengerId", other.playerId);
-			mail.Add ("challengerNickname", other.nickName);
-			mail.Add ("matchResult", result);
-			mail.Add ("questionTypeId", m.questionTypeId);
-			mail.Add ("questionTypeLevel", (typeExp + exp) / 100 + 1);
-			mail.Add ("questionTypeMaxLevel", 10);
-			mail.Add ("currentExp", (typeExp + exp) % 100);
-			mail.Add ("maxExp", 100);
-			mail.Add ("isFriend", isFriend ? 1 : 0);
-			mail.Add ("sender", "系统");
-			mail.Add ("time", Now ());
-			mail.Add ("isRobot", other.IsRobot ? 1 : 0);
-			p.resultMails.Add (mail);
+			p.resultMails.Add (Routes.Object ("mailId", mailId, "photo", other.spine, "title", "对战记录", "context", "与" + other.nickName + "的对战",
+				"challengerId", other.playerId, "challengerNickname", other.nickName, "matchResult", result, "questionTypeId", m.questionTypeId,
+				"questionTypeLevel", (typeExp + exp) / 100 + 1, "questionTypeMaxLevel", 10, "currentExp", (typeExp + exp) % 100, "maxExp", 100,
+				"isFriend", isFriend ? 1 : 0, "sender", "系统", "time", Now (), "isRobot", other.IsRobot ? 1 : 0));
 			JsonArray questions = new JsonArray ();
 			for (int i = 0; i < m.questions.Count; i++) {
-				JsonObject q = new JsonObject ();
-				q.Add ("question", m.questions[i].text);
-				q.Add ("rightAnswer", m.questions[i].answers[m.questions[i].right]);
-				q.Add ("select", i < seat.selects.Count ? seat.selects[i] : -1);
-				q.Add ("anlysis", m.questions[i].analysis);
-				questions.Add (q);
+				questions.Add (Routes.Object ("question", m.questions[i].text, "rightAnswer", m.questions[i].answers[m.questions[i].right],
+					"select", i < seat.selects.Count ? seat.selects[i] : -1, "anlysis", m.questions[i].analysis));
 			}
-			JsonObject detail = new JsonObject ();
-			detail.Add ("exp", exp);
-			detail.Add ("huatiExp", exp);
-			detail.Add ("matchResult", result);
-			detail.Add ("rewards", rewards);
-			detail.Add ("questionContexts", questions);
-			p.resultDetails[mailId.ToString ()] = detail;
+			p.resultDetails[mailId.ToString ()] = Routes.Object ("exp", exp, "huatiExp", exp, "matchResult", result, "rewards", rewards, "questionContexts", questions);
 		}
 
 		public void AddMail (Player p, string title, string context, JsonObject rewards) {
-			JsonObject mail = new JsonObject ();
-			mail.Add ("mailId", nextMail++);
-			mail.Add ("photo", "Icon_Mail");
-			mail.Add ("title", title);
-			mail.Add ("context", context);
-			mail.Add ("rewards", rewards);
-			mail.Add ("sender", "系统");
-			mail.Add ("isRecive", 0);
-			mail.Add ("time", Now ());
-			p.mails.Add (mail);
+			p.mails.Add (Routes.Object ("mailId", nextMail++, "photo", "Icon_Mail", "title", title, "context", context, "rewards", rewards,
+				"sender", "系统", "isRecive", 0, "time", Now ()));
 		}
 	}
 }

@@ -9,8 +9,7 @@ namespace GameServer
 	public static class Routes
 	{
 		internal static JsonObject Reply (int code, params object[] pairs) {
-			JsonObject reply = new JsonObject ();
-			reply.Add ("code", code);
+			JsonObject reply = Object ("code", code);
 			for (int i = 0; i + 1 < pairs.Length; i += 2) {
 				reply[(string)pairs[i]] = pairs[i + 1];
 			}
@@ -26,7 +25,8 @@ namespace GameServer
 			return body.ContainsKey (key) && body[key] != null ? System.Convert.ToString (body[key]) : string.Empty;
 		}
 
-		static JsonObject Object (params object[] pairs) {
+		/// <summary>An object of key, value pairs.</summary>
+		internal static JsonObject Object (params object[] pairs) {
 			JsonObject o = new JsonObject ();
 			for (int i = 0; i + 1 < pairs.Length; i += 2) {
 				o[(string)pairs[i]] = pairs[i + 1];
@@ -294,9 +294,7 @@ namespace GameServer
 
 			// A talk goes to everyone in the talker's match (the talker alone outside a match).
 			server.Route ("logic.matchHandler.talk", (s, body) => {
-				JsonObject talk = new JsonObject ();
-				talk.Add ("playerId", body["playerId"]);
-				talk.Add ("talkId", body["talkId"]);
+				JsonObject talk = Object ("playerId", body["playerId"], "talkId", body["talkId"]);
 				List<Session> listeners;
 				lock (server.sessions) listeners = server.sessions.Where (o => o == s || (s.Match != null && (o.Match == s.Match || s.Match.watchers.Contains (o)))).ToList ();
 				foreach (Session o in listeners) o.Push ("onTalk", talk);

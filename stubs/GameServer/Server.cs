@@ -75,15 +75,10 @@ namespace GameServer
 					string path = context.Request.Url.AbsolutePath;
 					byte[] body = null;
 					if (path == "/UpdateAssetBundles") {
-						JsonObject bundle = new JsonObject ();
-						bundle.Add ("assetName", "Notice");
-						bundle.Add ("assetVersion", UpdateVersion);
-						bundle.Add ("basePath", string.Empty);
-						bundle.Add ("downloadPath", "http://127.0.0.1:" + httpPort + "/bundles/Notice");
-						JsonObject manifest = new JsonObject ();
-						manifest.Add ("UpdateAddress", "http://127.0.0.1:" + httpPort + "/UpdateAssetBundles");
-						manifest.Add ("Version", UpdateVersion);
-						manifest.Add ("assetBundles", new JsonArray { bundle });
+						JsonObject bundle = Routes.Object ("assetName", "Notice", "assetVersion", UpdateVersion, "basePath", string.Empty,
+							"downloadPath", "http://127.0.0.1:" + httpPort + "/bundles/Notice");
+						JsonObject manifest = Routes.Object ("UpdateAddress", "http://127.0.0.1:" + httpPort + "/UpdateAssetBundles", "Version", UpdateVersion,
+							"assetBundles", new JsonArray { bundle });
 						body = Encoding.UTF8.GetBytes (manifest.ToString ());
 					} else if (path.StartsWith ("/bundles/")) {
 						body = Encoding.UTF8.GetBytes ("bundle " + path.Substring (9) + " version " + UpdateVersion);
@@ -142,11 +137,7 @@ namespace GameServer
 					if (!Read (body)) break;
 					switch ((PackageType)head[0]) {
 						case PackageType.HandShake:
-							JsonObject sys = new JsonObject ();
-							sys.Add ("heartbeat", Server.HeartbeatSeconds);
-							JsonObject reply = new JsonObject ();
-							reply.Add ("code", 200);
-							reply.Add ("sys", sys);
+							JsonObject reply = Routes.Reply (200, "sys", Routes.Object ("heartbeat", Server.HeartbeatSeconds));
 							Write (PackageType.HandShake, Encoding.UTF8.GetBytes (reply.ToString ()));
 							break;
 						case PackageType.HeartBeat:
