@@ -2,8 +2,10 @@
 // managers that the scene file would hold (read from the code: the managers whose static
 // Instance the scene's code reaches, and the persistent ones kept by DontDestroyOnLoad); what
 // the code loads from a prefab or creates itself is not listed. Beside it, the root script of each
-// prefab the code loads, which the editor would have put there.
+// prefab the code loads, which the editor would have put there, and the course prefab's steps.
 using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -43,10 +45,24 @@ namespace Player
 			("Prefab/Public/PromptBox/ArticleByConfirm", typeof (PromptBoxPropertyByArticle)),
 		};
 
+		/// <summary>
+		/// The course prefab's steps: one for each course the code opens (CourseIdManager), showing no
+		/// part; their click areas and talk-box texts are prefab data, not written here.
+		/// </summary>
+		static CourseProperty CourseStep (string courseId) {
+			return new CourseProperty { courseId = courseId, nextCourseId = "", maskProperty = new CourseMaskProperty (),
+				circleProperty = new CourseCircleProperty (), rectangleProperty = new CourseRectangleProperty (),
+				talkBoxProperty = new CourseTalkBoxProperty { talkBoxContext = "" }, fingerProperty = new CourseFingerProperty (),
+				clickProperty = new CourseClickProperty () };
+		}
+
 		public static void Register () {
 			foreach ((string path, Type script) in prefabs) {
 				Resources.Load<GameObject> (path).AddComponent (script);
 			}
+			typeof (CourseManager).GetField ("coursePropertys", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (
+				Resources.Load<CourseManager> ("Prefab/Public/Course/CourseManager"),
+				new[] { CourseIdManager.Course_1, CourseIdManager.Course_4, CourseIdManager.Course_6, CourseIdManager.Course_7 }.Select (CourseStep).ToArray ());
 			Engine.Scenes[GameSceneManager.sceneSplash] = () => Roots (typeof (InitialManager), typeof (SplashManager), typeof (AssetBundleManager),
 				typeof (NetworkManager), typeof (LoadingManager), typeof (PublicManager), typeof (PerformanceManager), typeof (UmengManager));
 			Engine.Scenes[GameSceneManager.sceneLogin] = () => Roots (typeof (LoginManager), typeof (AudioManager), typeof (GameAudioManager),
