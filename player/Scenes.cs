@@ -18,6 +18,11 @@ namespace Player
 			}
 		}
 
+		/// <summary>The scene's GameAudioManager, set to the sound scene whose music it plays.</summary>
+		static void Music (AudioDefine.eAudioScene audioScene) {
+			new GameObject (nameof (GameAudioManager)).AddComponent<GameAudioManager> ().audioScene = audioScene;
+		}
+
 		/// <summary>
 		/// The editor's wiring of the prefabs that the code loads and then reaches only through their
 		/// root script (its Awake, Start, Instance or a message): the script each prefab carries.
@@ -67,17 +72,27 @@ namespace Player
 				typeof (NetworkManager), typeof (LoadingManager), typeof (PublicManager), typeof (PerformanceManager), typeof (UmengManager));
 			Engine.Scenes[GameSceneManager.sceneLogin] = () => Roots (typeof (LoginManager), typeof (AudioManager), typeof (GameAudioManager),
 				typeof (AnalyticsManager));
-			Engine.Scenes[GameSceneManager.sceneLobby] = () => Roots (typeof (LobbyManager), typeof (NetworkDataManager), typeof (AudioManager),
-				typeof (AnalyticsManager), typeof (CameraManager), typeof (Lobby_BannerManager), typeof (Lobby_ChallengeManager),
-				typeof (Lobby_EndlessManager), typeof (Lobby_FindManager), typeof (Lobby_DressingRoomRoleManager), typeof (Lobby_RoleManager),
-				typeof (Battle_WarningTime));
-			Engine.Scenes[GameSceneManager.sceneBattle] = () => Roots (typeof (BattleManagerByChallenge), typeof (AudioManager), typeof (AnalyticsManager),
-				typeof (CameraManager), typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
-			Engine.Scenes[GameSceneManager.sceneBattleByPractice] = () => Roots (typeof (BattleManagerByPractice), typeof (AudioManager),
-				typeof (AnalyticsManager), typeof (CameraManager), typeof (Battle_ResultManager), typeof (Battle_WarningTime));
-			Engine.Scenes[GameSceneManager.sceneWatch] = () => Roots (typeof (BattleManagerByWatch), typeof (AudioManager), typeof (AnalyticsManager),
-				typeof (CameraManager), typeof (VideoManager), typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager),
-				typeof (Battle_WarningTime));
+			Engine.Scenes[GameSceneManager.sceneLobby] = () => {
+				Roots (typeof (LobbyManager), typeof (NetworkDataManager), typeof (AudioManager), typeof (AnalyticsManager), typeof (CameraManager),
+					typeof (Lobby_BannerManager), typeof (Lobby_ChallengeManager), typeof (Lobby_EndlessManager), typeof (Lobby_FindManager),
+					typeof (Lobby_DressingRoomRoleManager), typeof (Lobby_RoleManager), typeof (Battle_ResultManager), typeof (Battle_WarningTime));
+				Music (AudioDefine.eAudioScene.Lobby);
+			};
+			Engine.Scenes[GameSceneManager.sceneBattle] = () => {
+				Roots (typeof (BattleManagerByChallenge), typeof (AudioManager), typeof (AnalyticsManager), typeof (CameraManager),
+					typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
+				Music (AudioDefine.eAudioScene.Battle);
+			};
+			Engine.Scenes[GameSceneManager.sceneBattleByPractice] = () => {
+				Roots (typeof (BattleManagerByPractice), typeof (AudioManager), typeof (AnalyticsManager), typeof (CameraManager),
+					typeof (Battle_ResultManager), typeof (Battle_WarningTime));
+				Music (AudioDefine.eAudioScene.Battle);
+			};
+			Engine.Scenes[GameSceneManager.sceneWatch] = () => {
+				Roots (typeof (BattleManagerByWatch), typeof (AudioManager), typeof (AnalyticsManager), typeof (CameraManager), typeof (VideoManager),
+					typeof (Battle_PropManager), typeof (Battle_ResultManager), typeof (Battle_TalkManager), typeof (Battle_WarningTime));
+				Music (AudioDefine.eAudioScene.Battle);
+			};
 			Engine.Scenes[GameSceneManager.sceneLoading] = () => { };
 		}
 	}
