@@ -2,6 +2,7 @@
 // input stands for the user's hands, one command a line:
 //   send OBJECT METHOD [ARG]   what a wired button does: SendMessage to the named active object
 //   type OBJECT TEXT           keyboard into that object's tk2dUIDynamicTextInput
+//   drag OBJECT PIXELS         a finger's sideways drag on that object's tk2dUIScrollableArea
 //   show                       the active objects and the text each text component shows
 //   quit
 // --data DIR sets Application.persistentDataPath (PlayerPrefs and the asset cache).
@@ -75,10 +76,21 @@ namespace Player
 					if (field == null) Console.WriteLine ("> no input " + words[1]);
 					else field.SetInputText (words.Length > 2 ? words[2] : string.Empty);
 					return;
+				case "drag" when words.Length == 3:
+					tk2dUIScrollableArea area = target?.GetComponent<tk2dUIScrollableArea> ();
+					if (area == null) Console.WriteLine ("> no scroll area " + words[1]);
+					else Drag (area, float.Parse (words[2], CultureInfo.InvariantCulture));
+					return;
 				default:
-					Console.WriteLine ("> commands: send OBJECT METHOD [ARG] | type OBJECT TEXT | show | quit");
+					Console.WriteLine ("> commands: send OBJECT METHOD [ARG] | type OBJECT TEXT | drag OBJECT PIXELS | show | quit");
 					return;
 			}
+		}
+
+		/// <summary>The content follows the finger, and the area's value with it.</summary>
+		static void Drag (tk2dUIScrollableArea area, float pixels) {
+			area.contentContainer.transform.localPosition += new Vector3 (pixels, 0, 0);
+			area.Value -= pixels / (area.ContentLength - area.VisibleAreaLength);
 		}
 
 		/// <summary>The ARG as the receiving method takes it (a number or an enum name), as an animation event passes it.</summary>
