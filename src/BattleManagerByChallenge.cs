@@ -650,7 +650,7 @@ public class BattleManagerByChallenge : MonoBehaviour
                             data.Add("roleId", PlayerInfoManager.GetOurPlayerInfo().GetPlayerRole());
 
                             //主题ID
-                            data.Add("questionTypeId", BattleManager.Instance.GetQuestionTypeId());
+                            data.Add("questionTypeId", "1");
 
                             //角色的经验等级
                             data.Add("roleLevel", 1);
