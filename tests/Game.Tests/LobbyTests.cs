@@ -72,6 +72,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePropStoreShowsTheCountsTheServerSent()
+        {
+            SignIn("13600000030");
+            Managers();
+            Await(cb => NetworkData_PropManager.Buy(self, "Tomato", 3, cb));
+            int held = server.players.byId[self].props["Tomato"];
+            Add<NetworkDataManager>();
+            RunUntil(() => LocalData_PropManager.GetProp("Tomato").propCount == held);
+
+            Lobby_PropStoreManager store = Add<Lobby_PropStoreManager>();
+
+            Assert.Equal(held.ToString(), Text(store, "textCount"));
+        }
+
+        [Fact]
         public void APlayersPageIsFetchedAgainAfterAFailedFetch()
         {
             SignIn("13600000003");
