@@ -196,7 +196,7 @@ public class BattleManagerByPractice : MonoBehaviour
 	private void PauseEvent()
 	{
 		BattleManager.Instance.SetPauseSwitch(true);
-		// Left abandons the round and returns to the lobby; any other choice resumes the clock.
+		// Confirm abandons the round and returns to the lobby; any other choice resumes the clock.
 		SingletonManager<PromptBoxManager>.Instance.Open("52", delegate (ePromptBoxOperationType promptBoxOperationType)
 		{
 			if (promptBoxOperationType == ePromptBoxOperationType.Confirm)

@@ -918,8 +918,8 @@ public class BattleManagerByWatch : MonoBehaviour
 		// 战斗暂停跳转是否退出战斗界面
 		BattleManager.Instance.SetPauseSwitch (true);
 
-		// The pause flag is set before the answer is checked. A "No" answer clears it again here,
-		// and a "Yes" answer leaves the battle.
+		// The pause flag is set before the answer is checked. Any other answer clears it again
+		// here, and Confirm leaves the battle.
 		if (promptBoxOperationType == ePromptBoxOperationType.Confirm)
 		{
 			BattleManager.Instance.FailLevel ();

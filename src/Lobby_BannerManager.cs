@@ -235,8 +235,8 @@ public class Lobby_BannerManager : MonoBehaviour
                         switch (operationType)
                         {
                             case ePromptBoxOperationType.Confirm:
-                                // Only the left button buys; any other choice closes the prompt
-                                // without a request.
+                                // Only Confirm buys; any other choice closes the prompt without
+                                // a request.
                                 NetworkData_StoreManager.BuyCoin(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), storeItemBean.itemId, delegate (int stateCode)
                                 {
                                     // Only status 200 counts as success, and it reloads all

@@ -47,7 +47,7 @@ public class Lobby_SettingManager : MonoBehaviour
 
     private void ButtonEvent_Logout()
     {
-        // Logout goes ahead only on Yes; the loading screen covers the wait for the server's
+        // Logout goes ahead only on Confirm; the loading screen covers the wait for the server's
         // reply.
         SingletonManager<PromptBoxManager>.Instance.Open("43", (ePromptBoxOperationType operationType) =>
         {

@@ -208,8 +208,7 @@ public class PlayerLoginManager : MonoBehaviour
     {
         LoadingManager.Instance.Open();
 
-        // The callback removed here is registered under a different route name from the one sent
-        // below.
+        // A callback left from an earlier request on the same route is removed first.
         JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCodeLogin");
 
         JsonObject tSendData = new JsonObject();
