@@ -294,25 +294,20 @@ namespace UnityEngine
 			return new GameObject (name, true) { isPlaceholder = true };
 		}
 
+		/// <summary>
+		/// Instantiate: a new instance of each script (its field initialisers run), given the
+		/// serialized fields of the original. A serialized array, list or serializable class is
+		/// copied; a reference to an object inside the copied tree points at its copy.
+		/// </summary>
 		internal static GameObject Clone (GameObject original, Transform parent) {
 			Dictionary<Object, Object> map = new Dictionary<Object, Object> (ReferenceEqualityComparer.Instance);
 			GameObject clone = CloneTree (original, map);
 			clone.name = original.name + "(Clone)";
 			clone.transform.SetParent (parent, false);
 			foreach (KeyValuePair<Object, Object> pair in map.Where (p => p.Value is Component).ToList ()) {
-				foreach (FieldInfo f in Fields (pair.Value.GetType ())) {
-					object v = f.GetValue (pair.Value);
-					if (v is Object o && map.TryGetValue (o, out Object mapped)) {
-						f.SetValue (pair.Value, mapped);
-					} else if (v is Array a && typeof (Object).IsAssignableFrom (a.GetType ().GetElementType ())) {
-						Array copy = (Array)a.Clone ();
-						for (int i = 0; i < copy.Length; i++) {
-							if (copy.GetValue (i) is Object e && map.TryGetValue (e, out Object m)) {
-								copy.SetValue (m, i);
-							}
-						}
-						f.SetValue (pair.Value, copy);
-					}
+				IEnumerable<FieldInfo> fields = pair.Value is MonoBehaviour ? Fields (pair.Value.GetType ()).Where (Serialized) : Fields (pair.Value.GetType ());
+				foreach (FieldInfo f in fields) {
+					f.SetValue (pair.Value, CopySerialized (f.GetValue (pair.Key), map));
 				}
 			}
 			foreach (GameObject go in clone.transform.Subtree ().ToList ()) {
@@ -323,6 +318,36 @@ namespace UnityEngine
 				}
 			}
 			return clone;
+		}
+
+		static object CopySerialized (object value, Dictionary<Object, Object> map) {
+			Type type = value?.GetType ();
+			if (value is Object o) {
+				return map.TryGetValue (o, out Object mapped) ? mapped : o;
+			}
+			if (value is Array a) {
+				Array array = (Array)a.Clone ();
+				for (int i = 0; i < array.Length; i++) {
+					array.SetValue (CopySerialized (a.GetValue (i), map), i);
+				}
+				return array;
+			}
+			if (value is IList list && type.IsGenericType && type.GetGenericTypeDefinition () == typeof (List<>)) {
+				IList copy = (IList)Activator.CreateInstance (type);
+				foreach (object e in list) {
+					copy.Add (CopySerialized (e, map));
+				}
+				return copy;
+			}
+			if (type != null && type.IsClass && type != typeof (string) && type.Assembly != typeof (object).Assembly && type.IsDefined (typeof (SerializableAttribute), false)) {
+				object copy = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+					? Activator.CreateInstance (type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject (type);
+				foreach (FieldInfo f in Fields (type).Where (Serialized)) {
+					f.SetValue (copy, CopySerialized (f.GetValue (value), map));
+				}
+				return copy;
+			}
+			return value;
 		}
 
 		static GameObject CloneTree (GameObject original, Dictionary<Object, Object> map) {
@@ -337,13 +362,11 @@ namespace UnityEngine
 			t.localRotation = original.transform.localRotation;
 			t.localScale = original.transform.localScale;
 			foreach (Component c in original.components.Skip (1)) {
-				Component copy = (Component)c.MemberwiseCloneFor ();
+				Component copy = c is MonoBehaviour ? (Component)Activator.CreateInstance (c.GetType (), true) : (Component)c.MemberwiseCloneFor ();
 				copy.gameObject = go;
 				copy.destroyed = false;
 				if (copy is MonoBehaviour mb) {
-					mb.awoken = mb.started = false;
-					mb.routines = new List<Routine> ();
-					mb.invocations = new List<Invocation> ();
+					mb.enabled = ((MonoBehaviour)c).enabled;
 				}
 				go.components.Add (copy);
 				map[c] = copy;

@@ -266,5 +266,26 @@ namespace Game.Tests
             Assert.Equal(room.roomName, Text(row, "textName"));
             Assert.Equal("加入", Text(row, "buttonText"));
         }
+
+        [Fact]
+        public void TheFriendListShowsItsRowsAgainAfterTheLobbyIsLoadedAgain()
+        {
+            SignIn("13600000031");
+            string friend = Register("13600000032", "朋友");
+            Request("logic.playerHandler.addFriend", Body("playerId", self, "friendId", friend));
+            Add<PublicManager>();
+            Managers();
+            Resources.Load<Lobby_FriendManager>("Prefab/Lobby/Friend/FriendManager");
+            Engine.Scenes[GameSceneManager.sceneLobby] = () => Add<LobbyManager>();
+
+            foreach (int visit in new[] { 1, 2 })
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(GameSceneManager.sceneLobby);
+                Engine.RunFrame();
+                LobbyManager lobby = UnityEngine.Object.FindObjectOfType<LobbyManager>();
+                lobby.OpenFriend();
+                RunUntil(() => lobby.GetComponentsInChildren<Lobby_FriendItem>().Length == 1);
+            }
+        }
     }
 }

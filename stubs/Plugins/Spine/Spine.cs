@@ -181,6 +181,7 @@ namespace Spine.Unity
 
 		public bool loop;
 
+		[field: SerializeField]
 		public string AnimationName { get; set; }
 
 		/// <summary>The project's addition: whether Awake plays the starting animation.</summary>

@@ -45,8 +45,10 @@ public class tk2dBaseSprite : MonoBehaviour
 	[SerializeField]
 	private int _spriteId;
 
+	[field: SerializeField]
 	public Color color { get; set; } = Color.white;
 
+	[field: SerializeField]
 	public int SortingOrder { get; set; }
 
 	public tk2dSpriteCollectionData Collection { get { return collection; } set { collection = value; } }
@@ -83,6 +85,7 @@ public class tk2dSprite : tk2dBaseSprite { }
 
 public class tk2dSlicedSprite : tk2dBaseSprite
 {
+	[field: SerializeField]
 	public Vector2 dimensions { get; set; } = new Vector2 (50, 50);
 	public float borderLeft = 0.2f;
 	public float borderRight = 0.2f;
@@ -92,15 +95,19 @@ public class tk2dSlicedSprite : tk2dBaseSprite
 
 public class tk2dClippedSprite : tk2dBaseSprite
 {
+	[field: SerializeField]
 	public Vector2 clipTopRight { get; set; } = Vector2.one;
 }
 
 public class tk2dTextMesh : MonoBehaviour
 {
+	[field: SerializeField]
 	public string text { get; set; } = string.Empty;
 
+	[field: SerializeField]
 	public Color color { get; set; } = Color.white;
 
+	[field: SerializeField]
 	public int SortingOrder { get; set; }
 
 	public void ForceBuild () { }
@@ -162,6 +169,7 @@ public class tk2dUIBaseItemControl : MonoBehaviour
 
 public class tk2dUIProgressBar : MonoBehaviour
 {
+	[SerializeField]
 	float value;
 
 	public float Value { get { return value; } set { this.value = Mathf.Clamp01 (value); } }
@@ -169,6 +177,7 @@ public class tk2dUIProgressBar : MonoBehaviour
 
 public class tk2dUIScrollbar : MonoBehaviour
 {
+	[SerializeField]
 	float value;
 
 	public float Value { get { return value; } set { this.value = Mathf.Clamp01 (value); } }
@@ -176,12 +185,15 @@ public class tk2dUIScrollbar : MonoBehaviour
 
 public class tk2dUIScrollableArea : MonoBehaviour
 {
+	[SerializeField]
 	float value;
 
 	public GameObject contentContainer;
 
+	[field: SerializeField]
 	public float ContentLength { get; set; }
 
+	[field: SerializeField]
 	public float VisibleAreaLength { get; set; } = 1f;
 
 	public event Action<tk2dUIScrollableArea> OnScroll;
