@@ -4,7 +4,6 @@
 // the code loads from a prefab or creates itself is not listed. Beside it, the root script of each
 // prefab the code loads, which the editor would have put there, and the course prefab's steps.
 using System;
-using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -52,10 +51,11 @@ namespace Player
 
 		/// <summary>
 		/// The course prefab's steps: one for each course the code opens (CourseIdManager), showing no
-		/// part; their click areas and talk-box texts are prefab data, not written here.
+		/// part, with the course each belongs to and whether it ends it; their click areas and
+		/// talk-box texts are prefab data, not written here.
 		/// </summary>
-		static CourseProperty CourseStep (string courseId) {
-			return new CourseProperty { courseId = courseId, nextCourseId = "", maskProperty = new CourseMaskProperty (),
+		static CourseProperty CourseStep (string courseId, eCourseType courseType, bool last) {
+			return new CourseProperty { courseId = courseId, nextCourseId = "", courseType = courseType, lastCourseSwitch = last, maskProperty = new CourseMaskProperty (),
 				circleProperty = new CourseCircleProperty (), rectangleProperty = new CourseRectangleProperty (),
 				talkBoxProperty = new CourseTalkBoxProperty { talkBoxContext = "" }, fingerProperty = new CourseFingerProperty (),
 				clickProperty = new CourseClickProperty () };
@@ -67,7 +67,8 @@ namespace Player
 			}
 			typeof (CourseManager).GetField ("coursePropertys", BindingFlags.NonPublic | BindingFlags.Instance).SetValue (
 				Resources.Load<CourseManager> ("Prefab/Public/Course/CourseManager"),
-				new[] { CourseIdManager.Course_1, CourseIdManager.Course_4, CourseIdManager.Course_6, CourseIdManager.Course_7 }.Select (CourseStep).ToArray ());
+				new[] { CourseStep (CourseIdManager.Course_1, eCourseType.PVE, false), CourseStep (CourseIdManager.Course_4, eCourseType.PVP, false),
+					CourseStep (CourseIdManager.Course_6, eCourseType.PVP, true), CourseStep (CourseIdManager.Course_7, eCourseType.PVE, true) });
 			Engine.Scenes[GameSceneManager.sceneSplash] = () => Roots (typeof (InitialManager), typeof (SplashManager), typeof (AssetBundleManager),
 				typeof (NetworkManager), typeof (LoadingManager), typeof (PublicManager), typeof (PerformanceManager), typeof (UmengManager));
 			Engine.Scenes[GameSceneManager.sceneLogin] = () => Roots (typeof (LoginManager), typeof (AudioManager), typeof (GameAudioManager),
@@ -75,7 +76,8 @@ namespace Player
 			Engine.Scenes[GameSceneManager.sceneLobby] = () => {
 				Roots (typeof (LobbyManager), typeof (NetworkDataManager), typeof (AudioManager), typeof (AnalyticsManager), typeof (CameraManager),
 					typeof (Lobby_BannerManager), typeof (Lobby_ChallengeManager), typeof (Lobby_EndlessManager), typeof (Lobby_FindManager),
-					typeof (Lobby_DressingRoomRoleManager), typeof (Lobby_RoleManager), typeof (Battle_ResultManager), typeof (Battle_WarningTime));
+					typeof (Lobby_DressingRoomRoleManager), typeof (Lobby_RoleManager), typeof (Battle_ResultManager), typeof (Battle_WarningTime),
+					typeof (MessagePromptProperty));
 				Music (AudioDefine.eAudioScene.Lobby);
 			};
 			Engine.Scenes[GameSceneManager.sceneBattle] = () => {

@@ -287,5 +287,26 @@ namespace Game.Tests
                 RunUntil(() => lobby.GetComponentsInChildren<Lobby_FriendItem>().Length == 1);
             }
         }
+
+        [Fact]
+        public void TheMailBadgeShowsWhileAMailIsUnread()
+        {
+            SignIn("13600000034");
+            Managers();
+            MessagePromptProperty badge = Add<MessagePromptProperty>();
+            GameObject dot = Child(badge, "promptObject");
+            Engine.RunFrame();
+            bool shownBeforeTheMails = dot.activeSelf;
+
+            Add<NetworkDataManager>();
+            RunUntil(() => dot.activeSelf);
+            Lobby_MailManager mail = Add<Lobby_MailManager>();
+            mail.SendMessage("OpenByNormal");
+            RunUntil(() => mail.GetComponentsInChildren<Lobby_MailItem_Normal>().Length == 1);
+            mail.GetComponentsInChildren<Lobby_MailItem_Normal>()[0].SendMessage("ReceiveEvent");
+            RunUntil(() => !dot.activeSelf);
+
+            Assert.False(shownBeforeTheMails);
+        }
     }
 }
