@@ -33,6 +33,9 @@ namespace GameServer
 		public int wrong;
 		public int select = -2;
 		public int roundScore;
+		public float answerSeconds;
+		/// <summary>The seat's player pays StaminaCost when the match begins.</summary>
+		public bool paysStamina;
 		public readonly List<int> selects = new List<int> ();
 
 		public bool IsRobot { get { return session == null; } }
@@ -58,6 +61,8 @@ namespace GameServer
 		public const int QuestionNum = 5;
 		public const int CountDown = 10;
 		public const double RobotAccuracy = 0.7;
+		/// <summary>The stamina a match started or accepted through join, challengeFriend or startChallengeOffLine takes.</summary>
+		public const int StaminaCost = 5;
 
 		readonly Server server;
 		readonly List<Question> questionSet = new List<Question> ();
@@ -82,20 +87,30 @@ namespace GameServer
 
 		static JsonObject Object (params object[] pairs) { return Routes.Object (pairs); }
 
-		/// <summary>A question of the type (any type when it has none) with its answers shuffled; right is where the right one went.</summary>
-		Question Draw (string type) {
+		/// <summary>Count different questions of the type (any type when it has none), each with its answers shuffled; right is where the right one went.</summary>
+		List<Question> Draw (string type, int count) {
 			List<Question> set = questionSet.Where (x => x.type == type).ToList ();
 			if (set.Count == 0) set = questionSet;
-			Question q = set[random.Next (set.Count)];
-			int[] order = Enumerable.Range (0, 4).OrderBy (i => random.Next ()).ToArray ();
-			return new Question { text = q.text, analysis = q.analysis, answers = order.Select (i => q.answers[i]).ToArray (), right = Array.IndexOf (order, 0) };
+			return set.OrderBy (_ => random.Next ()).Take (count).Select (q => {
+				int[] order = Enumerable.Range (0, 4).OrderBy (i => random.Next ()).ToArray ();
+				return new Question { text = q.text, analysis = q.analysis, answers = order.Select (i => q.answers[i]).ToArray (), right = Array.IndexOf (order, 0) };
+			}).ToList ();
 		}
 
 		Match NewMatch (string questionTypeId, string roomName) {
 			Match m = new Match { id = nextId++, questionTypeId = questionTypeId ?? "1", roomName = roomName };
-			for (int i = 0; i < QuestionNum; i++) m.questions.Add (Draw (m.questionTypeId));
+			m.questions.AddRange (Draw (m.questionTypeId, QuestionNum));
 			byId[m.id] = m;
 			return m;
+		}
+
+		/// <summary>A seat that pays for its match, or null when the player has too little stamina.</summary>
+		Seat PayingSeat (Session s, Player p, JsonObject body) {
+			Routes.Recover (p);
+			if (p.physical < StaminaCost) return null;
+			Seat seat = SeatOf (s, p, body);
+			seat.paysStamina = true;
+			return seat;
 		}
 
 		public Seat SeatOf (Session s, Player p, JsonObject body) {
@@ -121,6 +136,10 @@ namespace GameServer
 		/// <summary>Seats the players and tells them, and any watchers, that the match begins.</summary>
 		public Match Begin (Match m, params Seat[] seats) {
 			m.seats.AddRange (seats);
+			foreach (Seat s in seats.Where (o => o.paysStamina)) {
+				Routes.Recover (s.player);
+				s.player.physical -= StaminaCost;
+			}
 			foreach (Seat s in seats.Where (o => !o.IsRobot)) s.session.Match = m;
 			JsonObject begin = MatchBegin (m);
 			foreach (Session s in Audience (m)) s.Push ("onMatchBegin", begin);
@@ -130,7 +149,8 @@ namespace GameServer
 		#region joining
 
 		public JsonObject Join (Session s, Player p, JsonObject body) {
-			Seat seat = SeatOf (s, p, body);
+			Seat seat = PayingSeat (s, p, body);
+			if (seat == null) return Routes.Reply (1008);
 			string questionType = body.ContainsKey ("questionTypeId") ? Convert.ToString (body["questionTypeId"]) : "1";
 			if (body.ContainsKey ("friendId") && server.players.byId.TryGetValue (Convert.ToString (body["friendId"]), out Player friend)) {
 				Begin (NewMatch (questionType, null), seat, Robot (friend));
@@ -154,8 +174,16 @@ namespace GameServer
 			return Routes.Reply (200);
 		}
 
+		/// <summary>The player stops searching: leaves the queue, and a challenge still pending is dropped and its friend told.</summary>
 		public JsonObject Cancel (Player p) {
 			waiting.RemoveAll (w => w.playerId == p.id);
+			foreach (string key in challenges.Keys.Where (k => k.StartsWith (p.id + ">")).ToList ()) {
+				challenges.Remove (key);
+				string friendId = key.Substring (p.id.Length + 1);
+				List<Session> online;
+				lock (server.sessions) online = server.sessions.Where (o => o.PlayerId == friendId).ToList ();
+				foreach (Session o in online) o.Push ("onCancelChallengeFriend", Object ("code", 200, "playerId", p.id));
+			}
 			return Routes.Reply (200);
 		}
 
@@ -163,7 +191,8 @@ namespace GameServer
 		public JsonObject ChallengeFriend (Session s, Player p, JsonObject body) {
 			if (!server.players.byId.TryGetValue (Convert.ToString (body["friendId"]), out Player friend)) return Routes.Reply (500);
 			string questionType = Convert.ToString (body["questionTypeId"]);
-			Seat seat = SeatOf (s, p, body);
+			Seat seat = PayingSeat (s, p, body);
+			if (seat == null) return Routes.Reply (1008);
 			List<Session> online;
 			lock (server.sessions) online = server.sessions.Where (o => o.PlayerId == friend.id).ToList ();
 			if (online.Count == 0) {
@@ -184,17 +213,20 @@ namespace GameServer
 			if (Convert.ToInt32 (body["select"]) == 1) {
 				Begin (NewMatch (challenge.Value, null), challenger, SeatOf (s, p, body));
 			} else {
-				challenger.session.Push ("onCancelChallengeFriend", Object ("code", 200, "playerId", p.id));
+				// The challenger's search waits on onMatchBegin, whose 500 closes it with a prompt.
+				challenger.session.Push ("onMatchBegin", Object ("code", 500, "playerId", p.id));
 			}
 			return Routes.Reply (200);
 		}
 
 		/// <summary>A mailed challenge accepted: played against a robot in the challenger's name.</summary>
 		public JsonObject StartOffline (Session s, Player p, JsonObject body) {
+			Seat seat = PayingSeat (s, p, body);
+			if (seat == null) return Routes.Reply (1008);
 			JsonObject mail = server.players.TakeChallengeMail (p, Convert.ToString (body["mailId"]));
 			if (mail == null) return Routes.Reply (1014);
 			server.players.byId.TryGetValue ((string)mail["friendId"], out Player challenger);
-			Begin (NewMatch ((string)mail["questionTypeId"], null), SeatOf (s, p, body), Robot (challenger));
+			Begin (NewMatch ((string)mail["questionTypeId"], null), seat, Robot (challenger));
 			return Routes.Reply (200);
 		}
 
@@ -236,6 +268,7 @@ namespace GameServer
 			seat.score += score;
 			seat.roundScore = score;
 			seat.selects.Add (select);
+			seat.answerSeconds += CountDown - countDown;
 			if (score > 0) seat.right++; else seat.wrong++;
 			JsonObject answered = Object ("state", 0, "playerId", seat.playerId, "select", select, "score", score);
 			foreach (Session s in Audience (m)) s.Push ("onPlayerAnswer", answered);
@@ -336,7 +369,7 @@ namespace GameServer
 		#region endless
 
 		public JsonObject EndlessQuestions () {
-			return Routes.Reply (200, "info", Routes.List (Enumerable.Range (0, 10).Select (_ => Draw (null))
+			return Routes.Reply (200, "info", Routes.List (Draw (null, 10)
 				.Select (q => Object ("question", q.text, "answer", Routes.List (q.answers), "rightIdx", q.right, "anlysis", q.analysis)).ToList ()));
 		}
 

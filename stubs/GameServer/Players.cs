@@ -25,14 +25,18 @@ namespace GameServer
 		public readonly HashSet<string> physicalGivenTo = new HashSet<string> ();
 		public string spine = "WangMuTou";
 		public int coin = 1000;
-		public int diamond = 10;
+		public int diamond = 50;
 		public int physical = 30;
+		/// <summary>When the stamina point now recovering began to recover.</summary>
+		public System.DateTime physicalSince = System.DateTime.Now;
 		public int bestScore;
 		public int victories;
 		public int defeats;
 		public int draws;
 		public int score;
 		public int questions;
+		public int answers;
+		public int rightAnswers;
 		public int answerSeconds;
 		public readonly Dictionary<string, int> props = new Dictionary<string, int> { { "Tomato", 1 }, { "Mirror", 1 }, { "Sandglass", 1 } };
 		public readonly Dictionary<string, Role> roles = new Dictionary<string, Role> { { "WangMuTou", new Role () } };
@@ -98,9 +102,19 @@ namespace GameServer
 			if (result == 1) p.victories++; else if (result == 0) p.defeats++; else p.draws++;
 			p.score += seat.score;
 			p.questions += m.questions.Count;
+			p.answers += seat.selects.Count;
+			p.rightAnswers += seat.right;
+			p.answerSeconds += (int)System.Math.Round (seat.answerSeconds);
 			p.typeExperience.TryGetValue (m.questionTypeId, out int typeExp);
 			p.typeExperience[m.questionTypeId] = typeExp + exp;
-			if (p.roles.TryGetValue (seat.spine, out Role role)) role.experience += exp;
+			if (p.roles.TryGetValue (seat.spine, out Role role)) {
+				role.experience += exp;
+				// A level takes level * 100 experience (the maxExp that the role info sends); the rest carries over.
+				while (role.level < Routes.MaxLevel && role.experience >= role.level * 100) {
+					role.experience -= role.level * 100;
+					role.level++;
+				}
+			}
 			foreach (KeyValuePair<string, object> reward in rewards) Routes.Credit (p, reward.Key, System.Convert.ToInt32 (reward.Value));
 			Seat other = m.seats.Find (o => o != seat);
 			int mailId = nextMail++;

@@ -17,8 +17,9 @@ namespace GameServer
 		}
 
 		const string NewestVersion = "1.0.0";
-		const int MaxLevel = 10;
+		internal const int MaxLevel = 10;
 		const int MaxPhysical = 30;
+		const int PhysicalRecoveryTime = 300;
 		static readonly System.Random random = new System.Random ();
 
 		static string Text (JsonObject body, string key) {
@@ -64,6 +65,14 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Below the maximum, a stamina point comes back every PhysicalRecoveryTime seconds.</summary>
+		internal static void Recover (Player p) {
+			System.DateTime now = System.DateTime.Now;
+			int points = p.physical >= MaxPhysical ? 0 : System.Math.Min ((int)((now - p.physicalSince).TotalSeconds / PhysicalRecoveryTime), MaxPhysical - p.physical);
+			p.physical += points;
+			p.physicalSince = p.physical >= MaxPhysical ? now : p.physicalSince.AddSeconds (points * PhysicalRecoveryTime);
+		}
+
 		internal static JsonArray List<T> (IEnumerable<T> items) {
 			JsonArray a = new JsonArray ();
 			foreach (T item in items) a.Add (item);
@@ -80,7 +89,9 @@ namespace GameServer
 			int games = p.victories + p.defeats;
 			return Object ("nickName", p.nickName, "title", p.institution, "spine", p.spine,
 				"victoryProbability", (games == 0 ? 0 : (float)p.victories / games).ToString (System.Globalization.CultureInfo.InvariantCulture),
-				"correctProbability", "0", "averageAnswerTime", "0", "ydddBestScore", p.bestScore);
+				"correctProbability", (p.answers == 0 ? 0 : (float)p.rightAnswers / p.answers).ToString (System.Globalization.CultureInfo.InvariantCulture),
+				"averageAnswerTime", (p.answers == 0 ? 0 : (float)p.answerSeconds / p.answers).ToString (System.Globalization.CultureInfo.InvariantCulture),
+				"ydddBestScore", p.bestScore);
 		}
 
 		static JsonObject RoleInfo (Player p) {
@@ -136,10 +147,14 @@ namespace GameServer
 			server.Route ("connector.entryHandler.exit", (s, body) => { s.PlayerId = null; return Reply (200); });
 			server.Route ("connector.entryHandler.getPlayerInfo", (s, body) => named (body) is Player p ? Reply (200, "playerInfo", PlayerInfo (p)) : Reply (500));
 			server.Route ("logic.playerHandler.getPlayerRoleInfo", (s, body) => named (body) is Player p ? Reply (200, "maxLevel", MaxLevel, "roleInfo", RoleInfo (p)) : Reply (500));
-			server.Route ("logic.playerHandler.GetPlayerCurrency", (s, body) => named (body) is Player p
-				? Reply (200, "coin", p.coin, "diamond", p.diamond, "physical", p.physical, "maxPhysical", MaxPhysical, "physicalRecoveryTime", 300,
-					"physicalRecoverySurplusTime", 300, "diamondExchangeCoin", 100, "diamondExchangePhysical", 5)
-				: Reply (500));
+			server.Route ("logic.playerHandler.GetPlayerCurrency", (s, body) => {
+				if (!(named (body) is Player p)) return Reply (500);
+				Recover (p);
+				int surplus = p.physical >= MaxPhysical ? PhysicalRecoveryTime
+					: (int)System.Math.Ceiling (PhysicalRecoveryTime - (System.DateTime.Now - p.physicalSince).TotalSeconds);
+				return Reply (200, "coin", p.coin, "diamond", p.diamond, "physical", p.physical, "maxPhysical", MaxPhysical, "physicalRecoveryTime", PhysicalRecoveryTime,
+					"physicalRecoverySurplusTime", surplus, "diamondExchangeCoin", 100, "diamondExchangePhysical", 5);
+			});
 			server.Route ("logic.playerHandler.getItem", (s, body) => {
 				if (!(named (body) is Player p)) return Reply (500);
 				JsonObject props = new JsonObject ();
@@ -246,7 +261,7 @@ namespace GameServer
 			server.Route ("rank.rankHandler.getInstitutionRank", (s, body) => {
 				var groups = players.byId.Values.GroupBy (o => o.institution).OrderByDescending (g => g.Count ()).ToList ();
 				Player p = named (body);
-				return Reply (200, "institutionRank", p == null ? 0 : groups.FindIndex (g => g.Key == p.institution) + 1, "institutionCount", groups.Count,
+				return Reply (200, "institutionRank", p == null ? 0 : groups.FindIndex (g => g.Key == p.institution) + 1, "institutionCount", p == null ? 0 : players.byId.Values.Count (o => o.institution == p.institution),
 					"rank", List (groups.Select (g => Object ("province", g.First ().province, "city", g.First ().city, "district", g.First ().district,
 						"institution", g.Key, "count", g.Count ().ToString ()))));
 			});

@@ -57,7 +57,7 @@ namespace Game.Tests
 
             Assert.Equal(1019, Code(tooMany));
             Assert.NotEqual(200, Code(diamonds));
-            Assert.Equal(10, System.Convert.ToInt32(currency["diamond"]));
+            Assert.Equal(50, System.Convert.ToInt32(currency["diamond"]));
         }
 
         [Fact]

@@ -30,6 +30,13 @@ namespace Game.Tests
             return reply;
         }
 
+        /// <summary>Registers a second player on its own client.</summary>
+        static string RegisterOn(JokerNetworkPeer peer, string phone, string nickName)
+        {
+            string code = PrintedCode(phone, () => PeerRequest(peer, "logic.playerHandler.GetVerifyCode", Body("phoneNumber", phone)));
+            return Convert.ToString(PeerRequest(peer, "logic.playerHandler.createPlayer", Body("nickName", nickName, "phoneNumber", phone, "verifyCode", code))["playerId"]);
+        }
+
         static JsonObject Join(string playerId)
         {
             return Body("playerId", playerId, "spine", ValueManager.defaultRole, "clothe", "1", "questionTypeId", "2");
@@ -55,8 +62,7 @@ namespace Game.Tests
             Connect();
             string a = Register("13700000001", "甲");
             JokerNetworkPeer peer = SecondClient();
-            string code = PrintedCode("13700000002", () => PeerRequest(peer, "logic.playerHandler.GetVerifyCode", Body("phoneNumber", "13700000002")));
-            string b = Convert.ToString(PeerRequest(peer, "logic.playerHandler.createPlayer", Body("nickName", "乙", "phoneNumber", "13700000002", "verifyCode", code))["playerId"]);
+            string b = RegisterOn(peer, "13700000002", "乙");
             JsonObject beginA = null, beginB = null;
             List<JsonObject> pushesA = new List<JsonObject>(), pushesB = new List<JsonObject>();
             JokerNetwork.Receive("onMatchBegin", m => beginA = m);
@@ -107,6 +113,73 @@ namespace Game.Tests
                 round => Request("logic.matchHandler.answer", Body("matchId", matchId, "playerId", a, "select", 2, "countDown", 3)), pushes);
 
             Assert.Equal(Convert.ToInt32(begin["questionNum"]), pushes.Count(p => Convert.ToInt32(p["state"]) == 0 && (string)p["playerId"] == "1"));
+        }
+
+        [Fact]
+        public void AMatchTakesStaminaAndTooLittleIsRefused()
+        {
+            Connect();
+            string a = Register("13700000004", "丁");
+            GameServer.Player player = server.players.byId[a];
+            player.physical = GameServer.Matches.StaminaCost;
+            List<int> codes = new List<int>();
+
+            NetworkData_ChallengeManager.StartChallengeByRandom(a, ValueManager.defaultRole, "1", "1", (code, data) => codes.Add(code));
+            RunUntil(() => codes.Count == 1);
+            NetworkData_ChallengeManager.StartChallengeByRandom(a, ValueManager.defaultRole, "1", "1", (code, data) => codes.Add(code));
+            RunUntil(() => codes.Count == 2);
+
+            Assert.Equal(new[] { 200, 1008 }, codes);
+            Assert.Equal(0, player.physical);
+        }
+
+        [Fact]
+        public void ExperienceThatReachesTheMaximumRaisesTheRolesLevel()
+        {
+            Connect();
+            string a = Register("13700000005", "戊");
+            server.players.byId[a].roles[ValueManager.defaultRole].experience = 95;
+            JsonObject begin = null;
+            List<JsonObject> pushes = new List<JsonObject>();
+            JokerNetwork.Receive("onMatchBegin", m => begin = m);
+            JokerNetwork.Receive("onPlayerAnswer", pushes.Add);
+
+            Request("logic.matchHandler.join", Join(a));
+            RunUntil(() => begin != null);
+            Play(Convert.ToInt32(begin["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", a, "matchId", begin["matchId"])),
+                round => Request("logic.matchHandler.answer", Body("matchId", begin["matchId"], "playerId", a, "select", 0, "countDown", 5)), pushes);
+            JsonObject end = pushes.Single(p => Convert.ToInt32(p["state"]) == 2);
+            int exp = Convert.ToInt32(((JsonObject)((JsonObject)end["info"])[a])["exp"]);
+            JsonObject role = (JsonObject)((JsonObject)Request("logic.playerHandler.getPlayerRoleInfo", Body("playerId", a))["roleInfo"])[ValueManager.defaultRole];
+
+            Assert.Equal(2, Convert.ToInt32(role["currentLevel"]));
+            Assert.Equal(95 + exp - 100, Convert.ToInt32(role["currentExp"]));
+        }
+
+        [Fact]
+        public void ADeclinedChallengeClosesTheChallengersSearchAndACancelledOneReachesTheFriend()
+        {
+            Connect();
+            string a = Register("13700000006", "己");
+            JokerNetworkPeer peer = SecondClient();
+            string b = RegisterOn(peer, "13700000007", "庚");
+            int invitations = 0, cancels = 0;
+            peer.Receive("onChallengeFriend", _ => invitations++);
+            peer.Receive("onCancelChallengeFriend", _ => cancels++);
+            int declined = 0;
+
+            NetworkData_ChallengeManager.StartChallengeByFriend(a, ValueManager.defaultRole, "1", b, "1", (code, data) => declined = code);
+            RunUntil(() => invitations == 1);
+            PeerRequest(peer, "logic.matchHandler.answerChallenge", Body("playerId", b, "friendId", a, "select", 0));
+            RunUntil(() => declined != 0);
+            NetworkData_ChallengeManager.StartChallengeByFriend(a, ValueManager.defaultRole, "1", b, "1", (code, data) => { });
+            RunUntil(() => invitations == 2);
+            Request("logic.matchHandler.cancelMatch", Body("playerId", a));
+            RunUntil(() => cancels == 1);
+
+            Assert.Equal(500, declined);
+            Assert.Equal(1014, Code(PeerRequest(peer, "logic.matchHandler.answerChallenge", Body("playerId", b, "friendId", a, "select", 1))));
+            peer.Disconnect();
         }
     }
 }
