@@ -174,15 +174,17 @@ namespace GameServer
 			return Routes.Reply (200);
 		}
 
+		/// <summary>The sessions the player is connected on.</summary>
+		List<Session> Online (string playerId) {
+			lock (server.sessions) return server.sessions.Where (o => o.PlayerId == playerId).ToList ();
+		}
+
 		/// <summary>The player stops searching: leaves the queue, and a challenge still pending is dropped and its friend told.</summary>
 		public JsonObject Cancel (Player p) {
 			waiting.RemoveAll (w => w.playerId == p.id);
 			foreach (string key in challenges.Keys.Where (k => k.StartsWith (p.id + ">")).ToList ()) {
 				challenges.Remove (key);
-				string friendId = key.Substring (p.id.Length + 1);
-				List<Session> online;
-				lock (server.sessions) online = server.sessions.Where (o => o.PlayerId == friendId).ToList ();
-				foreach (Session o in online) o.Push ("onCancelChallengeFriend", Object ("code", 200, "playerId", p.id));
+				foreach (Session o in Online (key.Substring (p.id.Length + 1))) o.Push ("onCancelChallengeFriend", Object ("code", 200, "playerId", p.id));
 			}
 			return Routes.Reply (200);
 		}
@@ -193,8 +195,7 @@ namespace GameServer
 			string questionType = Convert.ToString (body["questionTypeId"]);
 			Seat seat = PayingSeat (s, p, body);
 			if (seat == null) return Routes.Reply (1008);
-			List<Session> online;
-			lock (server.sessions) online = server.sessions.Where (o => o.PlayerId == friend.id).ToList ();
+			List<Session> online = Online (friend.id);
 			if (online.Count == 0) {
 				server.players.AddChallengeMail (friend, p, questionType);
 				Begin (NewMatch (questionType, null), seat, Robot (friend));
