@@ -56,6 +56,21 @@ namespace Game.Tests
             return pushes;
         }
 
+        /// <summary>Joins alone, meets the robot and answers every round with select; the match's begin and its answer pushes.</summary>
+        static (JsonObject begin, List<JsonObject> pushes) PlayAgainstTheRobot(string playerId, int select, int countDown)
+        {
+            JsonObject begin = null;
+            List<JsonObject> pushes = new List<JsonObject>();
+            JokerNetwork.Receive("onMatchBegin", m => begin = m);
+            JokerNetwork.Receive("onPlayerAnswer", pushes.Add);
+
+            Request("logic.matchHandler.join", Join(playerId));
+            RunUntil(() => begin != null);
+            Play(Convert.ToInt32(begin["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", playerId, "matchId", begin["matchId"])),
+                round => Request("logic.matchHandler.answer", Body("matchId", begin["matchId"], "playerId", playerId, "select", select, "countDown", countDown)), pushes);
+            return (begin, pushes);
+        }
+
         [Fact]
         public void TwoPlayersAreMatchedAndTheHigherScoreWins()
         {
@@ -100,18 +115,10 @@ namespace Game.Tests
         {
             Connect();
             string a = Register("13700000003", "丙");
-            JsonObject begin = null;
-            List<JsonObject> pushes = new List<JsonObject>();
-            JokerNetwork.Receive("onMatchBegin", m => begin = m);
-            JokerNetwork.Receive("onPlayerAnswer", pushes.Add);
 
-            Request("logic.matchHandler.join", Join(a));
-            RunUntil(() => begin != null);
+            (JsonObject begin, List<JsonObject> pushes) = PlayAgainstTheRobot(a, 2, 3);
+
             Assert.Equal(new[] { "1" }, ((JsonObject)begin["info"]).Keys.Where(k => k != a));
-            object matchId = begin["matchId"];
-            Play(Convert.ToInt32(begin["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", a, "matchId", matchId)),
-                round => Request("logic.matchHandler.answer", Body("matchId", matchId, "playerId", a, "select", 2, "countDown", 3)), pushes);
-
             Assert.Equal(Convert.ToInt32(begin["questionNum"]), pushes.Count(p => Convert.ToInt32(p["state"]) == 0 && (string)p["playerId"] == "1"));
         }
 
@@ -139,15 +146,8 @@ namespace Game.Tests
             Connect();
             string a = Register("13700000005", "戊");
             server.players.byId[a].roles[ValueManager.defaultRole].experience = 95;
-            JsonObject begin = null;
-            List<JsonObject> pushes = new List<JsonObject>();
-            JokerNetwork.Receive("onMatchBegin", m => begin = m);
-            JokerNetwork.Receive("onPlayerAnswer", pushes.Add);
 
-            Request("logic.matchHandler.join", Join(a));
-            RunUntil(() => begin != null);
-            Play(Convert.ToInt32(begin["questionNum"]), _ => Request("logic.matchHandler.getQuestion", Body("playerId", a, "matchId", begin["matchId"])),
-                round => Request("logic.matchHandler.answer", Body("matchId", begin["matchId"], "playerId", a, "select", 0, "countDown", 5)), pushes);
+            List<JsonObject> pushes = PlayAgainstTheRobot(a, 0, 5).pushes;
             JsonObject end = pushes.Single(p => Convert.ToInt32(p["state"]) == 2);
             int exp = Convert.ToInt32(((JsonObject)((JsonObject)end["info"])[a])["exp"]);
             JsonObject role = (JsonObject)((JsonObject)Request("logic.playerHandler.getPlayerRoleInfo", Body("playerId", a))["roleInfo"])[ValueManager.defaultRole];
