@@ -545,6 +545,8 @@ public class BattleManagerByEndless : MonoBehaviour {
 
 			if(surplusEndTime <= 0){
 				surplusEndTime = 0;
+				// 总时间用完，本题作为最后一次错误，游戏结束
+				while(wrongCount < maxWrongCount - 1)    AnswerWrong();
 				Answer(-1);
 
 				// 播放答题超时音效

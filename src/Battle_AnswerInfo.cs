@@ -48,12 +48,12 @@ public class Battle_AnswerInfo : MonoBehaviour
 		if (resultSwitch)
 		{
 			SetBackground("Answer_Background_Correct");
-			iconCorrect.SetActive(true);
+			iconCorrect.SetActive(desplayIcon);
 		}
 		else
 		{
 			SetBackground("Answer_Background_Wrong");
-			iconWrong.SetActive(true);
+			iconWrong.SetActive(desplayIcon);
 		}
 	}
 

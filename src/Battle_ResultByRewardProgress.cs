@@ -65,7 +65,7 @@ public class Battle_ResultByRewardProgress : MonoBehaviour {
 		textExperience.SetText ("+" + addExperience);
 
 		float currentValue = 0f;
-		int addExperienceMax = addExperience;
+		int addExperienceMax = currentExperience + addExperience;
 
 		bool isInitial = true;
 
@@ -78,9 +78,9 @@ public class Battle_ResultByRewardProgress : MonoBehaviour {
 				currentValue = currentExperience / (experiences [i].experienceValue * 1f);
 			}
 			if (isInitial) {
-				// Experience is taken away level by level from the current level upward. If 150 is
-				// added with costs of 100 then 200, there is one wrap and the bar stops at 50/200
-				// = 0.25. The levels must be listed in ascending order.
+				// The current and added experience is taken away level by level from the current
+				// level upward. If 150 is added to 0 with costs of 100 then 200, there is one wrap
+				// and the bar stops at 50/200 = 0.25. The levels must be listed in ascending order.
 				if (experiences [i].level >= currentLevel && addExperienceMax - experiences [i].experienceValue >= 0) {
 					addExperienceMax -= experiences [i].experienceValue;
 					experienceAnimationCount++;

@@ -373,15 +373,15 @@ public class Battle_ResultManager : MonoBehaviour
 		}
 	
 		// Every type except 2 and 4 goes through the reward panel; those two finish immediately.
-		// This requires a "matchType" key.
-		if( ( int ) dataTable [ "matchType" ] != 2 && ( int ) dataTable [ "matchType" ] != 4 ) 
+		// A table without a "matchType" key finishes immediately too, as the reward panel reads it.
+		if( dataTable.ContainsKey( "matchType" ) && ( int ) dataTable [ "matchType" ] != 2 && ( int ) dataTable [ "matchType" ] != 4 ) 
 		{
 			// The private overload reuses the table stored by Initial.
 			OpenReward();
 		}
 		else
 		{
-			// Types 2 and 4 skip the reward panel.
+			// Types 2 and 4, and a table without a type, skip the reward panel.
 			ReturnEventByReward();
 		}
 	}

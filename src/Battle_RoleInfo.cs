@@ -159,16 +159,16 @@ public class Battle_RoleInfo : MonoBehaviour
 		if( roleCamp == eRoleCamp.Our )
 		{
 			//设置骨骼反向
-			roleSpine.transform.localScale = new Vector2( roleSpine.transform.localScale.x , roleSpine.transform.localScale.y );
+			roleSpine.transform.localScale = new Vector3( roleSpine.transform.localScale.x , roleSpine.transform.localScale.y , roleSpine.transform.localScale.z );
 			//设置骨骼位置
-			roleSpine.transform.localPosition = new Vector2( roleSpine.transform.localPosition.x , roleSpine.transform.localPosition.y );
+			roleSpine.transform.localPosition = new Vector3( roleSpine.transform.localPosition.x , roleSpine.transform.localPosition.y , roleSpine.transform.localPosition.z );
 		}
 		else
 		{
 			//设置骨骼反向
-			roleSpine.transform.localScale = new Vector2( -roleSpine.transform.localScale.x , roleSpine.transform.localScale.y );
+			roleSpine.transform.localScale = new Vector3( -roleSpine.transform.localScale.x , roleSpine.transform.localScale.y , roleSpine.transform.localScale.z );
 			//设置骨骼位置
-			roleSpine.transform.localPosition = new Vector2( -roleSpine.transform.localPosition.x , roleSpine.transform.localPosition.y );
+			roleSpine.transform.localPosition = new Vector3( -roleSpine.transform.localPosition.x , roleSpine.transform.localPosition.y , roleSpine.transform.localPosition.z );
 		}
 	}
 

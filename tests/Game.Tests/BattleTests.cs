@@ -126,14 +126,48 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RewardProgressPlaysOnlyThisOpeningsLevelUps()
+        public void EndlessEndsWhenTheMarathonTimeRunsOut()
+        {
+            Connect();
+            Scene(eMatchType.Endless, "1");
+            BattleManagerByEndless endless = Add<BattleManagerByEndless>();
+            List<Battle_QuestionBean> questions = new List<Battle_QuestionBean> { new Battle_QuestionBean { questionContext = "题？", answerContexts = new string[4] } };
+            typeof(BattleManagerByEndless).GetField("questionContexts", Private).SetValue(endless, questions);
+            typeof(BattleManagerByEndless).GetField("currentIndex", Private).SetValue(endless, 0);
+            typeof(BattleManagerByEndless).GetField("totalEndTime", Private).SetValue(endless, 60f);
+            typeof(BattleManagerByEndless).GetField("surplusEndTime", Private).SetValue(endless, 0.0001f);
+            typeof(BattleManagerByEndless).GetField("battleState", Private).SetValue(endless, eBattleState.Battle);
+            System.Threading.Thread.Sleep(20);
+
+            Call(endless, "UpdateEndTime");
+
+            Assert.Equal(Field(endless, "maxWrongCount"), Field(endless, "wrongCount"));
+        }
+
+        [Fact]
+        public void AResultWithoutAMatchTypeIsLeftWithoutTheRewardPanel()
+        {
+            Scene(eMatchType.Friend, "1");
+            Battle_ResultManager result = Add<Battle_ResultManager>();
+            result.Initial(new Hashtable { { "score", 10 }, { "right", 1 }, { "wrong", 0 }, { "battleResult", 1 } });
+
+            result.ReturnEvent();
+
+            Assert.False(((GameObject)Field(result, "rewardObject"))?.activeSelf ?? false);
+        }
+
+        [Fact]
+        public void RewardProgressPlaysThisOpeningsLevelUpsFromTheExperienceHeld()
         {
             Battle_ResultByRewardProgress progress = Add<Battle_ResultByRewardProgress>();
 
             progress.InitialByRole(ValueManager.defaultRole, 1, 0, 150);
             progress.InitialByRole(ValueManager.defaultRole, 1, 0, 150);
-
             Assert.Equal(1, (int)Field(progress, "experienceAnimationCount"));
+
+            progress.InitialByRole(ValueManager.defaultRole, 1, 50, 60);
+            Assert.Equal(1, (int)Field(progress, "experienceAnimationCount"));
+            Assert.Equal(10 / 200f, (float)Field(progress, "experienceTarget"), 3);
         }
     }
 }
