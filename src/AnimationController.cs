@@ -229,12 +229,8 @@ public class AnimationController : MonoBehaviour {
 
     }
 
-    /// <summary>
-    /// Unlike the state lookup, this does not check for null. A null animationName makes
-    /// ContainsKey throw.
-    /// </summary>
     List<Action<AnimationEventProperty>> GetAnimationEventCallback(string animationName) {
-        if (eventCallbacks.ContainsKey(animationName)) {
+        if (!string.IsNullOrEmpty(animationName) && eventCallbacks.ContainsKey(animationName)) {
             return eventCallbacks[animationName];
         }
         return null;

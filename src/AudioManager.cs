@@ -117,8 +117,13 @@ public class AudioSourceBuffer
                 if (item != null && item.isPlaying)
                 {
                     item.Stop();
+                    item.pitch = audioPitch;
                 }
             }
+        }
+        if (pauseAudioSources != null)
+        {
+            pauseAudioSources.Clear();
         }
     }
     public void Pause()
@@ -572,7 +577,7 @@ public class AudioManager : SingletonManager<AudioManager>
             AudioSourceBuffer audioSourceBuffer = audioTables[audioName];
             if (audioSourceBuffer != null)
             {
-                audioSourceBuffer.Play();
+                audioSourceBuffer.Resume();
             }
         }
     }
@@ -675,9 +680,10 @@ public class AudioManager : SingletonManager<AudioManager>
         audioPropertys.Clear();
     }
 
-    private void OnDestory()
+    protected override void OnDestroy()
     {
         Release();
+        base.OnDestroy();
     }
 
     /// <summary>

@@ -38,11 +38,10 @@ public class CameraManager : MonoBehaviour
     /// <param name="shakeTime">震动时间</param>
     public void ShakePosition(Vector3 shakePosition, float shakeTime)
     {
-        // This checks for an iTween on the manager's own object, but ShakePosition adds its tween
-        // to the camera object.
-        if (GetComponent<iTween>() != null)
+        // A running shake's iTween sits on the camera object, where ShakePosition adds it.
+        if (gameCamera.GetComponent<iTween>() != null)
         {
-            Destroy(GetComponent<iTween>());
+            Destroy(gameCamera.GetComponent<iTween>());
         }
 
         // The camera is snapped back to rest before a new shake, so overlapping shakes do not move
@@ -81,9 +80,8 @@ public class CameraManager : MonoBehaviour
     /// <returns>位置</returns>
     public Vector3 GetMousePosition()
     {
-         // Input.mousePosition is already in screen space, and it is passed through
-         // WorldToScreenPoint again.
-         return gameCamera.ScreenCamera.WorldToScreenPoint(Input.mousePosition);
+         // Input.mousePosition is in screen space, turned into a world point.
+         return gameCamera.ScreenCamera.ScreenToWorldPoint(Input.mousePosition);
     }
 
     /// <summary>

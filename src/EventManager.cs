@@ -107,10 +107,9 @@ public class EventManager : SingletonManager<EventManager>
             {
                 if (invokeEventByNoParameters.Count > 0)
                 {
-                    // The live list is enumerated. A handler that registers or removes for this
-                    // same event kind while it fires changes the list, and the enumerator then
-                    // throws.
-                    foreach(var item in invokeEventByNoParameters)
+                    // A copy of the list is enumerated, so a handler may register or remove for this
+                    // same event kind while it fires.
+                    foreach(var item in invokeEventByNoParameters.ToArray())
                     {
                         // Null is checked because Register stores whatever delegate it is given.
                         if (item != null)
@@ -131,7 +130,7 @@ public class EventManager : SingletonManager<EventManager>
             {
                 if (invokeEventByParameters.Count > 0)
                 {
-                    foreach (var item in invokeEventByParameters)
+                    foreach (var item in invokeEventByParameters.ToArray())
                     {
                         if (item != null)
                         {

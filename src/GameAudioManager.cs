@@ -81,7 +81,7 @@ public class GameAudioManager : MonoBehaviour
         AudioManager.Instance.Play(DynamicDataManager.battleBackgroundMusic);
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
         Instance = null;
     }

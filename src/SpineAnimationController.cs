@@ -47,8 +47,8 @@ public class SpineAnimationController : MonoBehaviour
 	private bool checkSwitch;
 
 	/// <summary>
-	/// Value that Resume writes back to state.TimeScale. Only the timeScale overloads, SetTimeScale
-	/// and the first hookup change it.
+	/// Value that Resume writes back to state.TimeScale. Only the timeScale overloads and the first
+	/// hookup change it.
 	/// </summary>
 	private float timeScale;
 
@@ -113,17 +113,32 @@ public class SpineAnimationController : MonoBehaviour
 		{
 			initialSkeletonSwitch = true;
 
-			skeletonAnimation.state.Start += (a, b) => { State(AnimationState.Start); };
+			skeletonAnimation.state.Start += StateStart;
 
-			skeletonAnimation.state.End += (a, b) => { State(AnimationState.End); };
+			skeletonAnimation.state.End += StateEnd;
 
-			skeletonAnimation.state.Complete += (a, b, c) => { State(AnimationState.Complete); };
+			skeletonAnimation.state.Complete += StateComplete;
 
 			skeletonAnimation.state.Event += Event;
 
-			// Replaces the 1f default with the component's own speed.
-			timeScale = skeletonAnimation.timeScale;
+			// Replaces the 1f default with the state's own speed.
+			timeScale = skeletonAnimation.state.TimeScale;
 		}
+	}
+
+	private void StateStart(Spine.AnimationState state, int trackIndex)
+	{
+		State(AnimationState.Start);
+	}
+
+	private void StateEnd(Spine.AnimationState state, int trackIndex)
+	{
+		State(AnimationState.End);
+	}
+
+	private void StateComplete(Spine.AnimationState state, int trackIndex, int loopCount)
+	{
+		State(AnimationState.Complete);
 	}
 
 	private void ResetSkeleton()
@@ -132,11 +147,11 @@ public class SpineAnimationController : MonoBehaviour
 		{
 			initialSkeletonSwitch = false;
 
-			skeletonAnimation.state.Start -= (a, b) => { State(AnimationState.Start); };
+			skeletonAnimation.state.Start -= StateStart;
 
-			skeletonAnimation.state.End -= (a, b) => { State(AnimationState.End); };
+			skeletonAnimation.state.End -= StateEnd;
 
-			skeletonAnimation.state.Complete -= (a, b, c) => { State(AnimationState.Complete); };
+			skeletonAnimation.state.Complete -= StateComplete;
 
 			skeletonAnimation.state.Event -= Event;
 		}
@@ -538,13 +553,11 @@ public class SpineAnimationController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// This sets the component's timeScale, not state.TimeScale. The stored value is what Resume
-	/// later applies to the state.
+	/// This sets the component's timeScale, not state.TimeScale, so it leaves the stored value
+	/// that Resume later applies to the state.
 	/// </summary>
 	public void SetTimeScale(float timeScale)
 	{
-		this.timeScale = timeScale;
-
 		skeletonAnimation.timeScale = timeScale;
 	}
 

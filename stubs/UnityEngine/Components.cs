@@ -44,6 +44,8 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Vector3 WorldToScreenPoint (Vector3 position) { return position; }
+
+		public Vector3 ScreenToWorldPoint (Vector3 position) { return position; }
 	}
 
 	public class ParticleSystem : Component

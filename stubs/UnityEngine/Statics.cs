@@ -174,8 +174,10 @@ namespace UnityEngine
 			return extensions.Select (e => Path.Combine (root, path + e)).FirstOrDefault (File.Exists);
 		}
 
+		/// <summary>A text file, else under Audio/ a sound (missing art: a blank clip).</summary>
 		public static Object Load (string path) {
 			string file = FindFile (path, ".json", ".txt", ".bytes");
+			if (file == null && path.StartsWith ("Audio/")) return Load (path, typeof (AudioClip));
 			return file == null ? null : Load (path, typeof (TextAsset));
 		}
 

@@ -66,5 +66,44 @@ namespace Game.Tests
                 Assert.Equal(AudioDefine.eAudioScene.Battle, AudioDataManager.audioScene);
             }
         }
+
+        [Fact]
+        public void APausedSoundResumesWhereItWasAndAStoppedOnePlaysAgainAudibly()
+        {
+            AudioManager audio = null;
+            Engine.Scenes[GameSceneManager.sceneLogin] = () => audio = new GameObject("AudioManager").AddComponent<AudioManager>();
+            SceneManager.LoadScene(GameSceneManager.sceneLogin);
+            Engine.RunFrame();
+            string music = AudioContextManager.Login_Background;
+
+            audio.Play(music);
+            audio.Pause(music);
+            audio.Resume(music);
+            AudioSource[] resumed = audio.GetAudioManager().GetComponents<AudioSource>();
+            audio.Pause();
+            audio.Stop();
+            audio.Play(music);
+
+            Assert.Single(resumed);
+            Assert.Equal(1f, resumed[0].pitch);
+            Assert.All(audio.GetAudioManager().GetComponents<AudioSource>(), source => Assert.NotEqual(0f, source.pitch));
+        }
+
+        [Fact]
+        public void AnEventHandlerMayRemoveItselfWhileTheEventFires()
+        {
+            EventManager events = new GameObject("EventManager").AddComponent<EventManager>();
+            eEventType kind = eEventType.CoinUpdate;
+            int calls = 0;
+            System.Action once = null;
+            once = () => { calls++; events.Remove(kind, once); };
+            events.Register(kind, once);
+            events.Register(kind, () => calls++);
+
+            events.Invoke(kind);
+            events.Invoke(kind);
+
+            Assert.Equal(3, calls);
+        }
     }
 }

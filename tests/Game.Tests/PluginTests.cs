@@ -8,7 +8,7 @@ namespace Game.Tests
     public class PluginTests : World
     {
         [Fact]
-        public void SpineControllerPlayRaisesStateCallbacks()
+        public void SpineControllerPlayRaisesStateCallbacksAndKeepsItsSpeedOverAPause()
         {
             GameObject role = new GameObject("Role");
             SkeletonAnimation skeleton = role.AddComponent<SkeletonAnimation>();
@@ -22,6 +22,11 @@ namespace Game.Tests
 
             Assert.Equal(new[] { SpineAnimationController.AnimationState.Start, SpineAnimationController.AnimationState.Complete, SpineAnimationController.AnimationState.End }, states);
             Assert.Equal("Standby", controller.GetAnimationName());
+
+            controller.SetTimeScale(2f);
+            controller.Pause();
+            controller.Resume();
+            Assert.Equal(2f, skeleton.timeScale * skeleton.state.TimeScale);
         }
     }
 }
