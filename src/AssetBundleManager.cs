@@ -380,12 +380,16 @@ public class AssetBundleManager : MonoBehaviour
         }
         loadAssetProgress = assetBundle.progress;
 
-        assetBundleProperty.SetAssetObject(assetBundle.assetBundle.mainAsset);
-        assetBundleProperty.SetAssetState(AssetBundleProperty.eAssetState.Loaded);
+        // A failed download has no bundle; it is passed over and the next bundle is checked.
+        if (string.IsNullOrEmpty(assetBundle.error))
+        {
+            assetBundleProperty.SetAssetObject(assetBundle.assetBundle.mainAsset);
+            assetBundleProperty.SetAssetState(AssetBundleProperty.eAssetState.Loaded);
 
-        SaveAssetBundle(assetBundleProperty.GetAssetName(), assetBundle.bytes);
+            SaveAssetBundle(assetBundleProperty.GetAssetName(), assetBundle.bytes);
 
-        assetBundle.assetBundle.Unload(false);
+            assetBundle.assetBundle.Unload(false);
+        }
 
         CheckAssetBundle();
     }

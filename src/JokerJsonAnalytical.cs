@@ -138,9 +138,8 @@ public class JokerJsonAnalytical
         resultByFloat = 0f;
         try
         {
-            // Only string values are parsed here. A value stored as a JSON number fails the cast
-            // and yields 0.
-            resultByFloat = float.Parse((string)data[key]);
+            // A string or a JSON number is read, with the dot as the decimal point.
+            resultByFloat = Convert.ToSingle(data[key], System.Globalization.CultureInfo.InvariantCulture);
         }
         catch (Exception)
         {

@@ -89,7 +89,12 @@ public class NetworkManager : MonoBehaviour
         JokerNetwork.Connect((bool connectSwitch) => 
         {
             DebugManager.Log("连接入口服务器结果:" + connectSwitch);
-            // The success state is set whatever the value of connectSwitch.
+            // A failed connect keeps the failure state, whose state changes open the prompts.
+            if (!connectSwitch)
+            {
+                connectState = eConnectState.ConnectMainServerFailure;
+                return;
+            }
             connectState = eConnectState.ConnectMainServerSuccess;
             CountdownManager.Instance.StartCountdown(delayTime, GetConfig);
             DebugManager.Log("连接入口服务器成功！");
@@ -133,7 +138,8 @@ public class NetworkManager : MonoBehaviour
         }
         else 
         {
-            SingletonManager<PromptBoxManager>.Instance.Open("2");
+            connectState = eConnectState.GetConfigFailure;
+            SingletonManager<PromptBoxManager>.Instance.Open("2", PromptBoxCallback);
         }
     }
 
@@ -146,6 +152,11 @@ public class NetworkManager : MonoBehaviour
         DebugManager.Log("开始连接游戏服务器");
         JokerNetwork.Connect((bool connectSwitch) => 
         {
+            if (!connectSwitch)
+            {
+                connectState = eConnectState.ConnectGameServerFailure;
+                return;
+            }
             connectState = eConnectState.ConnectGameServerSuccess;
             DebugManager.Log("连接游戏服务器成功");                      
             ConnectNetworkFinish();

@@ -5,6 +5,7 @@ using System;
 /// </summary>
 [Serializable]
 public class UpdateResourcesBean {
+    public string resourcesName;
     public string resourcesVersion;
     public string resourcesAddress;
 }

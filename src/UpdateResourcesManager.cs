@@ -13,6 +13,8 @@ public class UpdateResourcesManager : MonoBehaviour {
             UpdateResourcesBean tUpdateResourcesBean = new UpdateResourcesBean();
             tUpdateResourcesBean.resourcesVersion = resourcesVersion;
             tUpdateResourcesBean.resourcesAddress = resourcesAddress;
+            tUpdateResourcesBean.resourcesName = resourcesName;
+            needUpdateResources.Add(tUpdateResourcesBean);
         }
     }
 }

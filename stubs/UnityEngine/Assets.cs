@@ -211,7 +211,7 @@ namespace UnityEngine
 
 		public string text { get { return Encoding.UTF8.GetString (bytes); } }
 
-		public AssetBundle assetBundle { get { return AssetBundle.LoadFromMemory (bytes); } }
+		public AssetBundle assetBundle { get { return error == null ? AssetBundle.LoadFromMemory (bytes) : null; } }
 
 		public void Dispose () { }
 	}

@@ -19,6 +19,7 @@ namespace Game.Tests
             Assert.Equal("小明 \"二号\"", JokerJsonAnalytical.GetString(item, "name"));
             Assert.Equal(12, JokerJsonAnalytical.GetInt(item, "score"));
             Assert.Equal(0.5f, JokerJsonAnalytical.GetFloat(item, "rate"));
+            Assert.Equal(125f, JokerJsonAnalytical.GetFloat(item, "big"));
             Assert.Equal(125.0, item["big"]);
             Assert.Equal(true, item["ok"]);
             Assert.Null(item["none"]);

@@ -45,6 +45,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AFailedBundleDownloadIsPassedOverAndTheNextBundleLoads()
+        {
+            string bundles = "http://127.0.0.1:" + HttpPort + "/";
+            JsonArray list = new JsonArray { Body("assetName", "Missing", "assetVersion", "2", "basePath", bundles + "missing", "downloadPath", ""),
+                Body("assetName", "Notice", "assetVersion", "2", "basePath", bundles + "bundles/Notice", "downloadPath", "") };
+            LocalDataManager.SetUpdateAssetBundles(Body("UpdateAddress", bundles + "UpdateAssetBundles", "Version", "2", "assetBundles", list).ToString());
+            AssetBundleManager manager = new GameObject("AssetBundleManager").AddComponent<AssetBundleManager>();
+
+            manager.LoadAssetBundles();
+            RunUntil(manager.GetLoadedSwitch);
+
+            Assert.Equal("bundle Notice version 2", ((TextAsset)manager.GetObject("Notice")).text);
+        }
+
+        [Fact]
         public void RoleClothesAreNotRepeatedAfterASecondLoad()
         {
             Connect();

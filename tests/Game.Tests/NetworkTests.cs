@@ -86,5 +86,41 @@ namespace Game.Tests
             JokerNetwork.Connect(ok => { });
             RunUntil(() => state == eNetworkState.Error);
         }
+
+        [Fact]
+        public void RequestsSharingACallbackAreEachAnsweredOnce()
+        {
+            Connect();
+            int replies = 0;
+            System.Action<JsonObject> count = r => replies++;
+
+            JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), count);
+            JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), count);
+            RunUntil(() => replies == 2);
+            JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), count);
+            RunUntil(() => replies >= 3);
+            for (int frame = 0; frame < 20; frame++) { UnityEngine.Engine.RunFrame(); Thread.Sleep(10); }
+
+            Assert.Equal(3, replies);
+        }
+
+        [Fact]
+        public void ARefusedConfigReplyAsksAndItsConfirmConnectsAgain()
+        {
+            UnityEngine.Engine.Scenes[GameSceneManager.sceneLogin] = () => { };
+            UnityEngine.SceneManagement.SceneManager.LoadScene(GameSceneManager.sceneLogin);
+            UnityEngine.Engine.RunFrame();
+            UnityEngine.Transform ask = (UnityEngine.Transform)UnityEngine.Resources.Load("Prefab/Public/PromptBox/Ask", typeof(UnityEngine.Transform));
+            if (!ask.GetComponent<PromptBoxPropertyByAsk>()) ask.gameObject.AddComponent<PromptBoxPropertyByAsk>();
+            new UnityEngine.GameObject("LoadingManager").AddComponent<LoadingManager>();
+            NetworkManager network = new UnityEngine.GameObject("NetworkManager").AddComponent<NetworkManager>();
+            System.Reflection.FieldInfo state = typeof(NetworkManager).GetField("connectState", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            typeof(NetworkManager).GetMethod("GetConfigCallback", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(network, new object[] { Body("code", -100) });
+            RunUntil(() => UnityEngine.Object.FindObjectOfType<PromptBoxPropertyByAsk>() != null);
+            UnityEngine.Object.FindObjectOfType<PromptBoxPropertyByAsk>().SendMessage("ConfirmEvent");
+
+            RunUntil(() => (eConnectState)state.GetValue(network) != eConnectState.None && (eConnectState)state.GetValue(network) != eConnectState.GetConfigFailure);
+        }
     }
 }

@@ -66,9 +66,10 @@ namespace Joker.Network
         /// <param name="callBack">连接完成回调</param>
         public static void Connect(Action<bool> callBack)
         {
-            // Resetting the switch and dropping the old peer means a second Connect always starts
-            // a fresh peer. The previous peer is not disconnected here.
+            // Resetting the switch and releasing the old peer means a second Connect always starts
+            // a fresh peer.
             connectSwitch = false;
+            if (jokerNetworkPeer != null) jokerNetworkPeer.Dispose();
             jokerNetworkPeer = null;
 
             jokerNetworkPeer = new JokerNetworkPeer();

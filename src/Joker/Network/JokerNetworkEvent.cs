@@ -125,9 +125,9 @@ namespace Joker.Network
                         JokerNetworkCountdown.Instance.StartCountdown(JokerNetwork.GetConfig().delayTime, delegate
                         {
                             tProperty.InvokeCallback(data);
-                            // This marks every pending slot with this code and this callback as
-                            // done. Other requests that share the same delegate are cleared too.
-                            RemoveSendCallback(tProperty.operationCode, tProperty.callBack);
+                            // Only this request's slot is marked done; other requests that share
+                            // the same delegate keep theirs.
+                            tProperty.Remove(requestId);
                         });
 
                         #endregion

@@ -10,7 +10,7 @@ namespace Joker.Network
 {
     /// <summary>
     /// Owns one socket connection, the protocol on top of it, and request ids. After Dispose,
-    /// disposed stays true, so this object cannot be cleaned up a second time.
+    /// disposed stays true until the next Initial, so a socket is not cleaned up a second time.
     /// </summary>
     public class JokerNetworkPeer : IDisposable
     {
@@ -71,9 +71,10 @@ namespace Joker.Network
             // The event must be unsignalled before connecting, otherwise a signal left from an
             // earlier attempt would end the wait at once.
             timeoutEvent.Reset();
+            // A peer connected again after Dispose owns a new socket, which a later Dispose releases.
+            disposed = false;
 
-            // The event manager survives reconnects of the same peer, unless Dispose has cleared
-            // it.
+            // The event manager survives reconnects of the same peer; Dispose only empties it.
             if (eventManager == null)
                 eventManager = new JokerNetworkEvent();
 
@@ -398,15 +399,18 @@ namespace Joker.Network
 
                     try
                     {
-                        // If the socket is already null or unconnected, this throws. The exception
-                        // is only logged, and disposed is still set.
+                        // If the socket is unconnected, this throws. The exception is only logged,
+                        // and the socket is still closed.
                         pomeloSocket.Shutdown(SocketShutdown.Both);
-                        pomeloSocket.Close();
-                        pomeloSocket = null;
                     }
                     catch (Exception e)
                     {
                         JokerNetworkDebug.Log(e.ToString());
+                    }
+                    finally
+                    {
+                        if (pomeloSocket != null) pomeloSocket.Close();
+                        pomeloSocket = null;
                     }
 
                     disposed = true;
