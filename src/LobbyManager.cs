@@ -1109,16 +1109,18 @@ public class LobbyManager : MonoBehaviour
     #region 取消新挑战
     private void CancelNewChallenge()
     {
-        JokerNetwork.RemoveReceive("logic.matchHandler.startChallengeOffLine");
-        JokerNetwork.RemoveSendCallback("logic.matchHandler.join");
+        JokerNetwork.RemoveReceive("onMatchBegin");
+        JokerNetwork.RemoveSendCallback("logic.matchHandler.answerChallenge");
 
-        JsonObject sendData = new JsonObject();
-        sendData.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());
-        // This reads newChallengeBean, so the bean must still be set when the player cancels from
-        // the finding panel.
-        sendData.Add("friendId", newChallengeBean.playerId);
-        sendData.Add("select", 0);
-        JokerNetwork.Send("logic.matchHandler.answerChallenge", sendData);
+        // A challenger who has cancelled already (the bean is cleared) needs no answer.
+        if (newChallengeBean != null)
+        {
+            JsonObject sendData = new JsonObject();
+            sendData.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());
+            sendData.Add("friendId", newChallengeBean.playerId);
+            sendData.Add("select", 0);
+            JokerNetwork.Send("logic.matchHandler.answerChallenge", sendData);
+        }
 
         Lobby_FindManager.Instance.Close();
     }

@@ -124,7 +124,7 @@ public class Lobby_BannerManager : MonoBehaviour
     private void CheckUpdatePhysicalRecoveryTime()
     {
         // The countdown runs only while energy is below its maximum; at full energy the timer
-        // label is hidden and no new repeat is scheduled.
+        // label is hidden and the running repeat is cancelled.
         if (NetworkData_CurrencyManager.GetCurrencys().physicalCount < NetworkData_CurrencyManager.GetCurrencys().maxPhysicalCount)
         {
             int recoveryTime = NetworkData_CurrencyManager.GetCurrencys().physicalRecoverySurplusTime;
@@ -141,6 +141,7 @@ public class Lobby_BannerManager : MonoBehaviour
         }
         else
         {
+            CancelInvoke("UpdatePhysicalRecoveryTime");
             if (textPhysicalRecoveryTime.gameObject.activeSelf)
                 textPhysicalRecoveryTime.gameObject.SetActive(false);
         }

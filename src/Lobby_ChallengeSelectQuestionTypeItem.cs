@@ -52,7 +52,7 @@ public class Lobby_ChallengeSelectQuestionTypeItem : MonoBehaviour
     private int beginLayer;
 
     //经过计算后的层级位置
-    private int currentBeginLayer;
+    private int currentBeginLayer = -1;
     
 	//初始化
 	public void Initial (Lobby_ChallengeSelectQuestionTypeBean questionTypeBean) 

@@ -124,6 +124,11 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
     private List<Lobby_ChallengeSelectQuestionTypeBean> itemDatas;
 
     /// <summary>
+    /// 最新的数据请求，较早请求的回复不再使用
+    /// </summary>
+    private int itemDatasRequest;
+
+    /// <summary>
     /// 容器条目资源
     /// </summary>
     GameObject itemPrefab;
@@ -295,6 +300,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
             itemDatas = new List<Lobby_ChallengeSelectQuestionTypeBean>();
         }
         itemDatas.Clear();
+        int request = ++itemDatasRequest;
 
         if (challengeType == eChallengeType.Practice)
         {
@@ -306,7 +312,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
         {
             NetworkData_QuestionTypeManager.GetQuestionTypes(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (questionTypeBeans) =>
             {
-                Initial(questionTypeBeans);
+                if (request == itemDatasRequest) Initial(questionTypeBeans);
             });
         }
     }

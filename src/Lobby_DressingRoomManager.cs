@@ -137,7 +137,8 @@ public class Lobby_DressingRoomManager : MonoBehaviour
                 {
                     if (roomButton != null)
                     {
-                        if (item != null)
+                        // Buttons beyond the role list were never given a role.
+                        if (item != null && item.GetRoleInfoBean() != null)
                             item.SetSelectedState(item.GetRoleInfoBean().roleId.Equals(clickRoleId));
                     }
                 }

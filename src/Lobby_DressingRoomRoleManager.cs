@@ -54,9 +54,9 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
     [SerializeField]
     private Transform[] spineParents;
     //-------------Spine父级-------------//
-    private Vector2[] spineParentScales;
+    private Vector3[] spineParentScales;
     //-------------Spine父级-------------//
-    private Vector2[] spineParentPositions;
+    private Vector3[] spineParentPositions;
     //-------------服饰级-------------//
     [SerializeField]
     private GameObject[] spineClothes;
@@ -94,13 +94,13 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
     {
         Instance = this;
 
-        spineParentPositions = new Vector2[spineParents.Length];
+        spineParentPositions = new Vector3[spineParents.Length];
         for (int i = 0; i < spineParents.Length; i++)
         {
             spineParentPositions[i] = spineParents[i].localPosition;
         }
 
-        spineParentScales = new Vector2[spineParents.Length];
+        spineParentScales = new Vector3[spineParents.Length];
         for (int i = 0; i < spineParents.Length; i++)
         {
             spineParentScales[i] = spineParents[i].localScale;
@@ -300,19 +300,15 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
     /// </summary>
     private void UpdateHideRoleByRight()
     {
-        // Mirror of the left case: 0 wraps to Count-1, and the hidden slot receives the outfit
-        // before the new current one, then steps backward.
+        // Mirror of the left case: 0 wraps to Count-1. The backward clip brings the hidden slot to
+        // the front, so it receives the new current outfit, then the hidden slot steps backward.
         currentClotheIndex--;
         if (currentClotheIndex < 0)
         {
             currentClotheIndex = clotheBeans.Count - 1;
         }
 
-        int nextClotheIndex = currentClotheIndex - 1;
-        if (nextClotheIndex < 0)
-        {
-            nextClotheIndex = clotheBeans.Count - 1;
-        }
+        int nextClotheIndex = currentClotheIndex;
 
         Destroy(spineClothes[nextHideParentIndex]);
         GameObject clothe = CreateClothe(roleId, clotheBeans[nextClotheIndex].clotheId, spineParents[nextHideParentIndex]);

@@ -235,8 +235,8 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
     /// </summary>
     private void CancelChallenge()
     {
-        JokerNetwork.RemoveReceive("logic.matchHandler.challengeFriend");
-        JokerNetwork.RemoveSendCallback("logic.matchHandler.join");
+        JokerNetwork.RemoveReceive("onMatchBegin");
+        JokerNetwork.RemoveSendCallback("logic.matchHandler.challengeFriend");
 
         JsonObject receiveJsonObject = new JsonObject();
         receiveJsonObject.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());

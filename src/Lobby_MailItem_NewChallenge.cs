@@ -203,8 +203,8 @@ public class Lobby_MailItem_NewChallenge : MonoBehaviour
 
     private void CancelChallenge()
     {
-        JokerNetwork.RemoveReceive("logic.matchHandler.startChallengeOffLine");
-        JokerNetwork.RemoveSendCallback("logic.matchHandler.join");
+        JokerNetwork.RemoveReceive("onMatchBegin");
+        JokerNetwork.RemoveSendCallback("logic.matchHandler.startChallengeOffLine");
 
         JsonObject receiveJsonObject = new JsonObject();
         receiveJsonObject.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());

@@ -392,12 +392,14 @@ public class Lobby_MailManager : MonoBehaviour
     Transform transform = null;
     Vector3 vector3_1 = Vector3.zero;
     Vector3 zero = Vector3.zero;
-    for (int index = itemIndex; index < cachedContentItems.Count; ++index)
+    // cachedContentItems[0] stands for data index firstCachedItem.
+    int cacheIndex = itemIndex - firstCachedItem;
+    for (int index = cacheIndex; index < cachedContentItems.Count; ++index)
     {
-      if (index > itemIndex)
+      if (index > cacheIndex)
       {
         Vector3 vector3_2 = new Vector3(cachedContentItems[index].localPosition.x, cachedContentItems[index].localPosition.y + itemStride, cachedContentItems[index].localPosition.z);
-        cachedContentItems[index].GetComponent<Lobby_MailItem>().SetItemIndex(index - 1, mailType);
+        cachedContentItems[index].GetComponent<Lobby_MailItem>().SetItemIndex(firstCachedItem + index - 1, mailType);
         iTween.MoveTo(cachedContentItems[index].gameObject, iTween.Hash("position", vector3_2, "isLocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
       }
       else

@@ -59,8 +59,8 @@ public class Lobby_RoleManager : MonoBehaviour
 
     [SerializeField]
     private Transform[] spineParents;
-    private Vector2[] spineParentScales;
-    private Vector2[] spineParentPositions;
+    private Vector3[] spineParentScales;
+    private Vector3[] spineParentPositions;
     [SerializeField]
     private GameObject[] spineRoles;
 
@@ -79,12 +79,12 @@ public class Lobby_RoleManager : MonoBehaviour
 
         // Keeps the editor-set position and scale of each slot so that Reset can put them back
         // after the change animation has moved them.
-        spineParentPositions = new Vector2[spineParents.Length];
+        spineParentPositions = new Vector3[spineParents.Length];
         for (int i = 0; i < spineParents.Length; i++)
         {
             spineParentPositions[i] = spineParents[i].localPosition;
         }
-        spineParentScales = new Vector2[spineParents.Length];
+        spineParentScales = new Vector3[spineParents.Length];
         for (int i = 0; i < spineParents.Length; i++)
         {
             spineParentScales[i] = spineParents[i].localScale;

@@ -373,8 +373,8 @@ public class Lobby_SelectQuestionTypeManager : MonoBehaviour
     /// </summary>
     private void CancelChallenge()
     {
-        JokerNetwork.RemoveReceive("logic.matchHandler.challengeFriend");
-        JokerNetwork.RemoveSendCallback("logic.matchHandler.join");
+        JokerNetwork.RemoveReceive("onMatchBegin");
+        JokerNetwork.RemoveSendCallback("logic.matchHandler.challengeFriend");
         JsonObject jsonObject = new JsonObject();
         jsonObject.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());
         JokerNetwork.Send("logic.matchHandler.cancelMatch", jsonObject);

@@ -33,6 +33,8 @@ public class NetworkData_QuestionTypeManager
                     var jsonArray_HuaTis = JokerJsonAnalytical.GetJsonArray(jsonObjectS, "huatiExp");
                     if (jsonArray_HuaTis != null)
                     {
+                        // Each reply holds every type, so it replaces what an earlier reply cached.
+                        questionTypes.Clear();
                         for (int i = 0; i < jsonArray_HuaTis.Count; i++)
                         {
                             var jsonObject_HuaTi = JokerJsonAnalytical.GetJsonObject(jsonArray_HuaTis, i);
@@ -48,8 +50,6 @@ public class NetworkData_QuestionTypeManager
                                 questionTypeBean.maxLevel = Convert.ToInt32(jsonObjectS["maxLevel"]);
                                 questionTypeBean.currentExperience = Convert.ToInt32(jsonObject_HuaTi["currentExp"]);
                                 questionTypeBean.maxExperience = Convert.ToInt32(jsonObject_HuaTi["maxExp"]);
-                                // Nothing clears the list before adding, so two calls made before
-                                // the first reply arrives can both append and create duplicates.
                                 questionTypes.Add(questionTypeBean);
                             }
                         }

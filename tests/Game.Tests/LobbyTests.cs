@@ -233,7 +233,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EveryStaminaCycleAfterTheFirstTakesTheFullRecoveryTime()
+        public void EveryStaminaCycleAfterTheFirstTakesTheFullRecoveryTimeAndAFullRefillStopsIt()
         {
             NetworkData_CurrencyBean currency = NetworkData_CurrencyManager.GetCurrencys();
             currency.physicalCount = 5;
@@ -247,6 +247,12 @@ namespace Game.Tests
 
             Assert.Equal(6, currency.physicalCount);
             Assert.Equal("04:59", Text(banner, "textPhysicalRecoveryTime"));
+
+            currency.physicalCount = currency.maxPhysicalCount;
+            banner.SendMessage("CheckUpdatePhysicalRecoveryTime");
+            DateTime end = DateTime.UtcNow.AddSeconds(1.2);
+            while (DateTime.UtcNow < end) { Engine.RunFrame(); System.Threading.Thread.Sleep(10); }
+            Assert.False(Child(banner, "textPhysicalRecoveryTime").activeSelf);
         }
 
         [Fact]
@@ -307,6 +313,60 @@ namespace Game.Tests
             RunUntil(() => !dot.activeSelf);
 
             Assert.False(shownBeforeTheMails);
+        }
+
+        static int MatchBeginListeners()
+        {
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            object events = typeof(Joker.Network.JokerNetworkPeer).GetField("eventManager", Private).GetValue(Joker.Network.JokerNetwork.jokerNetworkPeer);
+            var receives = (System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<Action<JsonObject>>>)events.GetType().GetField("receiveEvents", Private).GetValue(events);
+            return receives.TryGetValue("onMatchBegin", out var list) ? list.Count : 0;
+        }
+
+        [Fact]
+        public void CancellingAnAcceptedChallengeDropsItsMatchListenerAlsoAfterTheChallengerLeft()
+        {
+            SignIn("13600000031");
+            Add<PublicManager>();
+            Managers();
+            Lobby_FindManager find = Add<Lobby_FindManager>();
+            LobbyManager lobby = Add<LobbyManager>();
+            System.Reflection.FieldInfo bean = typeof(LobbyManager).GetField("newChallengeBean", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+            bean.SetValue(lobby, new Lobby_NewChallengeBean { playerId = "nobody", questionTypeId = "1" });
+            lobby.SendMessage("NewChallengeEvent");
+            RunUntil(() => MatchBeginListeners() == 1);
+            find.SendMessage("CancelEvent");
+            Assert.Equal(0, MatchBeginListeners());
+            Assert.False(Child(find, "findContext").activeSelf);
+
+            bean.SetValue(lobby, new Lobby_NewChallengeBean { playerId = "nobody", questionTypeId = "1" });
+            lobby.SendMessage("NewChallengeEvent");
+            RunUntil(() => MatchBeginListeners() == 1);
+            lobby.SendMessage("CalcelChallengeCallback");
+            find.SendMessage("CancelEvent");
+            Assert.False(Child(find, "findContext").activeSelf);
+        }
+
+        [Fact]
+        public void TheChallengeCarouselOpenedTwiceShowsEachTypeOnce()
+        {
+            SignIn("13600000032");
+            Managers();
+            ((System.Collections.IList)typeof(NetworkData_QuestionTypeManager).GetField("questionTypes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+            Lobby_ChallengeSelectQuestionTypeManager carousel = Add<Lobby_ChallengeSelectQuestionTypeManager>();
+            var items = typeof(Lobby_ChallengeSelectQuestionTypeManager).GetField("itemDatas", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            int types = 0;
+            NetworkData_QuestionTypeManager.GetQuestionTypes(self, list => types = list.Count);
+            RunUntil(() => types > 0);
+            ((System.Collections.IList)typeof(NetworkData_QuestionTypeManager).GetField("questionTypes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+
+            carousel.Initial(eChallengeType.Normal);
+            carousel.Initial(eChallengeType.Normal);
+            RunUntil(() => ((System.Collections.IList)items.GetValue(carousel)).Count > 0);
+            for (int frame = 0; frame < 20; frame++) { Engine.RunFrame(); System.Threading.Thread.Sleep(10); }
+
+            Assert.Equal(types + 2, ((System.Collections.IList)items.GetValue(carousel)).Count);
         }
     }
 }
