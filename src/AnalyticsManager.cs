@@ -79,7 +79,6 @@ public class AnalyticsManager : MonoBehaviour {
 				GA.Buy(propId,buyCount,spendPrice);
 			}
 			if(GetConfig().channelByTalkingData.isActive) {
-				TDGAItem.OnUse(propId,buyCount);
 				TDGAItem.OnPurchase(propId,buyCount,spendPrice);
 			}
 		}

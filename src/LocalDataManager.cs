@@ -61,7 +61,7 @@ public class LocalDataManager
     {
         UnityEngine.PlayerPrefs.DeleteAll();
         // The flag is written after the wipe, so it is the one value set again.
-        SetInitialSwitch(true);
+        SetInitialSwitch(initialSwitch);
     }
 
     /// <summary>

@@ -369,8 +369,7 @@ public class LoginManager : MonoBehaviour
         {
             DebugManager.Log("玩家信息：" + jsonObject.ToString());
 
-            // Main buttons are hidden before validation, so when a request fails only the prompt
-            // box remains.
+            // Main buttons are hidden before validation and shown again when the request fails.
             CloseMain();
 
             if (JokerNetwork.CheckDataLegitimacy(jsonObject))
@@ -402,19 +401,19 @@ public class LoginManager : MonoBehaviour
                         if (tTempData.ContainsKey("victoryProbability"))
                         {
                             string tVictoryProbability = (string)tTempData["victoryProbability"];
-                            // The probabilities come as strings; float.Parse uses the current
-                            // culture and throws on bad text.
-                            PlayerInfoManager.GetSelfPlayerInfo().SetVictoryProbability(float.Parse(tVictoryProbability));
+                            // The probabilities come as strings with a dot as the decimal point;
+                            // float.Parse throws on bad text.
+                            PlayerInfoManager.GetSelfPlayerInfo().SetVictoryProbability(float.Parse(tVictoryProbability, System.Globalization.CultureInfo.InvariantCulture));
                         }
                         if (tTempData.ContainsKey("correctProbability"))
                         {
                             string tCorrectProbability = (string)tTempData["correctProbability"];
-                            PlayerInfoManager.GetSelfPlayerInfo().SetCorrectProbability(float.Parse(tCorrectProbability));
+                            PlayerInfoManager.GetSelfPlayerInfo().SetCorrectProbability(float.Parse(tCorrectProbability, System.Globalization.CultureInfo.InvariantCulture));
                         }
                         if (tTempData.ContainsKey("averageAnswerTime"))
                         {
                             string tAverageAnswerTime = (string)tTempData["averageAnswerTime"];
-                            PlayerInfoManager.GetSelfPlayerInfo().SetAverageAnswerTime(float.Parse(tAverageAnswerTime));
+                            PlayerInfoManager.GetSelfPlayerInfo().SetAverageAnswerTime(float.Parse(tAverageAnswerTime, System.Globalization.CultureInfo.InvariantCulture));
                         }
 
                         if (tTempData.ContainsKey("ydddBestScore"))
@@ -427,16 +426,19 @@ public class LoginManager : MonoBehaviour
                     }
                     else
                     {
+                        OpenMain();
                         SingletonManager<PromptBoxManager>.Instance.Open("23");
                     }
                 }
                 else
                 {
+                    OpenMain();
                     SingletonManager<PromptBoxManager>.Instance.Open("23");
                 }
             }
             else
             {
+                OpenMain();
                 SingletonManager<PromptBoxManager>.Instance.Open("23");
             }
         });

@@ -149,8 +149,6 @@ public class NetworkData_MailManager
                 if (JokerNetwork.CheckDataLegitimacy(jsonObject))
                 {
                     DebugManager.LogError("获取邮件列表成功！数据：" + jsonObject.ToString());
-                    // Unlike the regular list, the callback for this list fires only on a
-                    // legitimate reply; after a failure the caller is never called back.
                     newChallengeBean.Initial();
                     if (jsonObject.ContainsKey("mails"))
                     {
@@ -196,6 +194,16 @@ public class NetworkData_MailManager
                         callBack.Invoke(newChallengeBean);
                     }
                 }
+                else
+                {
+                    // A failed reply hands on the cached list and lets the next call ask again.
+                    CountdownManager.Instance.ClearById(countdownIdByNewChallenge);
+                    countdownIdByNewChallenge = -1;
+                    if (callBack != null)
+                    {
+                        callBack.Invoke(newChallengeBean);
+                    }
+                }
             });
 
             countdownIdByNewChallenge = CountdownManager.Instance.StartCountdown(dealyTimeByNewChallenge, () =>
@@ -229,8 +237,6 @@ public class NetworkData_MailManager
                 if (JokerNetwork.CheckDataLegitimacy(jsonObject))
                 {
                     DebugManager.LogError("获取邮件列表成功！数据：" + jsonObject.ToString());
-                    // The callback again fires only on a legitimate reply, the same as for new
-                    // challenge mail.
                     challengeHistoryBean.Initial();
                     if (jsonObject.ContainsKey("mails"))
                     {
@@ -277,6 +283,16 @@ public class NetworkData_MailManager
                         DebugManager.LogError("获取邮件列表失败！");
                     }
 
+                    if (callBack != null)
+                    {
+                        callBack.Invoke(challengeHistoryBean);
+                    }
+                }
+                else
+                {
+                    // A failed reply hands on the cached list and lets the next call ask again.
+                    CountdownManager.Instance.ClearById(countdownIdByChallengeHistory);
+                    countdownIdByChallengeHistory = -1;
                     if (callBack != null)
                     {
                         callBack.Invoke(challengeHistoryBean);

@@ -42,8 +42,8 @@ public class NetworkData_PlayerInfoManager
                 if (JokerNetwork.CheckDataLegitimacy(jsonObject))
                 {
                     DebugManager.LogError("获取玩家信息：" + jsonObject);
-                    // The shared bean is reset only after a valid reply. On failure the callback
-                    // receives whatever the bean held from the previous player.
+                    // The shared bean is reset for every reply, so a failure hands on an empty page
+                    // rather than the previous player's.
                     playerInfoBean.Initial();
                     // The id is recorded only with a valid reply, so a failed fetch is asked again.
                     lastPlayerId = playerId;
@@ -59,8 +59,7 @@ public class NetworkData_PlayerInfoManager
                         var dataItem = (JsonObject)pvpHuaTiNew[i];
                         // Topic names are resolved through the question-type cache, which is keyed
                         // by the local player's id, not the queried one. If that cache still needs
-                        // a server round trip, these entries are added after the callback below
-                        // has already run.
+                        // a server round trip, the callback below waits for it.
                         NetworkData_QuestionTypeManager.GetQuestionType(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (string)dataItem["id"],
                          (questionTypeBean) =>
                          {
@@ -98,13 +97,18 @@ public class NetworkData_PlayerInfoManager
                 }
                 else
                 {
+                    playerInfoBean.Initial();
                     DebugManager.LogError("获取玩家信息失败！");
                 }
                 #region 回调
-                if (callBack != null)
+                // Runs after the type lookups above, whose entries are then all in the bean.
+                NetworkData_QuestionTypeManager.GetQuestionTypes(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (questionTypes) =>
                 {
-                    callBack(playerInfoBean);
-                }
+                    if (callBack != null)
+                    {
+                        callBack(playerInfoBean);
+                    }
+                });
                 #endregion
             });
         }

@@ -46,6 +46,8 @@ public class NetworkData_StoreManager
                 if (JokerNetwork.CheckDataLegitimacy(jsonObjectS))
                 {
                     JsonArray jsonArray_Ds = (JsonArray)jsonObjectS["diamond"];
+                    // Each reply holds every offer, so it replaces what an earlier reply cached.
+                    diamondItems.Clear();
                     for (int i = 0; i < jsonArray_Ds.Count; i++)
                     {
                         var jsonObject_D = (JsonObject)jsonArray_Ds[i];
@@ -57,8 +59,6 @@ public class NetworkData_StoreManager
                             JokerJsonAnalytical.GetFloat(jsonObject_D, "diamondStoreItemPrice"),
                             JokerJsonAnalytical.GetInt(jsonObject_D, "diamondStoreItemMultiple")
                             );
-                        // No clear happens before appending, so overlapping first calls can add
-                        // duplicate offers.
                         diamondItems.Add(networkData_StoreItemBean);
                     }
                 }

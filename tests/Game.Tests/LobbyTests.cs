@@ -87,18 +87,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void APlayersPageIsFetchedAgainAfterAFailedFetch()
+        public void APlayersPageIsFetchedAgainAfterAFailedFetchAndCarriesItsTopics()
         {
             SignIn("13600000003");
             string other = Register("13600000004", "另一位");
+            server.players.byId[self].typeExperience["1"] = 150;
+            ((System.Collections.IList)typeof(NetworkData_QuestionTypeManager).GetField("questionTypes", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
             NetworkData_PlayerInfoBean page = null;
-            NetworkData_PlayerInfoManager.GetPlayerInfo(self, self, p => page = p);
+            int topics = 0;
+            NetworkData_PlayerInfoManager.GetPlayerInfo(self, self, p => { page = p; topics = p.bestSkilfulQuestionTypes.Count; });
             RunUntil(() => page != null);
+            Assert.Equal(1, topics);
             Joker.Network.JokerNetwork.GetConfig().sendTimeout = 0.1f;
             Joker.Network.JokerNetwork.Disconnect();
             page = null;
             NetworkData_PlayerInfoManager.GetPlayerInfo(other, self, p => page = p);
             RunUntil(() => page != null);
+            Assert.NotEqual(self, page.playerId);
 
             Connect();
             page = null;
@@ -367,6 +372,23 @@ namespace Game.Tests
             for (int frame = 0; frame < 20; frame++) { Engine.RunFrame(); System.Threading.Thread.Sleep(10); }
 
             Assert.Equal(types + 2, ((System.Collections.IList)items.GetValue(carousel)).Count);
+        }
+
+        [Fact]
+        public void UnansweredMailListsStillCallBackAndAskAgain()
+        {
+            SignIn("13600000033");
+            Joker.Network.JokerNetwork.GetConfig().sendTimeout = 0.1f;
+            server.Route("logic.playerHandler.getMailsChallengeOffline", (session, body) => null);
+            server.Route("logic.playerHandler.getMailsMatchResult", (session, body) => null);
+            NetworkData_MailNewChallengeBean challenges = null;
+            NetworkData_MailChallengeHistoryBean history = null;
+
+            NetworkData_MailManager.GetMailByNewChallenge(self, m => challenges = m);
+            NetworkData_MailManager.GetMailByChallengeHistory(self, m => history = m);
+            RunUntil(() => challenges != null && history != null);
+
+            Assert.Equal(-1, (int)typeof(NetworkData_MailManager).GetField("countdownIdByChallengeHistory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null));
         }
     }
 }

@@ -60,6 +60,31 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlayerInfoReplyWithoutAProfileBringsTheButtonsBackAndRatesAreReadInAnyCulture()
+        {
+            Connect();
+            string id = Register("13900000021", "阿文");
+            server.players.byId[id].answers = 4;
+            server.players.byId[id].rightAnswers = 3;
+            new GameObject("LoadingManager").AddComponent<LoadingManager>();
+            LoginManager login = new GameObject("LoginManager").AddComponent<LoginManager>();
+            GameObject buttonLogin = (GameObject)typeof(LoginManager).GetField("buttonLogin", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(login);
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                login.GetPlayerInfo("nobody");
+                RunUntil(() => buttonLogin.activeSelf);
+                PlayerInfoManager.GetSelfPlayerInfo().SetCorrectProbability(0);
+                login.GetPlayerInfo(id);
+                RunUntil(() => PlayerInfoManager.GetSelfPlayerInfo().GetCorrectProbability() > 0);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+
+            Assert.Equal(0.75f, PlayerInfoManager.GetSelfPlayerInfo().GetCorrectProbability());
+        }
+
+        [Fact]
         public void RoleClothesAreNotRepeatedAfterASecondLoad()
         {
             Connect();
