@@ -21,8 +21,7 @@ public class MaskProperty : MonoBehaviour
     {
         if (spriteMask == null)
         {
-            // The sprite is looked up lazily, so setters work even before Awake. GetColor and
-            // SetSprite skip this lookup and need a prior setter call.
+            // The sprite is looked up lazily, so every call works even before Awake.
             spriteMask = GetComponent<tk2dSlicedSprite>(); 
         }
     }
@@ -44,6 +43,7 @@ public class MaskProperty : MonoBehaviour
     /// <returns>遮罩颜色</returns>
     public Color GetColor()
     {
+        Initial();
         return spriteMask.color;
     }
 
@@ -83,6 +83,7 @@ public class MaskProperty : MonoBehaviour
     /// <param name="spriteName">精灵名</param>
     public void SetSprite(string spriteName)
     {
+        Initial();
         spriteMask.SetSprite(spriteName);
         // ForceBuild rebuilds the mesh at once so the new sprite shows this frame.
         spriteMask.ForceBuild();

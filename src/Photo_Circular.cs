@@ -11,6 +11,11 @@ public class Photo_Circular : MonoBehaviour
 	{
 		this.spriteTexture = base.GetComponent<tk2dSpriteFromTexture>();
 		this.SetSprite(this.spriteTexture, textureName);
+		// Without a loaded icon no sprite was built, and the collection is not this object's own.
+		if (this.spriteTexture == null || ResourcesManager.Instance.GetIcon(textureName) == null)
+		{
+			return;
+		}
 		this.baseSprite = base.GetComponent<tk2dBaseSprite>();
 		this.spriteCollectionData = this.baseSprite.Collection;
 		this.spriteCollectionData.transform.SetParent(base.transform);

@@ -70,9 +70,12 @@ public class ProgressBar_Circle : MonoBehaviour
 		{
 			num = 1f;
 		}
-		// Only the current collection's material changes; the other animation frames keep their
-		// own _Invert.
-		this.spriteCollectionData.materials[0].SetFloat("_Invert", num);
+		// Every animation frame and the default collection get the same _Invert.
+		foreach (tk2dSpriteCollectionData collectionData in this.collectionDatas)
+		{
+			collectionData.materials[0].SetFloat("_Invert", num);
+		}
+		this.defaultSpriteCollectionData.materials[0].SetFloat("_Invert", num);
 	}
 
 	public void SetValue(float progressValue)

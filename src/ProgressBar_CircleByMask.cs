@@ -48,6 +48,8 @@ public class ProgressBar_CircleByMask : MonoBehaviour {
 			for (int i = 0; i < spriteTextures.Count; i++) {
 				// One generated collection per animation frame; each gets its own material.
 				spriteCollectionData = Create (spriteCollectionSize, spriteTextures [i], tk2dBaseSprite.Anchor.MiddleCenter);
+				// An empty texture slot makes no frame.
+				if (spriteCollectionData == null) continue;
 				spriteCollectionData.transform.SetParent (transform);
 				SetShader (spriteCollectionData);
 
@@ -90,8 +92,11 @@ public class ProgressBar_CircleByMask : MonoBehaviour {
 		if (invertSwitch) {
 			invert = 1;
 		}
-		// Set on the current collection only, so a frame switch shows that frame's own _Invert.
-		spriteCollectionData.materials [0].SetFloat ("_Invert", invert);
+		// Set on every frame and the default collection, so a frame switch keeps it.
+		foreach (tk2dSpriteCollectionData collectionData in collectionDatas) {
+			collectionData.materials [0].SetFloat ("_Invert", invert);
+		}
+		defaultSpriteCollectionData.materials [0].SetFloat ("_Invert", invert);
 	}
 
 	public void SetValue(float progressValue) {

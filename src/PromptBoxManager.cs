@@ -297,6 +297,8 @@ public class PromptBoxManager : SingletonManager<PromptBoxManager>
         }
         else
         {
+            // No box will close, so the next queued prompt may show.
+            desplaySwitch = false;
             Debug.LogError("找不到提示框：" + promptBoxProperty.promptBoxType.ToString());
         }
     }

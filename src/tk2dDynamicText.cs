@@ -159,6 +159,8 @@ public class tk2dDynamicText : MonoBehaviour {
 			return textProperty.font;
 		}
 		set{
+			// The old font stops calling back before the new one is taken.
+			RemoveEvent();
 			textProperty.font = value;
 			ChangeFont();
 		}
@@ -883,7 +885,6 @@ public class tk2dDynamicText : MonoBehaviour {
 		case eTextAnchor.UpperRight:
 		case eTextAnchor.MiddleRight:
 		case eTextAnchor.LowerRight:
-			anchorOffset.x -= maxX*0.5f*(textProperty.size/textProperty.fontSize);
 			switch(textProperty.textAlignment){
 			case eTextAlignment.Left:				
 				anchorOffset.x -= maxX*(textProperty.size/textProperty.fontSize);
@@ -1123,6 +1124,9 @@ public class tk2dDynamicText : MonoBehaviour {
 			}
 			else if(textProperty.enableShadow){
 				textCharactersPass = 2;
+			}
+			else{
+				textCharactersPass = 1;
 			}
 			vertexAmount = textChars.Length*4*textCharactersPass;
 			break;
@@ -1453,7 +1457,7 @@ public class tk2dDynamicText : MonoBehaviour {
 					lineCount ++;
 				}
 				// The two characters of a literal "\n" don't count toward maxChar.
-				if(i>0 && (textCharacters[i]=='\\' && textCharacters[i+1]=='n'
+				if(i>0 && (i+1<textCharacters.Length && textCharacters[i]=='\\' && textCharacters[i+1]=='n'
 					||textCharacters[i-1]=='\\' && textCharacters[i]=='n'))
 				{
 					//不處理
@@ -1578,6 +1582,8 @@ public class tk2dDynamicText : MonoBehaviour {
 		{
 			textProperty.text = GetText(text);
 			ForceUpdate();
+			// ForceUpdate rebuilds only a dynamic font; LateUpdate rebuilds the others.
+			dirtyUpdateSwitch = true;
 		}
 	}
 
@@ -1692,7 +1698,7 @@ public class tk2dDynamicText : MonoBehaviour {
 		if(textMeshFilter!=null)
 		{
 			// The bounds include shadow and outline quads.
-			return textMeshFilter.mesh.bounds.size.x;
+			return textMeshFilter.sharedMesh.bounds.size.x;
 		}
 		
 		return 0;
@@ -1796,7 +1802,7 @@ public class tk2dDynamicText : MonoBehaviour {
 		
 		if(textMeshFilter!=null)
 		{
-			return textMeshFilter.mesh.bounds.size.y;
+			return textMeshFilter.sharedMesh.bounds.size.y;
 		}
 		
 		return 0;

@@ -97,8 +97,8 @@ public class tk2dParticleProperty : MonoBehaviour
 	{
 		if (this.GetState())
 		{
-			// Advances the system and its children by 0.05 s before playing. Resume does the same,
-			// so a resumed effect jumps forward that far.
+			// Advances the system and its children by 0.05 s before playing. Resume does the same
+			// without a restart, so a resumed effect jumps forward that far from where it paused.
 			this.GetParticleSystem().Simulate(0.05f, true);
 			this.GetParticleSystem().Play(true);
 		}
@@ -116,7 +116,7 @@ public class tk2dParticleProperty : MonoBehaviour
 	{
 		if (this.GetState())
 		{
-			this.GetParticleSystem().Simulate(0.05f, true);
+			this.GetParticleSystem().Simulate(0.05f, true, false);
 			this.GetParticleSystem().Play(true);
 		}
 	}

@@ -145,7 +145,7 @@ public class tk2dUIProgress : MonoBehaviour
             }
 
             // Complete event
-            if (!isProgressComplete && targetValue == 1.0f) {
+            if (!isProgressComplete && percentValue == 1.0f) {
                 isProgressComplete = true;
                 if (OnProgressComplete != null) {
                     OnProgressComplete();
@@ -155,7 +155,7 @@ public class tk2dUIProgress : MonoBehaviour
                     // The bar passes itself as the argument.
                     sendMessageTarget.SendMessage(SendMessageOnProgressCompleteMethodName, this, SendMessageOptions.RequireReceiver);
                 }
-            } else if (isProgressComplete && targetValue < 1.0f) {
+            } else if (isProgressComplete && percentValue < 1.0f) {
                 isProgressComplete = false;
             }
         }
@@ -164,10 +164,10 @@ public class tk2dUIProgress : MonoBehaviour
     {
         if (progressType == eProgressType.Horizonial) {
             GetTransformSprite().localScale
-                = new Vector3(GetValue(), GetTransformSprite().localScale.y, GetTransformSprite().localScale.z);
+                = new Vector3(invertSwitch ? -GetValue() : GetValue(), GetTransformSprite().localScale.y, GetTransformSprite().localScale.z);
         } else if (progressType == eProgressType.Vertical) {
             GetTransformSprite().localScale
-                = new Vector3(GetTransformSprite().localScale.x, GetValue(), GetTransformSprite().localScale.z);
+                = new Vector3(GetTransformSprite().localScale.x, invertSwitch ? -GetValue() : GetValue(), GetTransformSprite().localScale.z);
         }
     }
     private void UpdateProgressByClippedSprite() 

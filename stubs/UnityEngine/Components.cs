@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		public void Stop () { isPlaying = false; }
 
-		public void Simulate (float t, bool withChildren) { }
+		public void Simulate (float t, bool withChildren, bool restart = true) { }
 	}
 
 	/// <summary>A clip's state on an Animation; a clip here has no frames, so its length is 0.</summary>

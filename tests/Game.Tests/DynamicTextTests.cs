@@ -59,7 +59,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LineCountIsRightOnASecondText()
+        public void LineCountIsRightOnASecondTextAndALastBackslashIsKept()
         {
             tk2dDynamicText text = NewText();
             text.textProperty.maxChar = 3;
@@ -70,6 +70,27 @@ namespace Game.Tests
 
             Assert.Equal(2, first);
             Assert.Equal(first, text.GetLineCount());
+
+            text.SetText("ab\\");
+            Assert.StartsWith("ab\\", text.Text);
+        }
+
+        [Fact]
+        public void AProgressBarAboveFullCompletesAndAnInvertedOneFillsBackwards()
+        {
+            const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+            tk2dUIProgress bar = new GameObject("Progress").AddComponent<tk2dUIProgress>();
+            typeof(tk2dUIProgress).GetField("invertSwitch", Private).SetValue(bar, true);
+            GameObject fill = (GameObject)typeof(tk2dUIProgress).GetField("progressSprite", Private).GetValue(bar);
+            bool complete = false;
+            bar.OnProgressComplete += () => complete = true;
+
+            bar.SetValue(0.5f);
+            float half = fill.transform.localScale.x;
+            bar.SetValue(1.5f);
+
+            Assert.Equal(-0.5f, half);
+            Assert.True(complete);
         }
     }
 }
