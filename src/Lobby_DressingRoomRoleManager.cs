@@ -308,10 +308,8 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
             currentClotheIndex = clotheBeans.Count - 1;
         }
 
-        int nextClotheIndex = currentClotheIndex;
-
         Destroy(spineClothes[nextHideParentIndex]);
-        GameObject clothe = CreateClothe(roleId, clotheBeans[nextClotheIndex].clotheId, spineParents[nextHideParentIndex]);
+        GameObject clothe = CreateClothe(roleId, clotheBeans[currentClotheIndex].clotheId, spineParents[nextHideParentIndex]);
         spineClothes[nextHideParentIndex] = clothe;
 
         nextHideParentIndex--;

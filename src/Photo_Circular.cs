@@ -10,9 +10,8 @@ public class Photo_Circular : MonoBehaviour
 	public void Initial(string textureName)
 	{
 		this.spriteTexture = base.GetComponent<tk2dSpriteFromTexture>();
-		this.SetSprite(this.spriteTexture, textureName);
-		// Without a loaded icon no sprite was built, and the collection is not this object's own.
-		if (this.spriteTexture == null || ResourcesManager.Instance.GetIcon(textureName) == null)
+		// Without a built sprite the collection is not this object's own.
+		if (!this.SetSprite(this.spriteTexture, textureName))
 		{
 			return;
 		}
@@ -22,7 +21,7 @@ public class Photo_Circular : MonoBehaviour
 		this.SetShader();
 	}
 
-	private void SetSprite(tk2dSpriteFromTexture spriteTexture, string spriteName)
+	private bool SetSprite(tk2dSpriteFromTexture spriteTexture, string spriteName)
 	{
 		Texture icon = ResourcesManager.Instance.GetIcon(spriteName);
 		if (spriteTexture != null && icon != null)
@@ -31,6 +30,7 @@ public class Photo_Circular : MonoBehaviour
 			// One texture pixel per world unit.
 			spriteTexture.spriteCollectionSize.pixelsPerMeter = 1f;
 			spriteTexture.ForceBuild();
+			return true;
 		}
 		else
 		{
@@ -42,6 +42,7 @@ public class Photo_Circular : MonoBehaviour
 			{
 				Debug.Log("Sprite不存在，Sprite名称：" + spriteName);
 			}
+			return false;
 		}
 	}
 
