@@ -685,7 +685,7 @@ public class BattleManagerByChallenge : MonoBehaviour
             else
             {
                 //屏蔽用户信息
-                SingletonManager<PromptBoxManager>.Instance.Open("36", ReturnLobby);
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.WaitMatchResult, ReturnLobby);
             }
 
             //停止播放音乐
@@ -790,7 +790,7 @@ public class BattleManagerByChallenge : MonoBehaviour
         BattleManager.Instance.SetPauseSwitch(true);
 
         //弹出二次确认框
-        SingletonManager<PromptBoxManager>.Instance.Open("52", (ePromptBoxOperationType promptBoxOperationType) =>
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ExitMatch, (ePromptBoxOperationType promptBoxOperationType) =>
         {
             //确认按钮
             if (promptBoxOperationType == 0)

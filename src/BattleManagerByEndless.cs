@@ -654,7 +654,7 @@ public class BattleManagerByEndless : MonoBehaviour {
 		BattleManager.Instance.SetPauseSwitch(true);
 
 		SingletonManager<PromptBoxManager>.Instance.Open(
-			"52", 
+			PromptIdManager.ExitMatch, 
 			(ePromptBoxOperationType promptBoxOperationType)  => {
 				if(promptBoxOperationType == ePromptBoxOperationType.Confirm){
 					BattleManager.Instance.FailLevel();

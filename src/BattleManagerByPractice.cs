@@ -197,7 +197,7 @@ public class BattleManagerByPractice : MonoBehaviour
 	{
 		BattleManager.Instance.SetPauseSwitch(true);
 		// Confirm abandons the round and returns to the lobby; any other choice resumes the clock.
-		SingletonManager<PromptBoxManager>.Instance.Open("52", delegate (ePromptBoxOperationType promptBoxOperationType)
+		SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ExitMatch, delegate (ePromptBoxOperationType promptBoxOperationType)
 		{
 			if (promptBoxOperationType == ePromptBoxOperationType.Confirm)
 			{

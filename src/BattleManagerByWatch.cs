@@ -590,7 +590,7 @@ public class BattleManagerByWatch : MonoBehaviour
 
 				// The percentage is truncated later by the int cast. For example, 2 right out of 3
 				// questions gives 66.67, shown as "66%".
-				float ourCorrectProbability = ((float)ourRightCount / (float)questionContexts.Count) * 100;
+				float ourCorrectProbability = ((float)ourRightCount / questionContexts.Count) * 100;
 				if (ourCorrectProbability <= 0 || questionContexts.Count <= 0) ourCorrectProbability = 0;
 
 				hashtable.Add("nicknameByOur", PlayerInfoManager.GetOurPlayerInfo().GetPlayerNickname());
@@ -610,7 +610,7 @@ public class BattleManagerByWatch : MonoBehaviour
 				float enemyAverageAnswerTime = enemyTotalAnswerTime / enemyAnswerTimes.Count;
 				if (enemyTotalAnswerTime <= 0 || enemyAnswerTimes.Count <= 0) enemyAverageAnswerTime = 0;
 
-				float enemyCorrectProbability = ((float)enemyRightCount / (float)questionContexts.Count) * 100;
+				float enemyCorrectProbability = ((float)enemyRightCount / questionContexts.Count) * 100;
 				if (enemyRightCount <= 0 || questionContexts.Count <= 0) enemyCorrectProbability = 0;
 
 				hashtable.Add("nicknameByEnemy", PlayerInfoManager.GetEnemyPlayerInfo().GetPlayerNickname());
@@ -630,7 +630,7 @@ public class BattleManagerByWatch : MonoBehaviour
 			} 
 			else 
 			{
-				SingletonManager<PromptBoxManager>.Instance.Open ("36", ReturnLobby);
+				SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.WaitMatchResult, ReturnLobby);
 			}
 			SingletonManager<AudioManager>.Instance.Stop (DynamicDataManager.battleBackgroundMusic);
         }
@@ -906,7 +906,7 @@ public class BattleManagerByWatch : MonoBehaviour
 	/// </summary>
 	private void PauseEvent()
 	{
-		SingletonManager<PromptBoxManager>.Instance.Open("52", LogoutMatch);
+		SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ExitMatch, LogoutMatch);
 	}
 
 

@@ -190,14 +190,14 @@ public class Battle_ResultByRewardResultManager : MonoBehaviour {
 			jsonObject.Add ("friendId", dataTable ["enemyPlayerId"]);
 			// The loading overlay stays open until the reply arrives. The button is hidden only
 			// when the reply is not a timeout.
-			JokerNetwork.Send ("logic.playerHandler.addFriend", jsonObject, delegate(JsonObject xjo) {
-				DebugManager.LogError ("加为好友：" + xjo.ToString ());
+			JokerNetwork.Send ("logic.playerHandler.addFriend", jsonObject, delegate(JsonObject resultJsonObject) {
+				DebugManager.LogError ("加为好友：" + resultJsonObject.ToString ());
 				LoadingManager.Instance.Close ();
-				if (!JokerNetwork.CheckTimeout (xjo)) {
+				if (!JokerNetwork.CheckTimeout (resultJsonObject)) {
 					buttonAddFriend.SetActive (false);
-					SingletonManager<PromptBoxManager>.Instance.Open ("28");
+					SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.SuccessAddFriend);
 				} else {
-					SingletonManager<PromptBoxManager>.Instance.Open ("23");
+					SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.NetworkTimeout);
 				}
 			});
 		}
