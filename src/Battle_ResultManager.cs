@@ -89,7 +89,7 @@ public class Battle_ResultManager : MonoBehaviour
 			if( CourseManager.Instance != null ) 
 			{
 				// Endless matches also open course "6" when a course manager is present.
-				CourseManager.Instance.Open( "6" );
+				CourseManager.Instance.Open( CourseIdManager.Course_6 );
 			}
 		}
 	}
