@@ -476,7 +476,7 @@ public class LobbyManager : MonoBehaviour
     public void OpenTask()
     {
 
-        SingletonManager<PromptBoxManager>.Instance.Open("1");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ZanWeiKaiFang);
 
     }
     #endregion
@@ -557,7 +557,7 @@ public class LobbyManager : MonoBehaviour
     #region 打开提示框图片界面
     private void OpenPromptBox()
     {
-        SingletonManager<PromptBoxManager>.Instance.Open("1");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ZanWeiKaiFang);
     }
     #endregion
 
@@ -682,17 +682,17 @@ public class LobbyManager : MonoBehaviour
                 {
 
                     //首次见面
-                    if (CourseManager.Instance.GetCourseProperty("1").invokeFinishSwitch == false)
+                    if (CourseManager.Instance.GetCourseProperty(CourseIdManager.Course_1).invokeFinishSwitch == false)
                     {
 
-                        CourseManager.Instance.Open("1");
+                        CourseManager.Instance.Open(CourseIdManager.Course_1);
 
                     }
-                    else if (CourseManager.Instance.GetCourseProperty("7").invokeFinishSwitch == false)
+                    else if (CourseManager.Instance.GetCourseProperty(CourseIdManager.Course_7).invokeFinishSwitch == false)
                     {
 
                         //PVE完成问题
-                        CourseManager.Instance.Open("7");
+                        CourseManager.Instance.Open(CourseIdManager.Course_7);
 
                     }
 
@@ -957,7 +957,7 @@ public class LobbyManager : MonoBehaviour
             else
             {
                 //缺少挑战者ID信息
-                SingletonManager<PromptBoxManager>.Instance.Open("37");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyCancelChallenge);
 
             }
 

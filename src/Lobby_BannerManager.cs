@@ -212,7 +212,7 @@ public class Lobby_BannerManager : MonoBehaviour
                 LobbyManager.Instance.OpenDiamondStore(diamondStoreItemDatas);
             }
             else
-                SingletonManager<PromptBoxManager>.Instance.Open("1");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ZanWeiKaiFang);
             LoadingManager.Instance.Close();
         });
     }
@@ -231,7 +231,7 @@ public class Lobby_BannerManager : MonoBehaviour
                     // The prompt arguments are joined with '#', price first and then count, for
                     // example "50#1000".
                     string message = (int)storeItemBean.itemPrice + "#" + storeItemBean.itemCount;
-                    SingletonManager<PromptBoxManager>.Instance.Open("46", message, delegate (ePromptBoxOperationType operationType)
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyCoin, message, delegate (ePromptBoxOperationType operationType)
                     {
                         switch (operationType)
                         {
@@ -245,11 +245,11 @@ public class Lobby_BannerManager : MonoBehaviour
                                     if (stateCode == 200)
                                     {
                                         UpdateCurrency(true);
-                                        SingletonManager<PromptBoxManager>.Instance.Open("38");
+                                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuySuccess);
                                     }
                                     else
                                     {
-                                        SingletonManager<PromptBoxManager>.Instance.Open("39");
+                                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
                                     }
                                 });
                                 break;
@@ -259,10 +259,10 @@ public class Lobby_BannerManager : MonoBehaviour
                     });
                 }
                 else
-                    SingletonManager<PromptBoxManager>.Instance.Open("24");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PriceShortage);
             }
             else
-                SingletonManager<PromptBoxManager>.Instance.Open("1");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ZanWeiKaiFang);
             LoadingManager.Instance.Close();
         });
     }
@@ -278,7 +278,7 @@ public class Lobby_BannerManager : MonoBehaviour
                 if (storeItemBean.itemPrice <= NetworkData_CurrencyManager.GetCurrencys().diamondCount)
                 {
                     string message = (int)storeItemBean.itemPrice + "#" + storeItemBean.itemCount;
-                    SingletonManager<PromptBoxManager>.Instance.Open("47", message, delegate (ePromptBoxOperationType operationType)
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyPhysical, message, delegate (ePromptBoxOperationType operationType)
                     {
                         switch (operationType)
                         {
@@ -288,11 +288,11 @@ public class Lobby_BannerManager : MonoBehaviour
                                     if (stateCode == 200)
                                     {
                                         UpdateCurrency(true);
-                                        SingletonManager<PromptBoxManager>.Instance.Open("38");
+                                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuySuccess);
                                     }
                                     else
                                     {
-                                        SingletonManager<PromptBoxManager>.Instance.Open("39");
+                                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
                                     }
                                 });
                                 break;
@@ -302,10 +302,10 @@ public class Lobby_BannerManager : MonoBehaviour
                     });
                 }
                 else
-                    SingletonManager<PromptBoxManager>.Instance.Open("24");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PriceShortage);
             }
             else
-                SingletonManager<PromptBoxManager>.Instance.Open("1");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.ZanWeiKaiFang);
             LoadingManager.Instance.Close();
         });
     }

@@ -159,17 +159,17 @@ public class Lobby_ChallengeManager : MonoBehaviour
                         // Each known failure code first closes the match state and then shows its
                         // own prompt; any other code leaves the waiting screen open.
                         CloseChallenge();
-                        SingletonManager<PromptBoxManager>.Instance.Open("32");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
                     }
                     else if (stateCode == 1008)
                     {
                         CloseChallenge();
-                        SingletonManager<PromptBoxManager>.Instance.Open("33");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
                     }
                     else if (stateCode == 500)
                     {
                         CloseChallenge();
-                        SingletonManager<PromptBoxManager>.Instance.Open("34");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
                     }
                 });
                 break;
@@ -235,7 +235,7 @@ public class Lobby_ChallengeManager : MonoBehaviour
         JokerNetwork.RemoveReceive("onMatchBegin");
         JokerNetwork.RemoveSendCallback("logic.matchHandler.join");
 
-        SingletonManager<PromptBoxManager>.Instance.Open("23");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
         Lobby_FindManager.Instance.Close();
     }
 

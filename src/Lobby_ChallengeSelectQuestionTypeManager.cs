@@ -225,7 +225,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
 
             for (int i = 0; i < maxVisibleItems; ++i)
             {
-                GameObject g = (GameObject)Instantiate(itemPrefab);
+                GameObject g = Instantiate(itemPrefab);
                 g.transform.parent = scrollableArea.contentContainer.transform;
                 g.transform.localScale = Vector3.one;
                 g.transform.localPosition = Vector2.zero;

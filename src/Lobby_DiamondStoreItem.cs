@@ -68,11 +68,11 @@ public class Lobby_DiamondStoreItem : MonoBehaviour
         {
             if (stateCode == 200)
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("38");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuySuccess);
             }
             else
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("39");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
             }
         });
     }

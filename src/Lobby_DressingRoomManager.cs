@@ -148,7 +148,7 @@ public class Lobby_DressingRoomManager : MonoBehaviour
             else
             {
                 // Locked role: only a prompt is shown and the selection is left unchanged.
-                SingletonManager<PromptBoxManager>.Instance.Open("42");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NotUnlock);
             }
         }
     }

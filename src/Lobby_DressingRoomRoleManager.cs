@@ -486,11 +486,11 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
                                 //更新主界面当前使用的角色服
                                 Lobby_RoleManager.Instance.UpdateRole(roleId, GetClothes()[currentClotheIndex].clotheId);
                                 SetClotheInfo(currentClotheIndex);
-                                SingletonManager<PromptBoxManager>.Instance.Open("40");
+                                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.UseSuccess);
                             }
                             else
                             {
-                                SingletonManager<PromptBoxManager>.Instance.Open("41");
+                                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.UseFailure);
                             }
                         });
                 }
@@ -530,7 +530,7 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
                                     LocalData_RoleInfoManager.GetRoleInfo(roleId).unlockPlayerClothes.Add(GetClothes()[currentClotheIndex].clotheId);
                                 }
                                 SetClotheInfo(currentClotheIndex);
-                                SingletonManager<PromptBoxManager>.Instance.Open("38");
+                                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuySuccess);
 
                                 if (clotheBeans[currentClotheIndex].priceType.Equals("Coin"))
                                 {
@@ -546,13 +546,13 @@ public class Lobby_DressingRoomRoleManager : MonoBehaviour
                             }
                             else
                             {
-                                SingletonManager<PromptBoxManager>.Instance.Open("39");
+                                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
                             }
                         });
                 }
                 else
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("24");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PriceShortage);
                 }
             }
         }

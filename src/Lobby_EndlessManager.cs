@@ -59,7 +59,7 @@ public class Lobby_EndlessManager : MonoBehaviour
             {
                 if (CourseManager.Instance != null)
                 {
-                    CourseManager.Instance.Open("4");
+                    CourseManager.Instance.Open(CourseIdManager.Course_4);
                 }
             });
     }
@@ -108,7 +108,7 @@ public class Lobby_EndlessManager : MonoBehaviour
                     // Removes the callback registered for this request so a late reply cannot
                     // start the battle after the timeout prompt.
                     JokerNetwork.RemoveSendCallback("logic.matchHandler.startYDDD");
-                    SingletonManager<PromptBoxManager>.Instance.Open("23");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                 }
             });
 

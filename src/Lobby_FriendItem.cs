@@ -176,13 +176,13 @@ public class Lobby_FriendItem : MonoBehaviour
 
                 if (stateCode == 200)
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("30");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalGiveSuccess);
                     friendBean.isGivePhysical = true;
                     buttonGivePhysical.SetActive(false);
                 }
                 else
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("23");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                 }
             });
     }

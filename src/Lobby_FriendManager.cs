@@ -93,7 +93,7 @@ public class Lobby_FriendManager : MonoBehaviour
 
             for (int i = 0; i < maxVisibleItems; i++)
             {
-                var obj = GameObject.Instantiate(itemPrefab) as GameObject;
+                var obj = GameObject.Instantiate(itemPrefab);
                 obj.transform.parent = scrollableArea.contentContainer.transform;
                 obj.transform.localScale = Vector3.one;
                 obj.transform.localPosition = Vector2.zero;
@@ -326,28 +326,28 @@ public class Lobby_FriendManager : MonoBehaviour
                 int code = System.Convert.ToInt32(jsonObject["code"]);
                 if (code == 200)
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("28");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.SuccessAddFriend);
                 }
                 else if (code == 1021)
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("20");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AccountNotExist);
                 }
                 else if (code == 1022)
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("48");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AlreadyIsFriend);
                 }
                 else if (code == 1023)
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("49");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.CannotAddSelfFriend);
                 }
                 else
                 {
-                    SingletonManager<PromptBoxManager>.Instance.Open("34");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
                 }
             }
             else
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("23");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
             }
         });
     }

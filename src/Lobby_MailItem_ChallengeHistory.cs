@@ -191,28 +191,28 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
                         {//用户已在挑战
                             CloseChallenge();
                             //已在挑战
-                            SingletonManager<PromptBoxManager>.Instance.Open("32");
+                            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
 
                         }
                         else if (stateCode == 1008)
                         {//用户已被逃
                             CloseChallenge();
                             //被逃跑简短提示
-                            SingletonManager<PromptBoxManager>.Instance.Open("33");
+                            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
 
                         }
                         else if (stateCode == 500)
                         {//服务器异常
                             CloseChallenge();
                             //服务器异常，挑战失败
-                            SingletonManager<PromptBoxManager>.Instance.Open("34");
+                            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
                         }
                     });
             });
         }
         else
         {//非好友
-            SingletonManager<PromptBoxManager>.Instance.Open("35");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NotFriend);
         }
     }
 
@@ -225,7 +225,7 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
         JokerNetwork.RemoveReceive("onMatchBegin");
         JokerNetwork.RemoveSendCallback("logic.matchHandler.challengeFriend");
 
-        SingletonManager<PromptBoxManager>.Instance.Open("23");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
         Lobby_FindManager.Instance.Close();
     }
 
@@ -274,7 +274,7 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
                 else
                 {
                     //网络连接失败
-                    SingletonManager<PromptBoxManager>.Instance.Open("23");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                 }
             });
         }
@@ -379,7 +379,7 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
         else
         {
             //暂时无结果可以查看
-            SingletonManager<PromptBoxManager>.Instance.Open("27");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.DataError);
         }
     }
 
@@ -405,13 +405,13 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
                         Lobby_MailManager.Instance.Modify(itemIndex, mailBean);
                         buttonAddFriend.SetActive(false);
                         //发送成功
-                        SingletonManager<PromptBoxManager>.Instance.Open("28");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.SuccessAddFriend);
 
                     }
                     else
                     {
                         //添加好友失败
-                        SingletonManager<PromptBoxManager>.Instance.Open("23");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                     }
                 });
         }
@@ -421,7 +421,7 @@ public class Lobby_MailItem_ChallengeHistory : MonoBehaviour
             Lobby_MailManager.Instance.Modify(itemIndex, mailBean);
             buttonAddFriend.SetActive(false);
             //该好友是机器人，不能添加
-            SingletonManager<PromptBoxManager>.Instance.Open("29");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.RequestSend);
         }
     }
 }

@@ -108,21 +108,21 @@ public class Lobby_MailItem_NewChallenge : MonoBehaviour
             {//用户已在挑战
                 CloseChallenge();
                 //已在挑战
-                SingletonManager<PromptBoxManager>.Instance.Open("32");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
 
             }
             else if (stateCode == 1008)
             {//用户已被逃
                 CloseChallenge();
                 //被逃跑简短提示
-                SingletonManager<PromptBoxManager>.Instance.Open("33");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
 
             }
             else if (stateCode == 500)
             {//服务器异常
                 CloseChallenge();
                 //服务器异常，挑战失败
-                SingletonManager<PromptBoxManager>.Instance.Open("34");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
             }
 
             // The loading panel is closed after any status code, including ones that are not
@@ -167,21 +167,21 @@ public class Lobby_MailItem_NewChallenge : MonoBehaviour
                 {//用户已在挑战
                     CloseChallenge();
                     //已在挑战
-                    SingletonManager<PromptBoxManager>.Instance.Open("32");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
 
                 }
                 else if (stateCode == 1008)
                 {//用户已被逃
                     CloseChallenge();
                     //被逃跑简短提示
-                    SingletonManager<PromptBoxManager>.Instance.Open("33");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
 
                 }
                 else if (stateCode == 500)
                 {//服务器异常
                     CloseChallenge();
                     //服务器异常，挑战失败
-                    SingletonManager<PromptBoxManager>.Instance.Open("34");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
                 }
 
                 LoadingManager.Instance.Close();
@@ -197,7 +197,7 @@ public class Lobby_MailItem_NewChallenge : MonoBehaviour
         JokerNetwork.RemoveReceive("onMatchBegin");
         JokerNetwork.RemoveSendCallback("logic.matchHandler.startChallengeOffLine");
 
-        SingletonManager<PromptBoxManager>.Instance.Open("23");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
         LoadingManager.Instance.Close();
     }
 

@@ -118,12 +118,12 @@ public class Lobby_MailItem_Normal : MonoBehaviour
                 mailBean.isRead = mailBean.isReceive;
                 Lobby_MailManager.Instance.Modify(itemIndex, mailBean);
                 //领取物品成功
-                SingletonManager<PromptBoxManager>.Instance.Open("25", mailBean.mailRewards);
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.MailReceiveSuccess, mailBean.mailRewards);
             }
             else
             {
                 //领取物品失败
-                SingletonManager<PromptBoxManager>.Instance.Open("26");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.MailReceiveFailure);
             }
         });
     }

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -44,7 +43,7 @@ public class Lobby_MailManager : MonoBehaviour
   /// </summary>
   private float GetOffsetY()
   {
-    return (float) ((maxVisibleItems - 2) * (double) itemStride + offsetY);
+    return (maxVisibleItems - 2) * itemStride + offsetY;
   }
 
   private void Awake()
@@ -203,30 +202,30 @@ public class Lobby_MailManager : MonoBehaviour
     if (mailType == eMailType.Normal)
     {
       // Each reply replaces the stored data for its tab and lays the list out again.
-      NetworkData_MailManager.GetMailByNormal(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<NetworkData_MailNormalBean>) (normalBean =>
+      NetworkData_MailManager.GetMailByNormal(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), normalBean =>
       {
         itemByNormalDatas = normalBean;
         InitialScrollable();
-      }));
+      });
     }
     else if (mailType == eMailType.ChallengeHistory)
     {
-      NetworkData_MailManager.GetMailByChallengeHistory(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<NetworkData_MailChallengeHistoryBean>) (challengeHistoryBean =>
+      NetworkData_MailManager.GetMailByChallengeHistory(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), challengeHistoryBean =>
       {
         itemByChallengeHistoryDatas = challengeHistoryBean;
         InitialScrollable();
-      }));
+      });
     }
     else
     {
       // For any other mail type nothing is requested, so the list stays empty.
       if (mailType != eMailType.NewChallenge)
         return;
-      NetworkData_MailManager.GetMailByNewChallenge(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<NetworkData_MailNewChallengeBean>) (newChallengeBean =>
+      NetworkData_MailManager.GetMailByNewChallenge(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), newChallengeBean =>
       {
         itemByNewChallengeDatas = newChallengeBean;
         InitialScrollable();
-      }));
+      });
     }
   }
 
@@ -253,7 +252,7 @@ public class Lobby_MailManager : MonoBehaviour
       newContentLength = (itemByNewChallengeDatas.itemBeans.Count * itemStride - GetOffsetY());
     // An empty or very short list still gets a small positive length, which keeps later divisions
     // by content length away from zero.
-    newContentLength = newContentLength > 0.0 ? newContentLength : 15f;
+    newContentLength = newContentLength > 0f ? newContentLength : 15f;
     if (!Mathf.Approximately(newContentLength, scrollableArea.ContentLength))
     {
       // When everything fits without scrolling, drop the cached window and reset the offset so
@@ -273,7 +272,7 @@ public class Lobby_MailManager : MonoBehaviour
       scrollableArea.ContentLength = newContentLength;
       // Re-maps the old pixel offset onto the new length so the view doesn't jump when the item
       // count changes.
-      if (scrollableArea.ContentLength > 0.0)
+      if (scrollableArea.ContentLength > 0f)
         scrollableArea.Value = previousOffset / (scrollableArea.ContentLength - scrollableArea.VisibleAreaLength);
     }
     lastVisibleItem = Mathf.Min(firstVisibleItem + maxVisibleItems, GetDataCount());
@@ -306,8 +305,8 @@ public class Lobby_MailManager : MonoBehaviour
     if (firstCachedItem < 0)
     {
       firstCachedItem = firstVisibleItem;
-      int num = Mathf.Min(firstCachedItem + maxVisibleItems, GetDataCount());
-      for (int index = firstCachedItem; index < num; ++index)
+      int lastItem = Mathf.Min(firstCachedItem + maxVisibleItems, GetDataCount());
+      for (int index = firstCachedItem; index < lastItem; ++index)
       {
         // Relies on the pool holding enough views. Its size stays at maxVisibleItems, which is the
         // window's maximum.
@@ -370,47 +369,35 @@ public class Lobby_MailManager : MonoBehaviour
   /// </summary>
   public void RemoveItem(int itemIndex, Vector3 itemPosition)
   {
-    bool flag = false;
     if (mailType == eMailType.Normal)
-    {
       itemByNormalDatas.itemBeans.RemoveAt(itemIndex);
-      flag = itemIndex + maxVisibleItems >= itemByNormalDatas.itemBeans.Count - 1;
-    }
     else if (mailType == eMailType.ChallengeHistory)
-    {
       itemByChallengeHistoryDatas.itemBeans.RemoveAt(itemIndex);
-      flag = itemIndex + maxVisibleItems >= itemByChallengeHistoryDatas.itemBeans.Count - 1;
-    }
     else if (mailType == eMailType.NewChallenge)
-    {
       itemByNewChallengeDatas.itemBeans.RemoveAt(itemIndex);
-      flag = itemIndex + maxVisibleItems >= itemByNewChallengeDatas.itemBeans.Count - 1;
-    }
     // Adds OnScroll again. It is not removed here first, so repeated calls can subscribe the
     // handler more than once.
     RegeditEvent();
-    Transform transform = null;
-    Vector3 vector3_1 = Vector3.zero;
-    Vector3 zero = Vector3.zero;
+    Transform removedItem = null;
     // cachedContentItems[0] stands for data index firstCachedItem.
     int cacheIndex = itemIndex - firstCachedItem;
     for (int index = cacheIndex; index < cachedContentItems.Count; ++index)
     {
       if (index > cacheIndex)
       {
-        Vector3 vector3_2 = new Vector3(cachedContentItems[index].localPosition.x, cachedContentItems[index].localPosition.y + itemStride, cachedContentItems[index].localPosition.z);
+        Vector3 targetPosition = new Vector3(cachedContentItems[index].localPosition.x, cachedContentItems[index].localPosition.y + itemStride, cachedContentItems[index].localPosition.z);
         cachedContentItems[index].GetComponent<Lobby_MailItem>().SetItemIndex(firstCachedItem + index - 1, mailType);
-        iTween.MoveTo(cachedContentItems[index].gameObject, iTween.Hash("position", vector3_2, "isLocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
+        iTween.MoveTo(cachedContentItems[index].gameObject, iTween.Hash("position", targetPosition, "isLocal", true, "time", 0.3f, "easetype", iTween.EaseType.linear));
       }
       else
-        transform = cachedContentItems[index];
+        removedItem = cachedContentItems[index];
     }
-    if (!(transform != null))
+    if (removedItem == null)
       return;
-    transform.gameObject.SetActive(false);
+    removedItem.gameObject.SetActive(false);
     // The removed view goes to the front of the pool, so it is the next one reused.
-    unusedContentItems.Insert(0, transform);
-    cachedContentItems.Remove(transform);
+    unusedContentItems.Insert(0, removedItem);
+    cachedContentItems.Remove(removedItem);
   }
 
   public void ModifyIsFriend(int targetIndex, bool isFriend)
@@ -535,7 +522,7 @@ public class Lobby_MailManager : MonoBehaviour
   /// </summary>
   public void Release()
   {
-    if (!(Instance != null))
+    if (Instance == null)
       return;
     Instance = null;
   }

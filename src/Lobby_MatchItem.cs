@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -25,7 +24,7 @@ public class Lobby_MatchItem : MonoBehaviour
     this.matchBean = matchBean;
     textName.SetText(matchBean.roomName);
     PlayerJoin(matchBean);
-    NetworkData_MatchManager.ReceivePlayerJoin(matchBean.matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<string>) (playerNickname => PlayerJoin(playerNickname)));
+    NetworkData_MatchManager.ReceivePlayerJoin(matchBean.matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), playerNickname => PlayerJoin(playerNickname));
   }
 
   private void PlayerJoin(string playerNickname)

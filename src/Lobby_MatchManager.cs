@@ -30,7 +30,7 @@ public class Lobby_MatchManager : MonoBehaviour
 
   private float GetOffsetY()
   {
-    return (float) ((maxVisibleItems - 2) * (double) itemStride + offsetY);
+    return (maxVisibleItems - 2) * itemStride + offsetY;
   }
 
   private void Awake()
@@ -123,11 +123,11 @@ public class Lobby_MatchManager : MonoBehaviour
 
   private void GetItemDatas()
   {
-    NetworkData_MatchManager.GetMatchs(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<NetworkData_MatchBean>) (itemDatas =>
+    NetworkData_MatchManager.GetMatchs(PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), itemDatas =>
     {
       this.itemDatas = itemDatas;
       InitialScrollable();
-    }));
+    });
   }
 
   private void OnScroll(tk2dUIScrollableArea scrollableArea)
@@ -146,7 +146,7 @@ public class Lobby_MatchManager : MonoBehaviour
     newContentLength = (itemDatas.itemBeans.Count * itemStride - GetOffsetY());
     // A positive minimum length keeps the scroll maths away from a zero or negative length when
     // there are no matches.
-    newContentLength = newContentLength > 0.0 ? newContentLength : 15f;
+    newContentLength = newContentLength > 0f ? newContentLength : 15f;
     if (!Mathf.Approximately(newContentLength, scrollableArea.ContentLength))
     {
       // When all matches fit, reset to the top and rebuild the window from index 0.
@@ -163,7 +163,7 @@ public class Lobby_MatchManager : MonoBehaviour
         firstVisibleItem = 0;
       }
       scrollableArea.ContentLength = newContentLength;
-      if (scrollableArea.ContentLength > 0.0)
+      if (scrollableArea.ContentLength > 0f)
         scrollableArea.Value = previousOffset / (scrollableArea.ContentLength - scrollableArea.VisibleAreaLength);
     }
     lastVisibleItem = Mathf.Min(firstVisibleItem + maxVisibleItems, itemDatas.itemBeans.Count);
@@ -196,8 +196,8 @@ public class Lobby_MatchManager : MonoBehaviour
     if (firstCachedItem < 0)
     {
       firstCachedItem = firstVisibleItem;
-      int num = Mathf.Min(firstCachedItem + maxVisibleItems, itemDatas.itemBeans.Count);
-      for (int index = firstCachedItem; index < num; ++index)
+      int lastItem = Mathf.Min(firstCachedItem + maxVisibleItems, itemDatas.itemBeans.Count);
+      for (int index = firstCachedItem; index < lastItem; ++index)
       {
         Transform unusedContentItem = unusedContentItems[0];
         cachedContentItems.Add(unusedContentItem);
@@ -246,7 +246,7 @@ public class Lobby_MatchManager : MonoBehaviour
   public void WatchEvent(string matchId)
   {
     LoadingManager.Instance.Open("正在加载数据，请稍后...", true);
-    NetworkData_MatchManager.Watch(matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (Action<int, Joker.JokerJson.JsonObject>) ((stateCode, matchResultData) =>
+    NetworkData_MatchManager.Watch(matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), (stateCode, matchResultData) =>
     {
       CloseWatch();
       if (stateCode == 200)
@@ -258,10 +258,10 @@ public class Lobby_MatchManager : MonoBehaviour
         SceneManager.LoadScene("Scene_Watch");
       }
       else if (stateCode == 500)
-        SingletonManager<PromptBoxManager>.Instance.Open("34");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
       else
-        SingletonManager<PromptBoxManager>.Instance.Open("34");
-    }));
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
+    });
   }
 
   /// <summary>
@@ -271,7 +271,7 @@ public class Lobby_MatchManager : MonoBehaviour
   public void JoinEvent(string matchId)
   {
     LoadingManager.Instance.Open("正在匹配对手，请稍后...", true);
-    NetworkData_MatchManager.Join(matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), PlayerInfoManager.GetSelfPlayerInfo().GetPlayerRole(), PlayerInfoManager.GetSelfPlayerInfo().GetPlayerClothe(), (Action<int, Joker.JokerJson.JsonObject>) ((stateCode, matchResultData) =>
+    NetworkData_MatchManager.Join(matchId, PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId(), PlayerInfoManager.GetSelfPlayerInfo().GetPlayerRole(), PlayerInfoManager.GetSelfPlayerInfo().GetPlayerClothe(), (stateCode, matchResultData) =>
     {
       CloseWatch();
       if (stateCode == 200)
@@ -283,10 +283,10 @@ public class Lobby_MatchManager : MonoBehaviour
         SceneManager.LoadScene("Scene_Battle");
       }
       else if (stateCode == 500)
-        SingletonManager<PromptBoxManager>.Instance.Open("34");
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
       else
-        SingletonManager<PromptBoxManager>.Instance.Open("34");
-    }));
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
+    });
   }
 
   private void CloseWatch()
@@ -301,7 +301,7 @@ public class Lobby_MatchManager : MonoBehaviour
 
   public void Release()
   {
-    if (!(Instance != null))
+    if (Instance == null)
       return;
     Instance = null;
   }

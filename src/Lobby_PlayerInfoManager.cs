@@ -260,11 +260,11 @@ public class Lobby_PlayerInfoManager : MonoBehaviour
             if (stateCode == 200)
             {
                 buttonDeleteFriend.SetActive(false);
-                SingletonManager<PromptBoxManager>.Instance.Open("50");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.DeleteSuccess);
             }
             else
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("51");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.DeleteFailure);
             }
         });
     }

@@ -191,27 +191,27 @@ public class Lobby_PropStoreManager : MonoBehaviour
                         // The banner is refreshed after the local balance changes, so it shows the
                         // new total.
                         Lobby_BannerManager.Instance.UpdateCurrency(false);
-                        SingletonManager<PromptBoxManager>.Instance.Open("38");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuySuccess);
 
                         AnalyticsManager.Instance.BuyProp(selectedPropStoreItem.GetPropBean().propId, tBuyCount, tNeedPriceCount);
                     }
                     else if (stateCode == 1018)
                     {
-                        SingletonManager<PromptBoxManager>.Instance.Open("39");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
                     }
                     else if (stateCode == 1019)
                     {
-                        SingletonManager<PromptBoxManager>.Instance.Open("24");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PriceShortage);
                     }
                     else
                     {
-                        SingletonManager<PromptBoxManager>.Instance.Open("39");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.BuyFailure);
                     }
                 });
             }
             else
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("24");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PriceShortage);
             }
         }
     }

@@ -113,7 +113,7 @@ public class Lobby_ProposeQuestionManager : MonoBehaviour
         if (string.IsNullOrEmpty(textQuestion.GetInputText())
             || string.IsNullOrEmpty(textAnswer.GetInputText()))
         {
-            SingletonManager<PromptBoxManager>.Instance.Open("5");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.SubmitProposeQuestionFailure);
         }
         else
         {
@@ -139,7 +139,7 @@ public class Lobby_ProposeQuestionManager : MonoBehaviour
             textReviewPassCount.SetText(reviewPassCount.ToString());
 
             // 弹出提案成功提示
-            SingletonManager<PromptBoxManager>.Instance.Open("4");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.SubmitProposeQuestionSuccess);
         }
     }
 

@@ -81,7 +81,7 @@ public class Lobby_RankManager : MonoBehaviour
         {
             // Opening the rank screen can be interrupted by destruction during scene unload, so
             // the course step only runs while CourseManager.Instance still exists.
-            CourseManager.Instance.Open("7");
+            CourseManager.Instance.Open(CourseIdManager.Course_7);
         }
     }
 
@@ -159,7 +159,7 @@ public class Lobby_RankManager : MonoBehaviour
             }
             for (int i = 0; i < maxVisibleItems; i++)
             {
-                GameObject s = (GameObject)GameObject.Instantiate(itemPrefab);
+                GameObject s = GameObject.Instantiate(itemPrefab);
                 s.transform.parent = scrollableArea.contentContainer.transform;
                 s.transform.localScale = Vector3.one;
                 s.transform.localPosition = Vector2.zero;

@@ -85,7 +85,7 @@ public class Lobby_SelectQuestionTypeManager : MonoBehaviour
             }
             for (int i = 0; i < maxVisibleItems; i++)
             {
-                GameObject s = (GameObject)GameObject.Instantiate(itemPrefab);
+                GameObject s = GameObject.Instantiate(itemPrefab);
                 s.transform.parent = scrollableArea.contentContainer.transform;
                 s.transform.localScale = Vector3.one;
                 s.transform.localPosition = Vector2.zero;
@@ -344,17 +344,17 @@ public class Lobby_SelectQuestionTypeManager : MonoBehaviour
                 else if (stateCode == 1014)
                 {
                     CloseChallenge();
-                    SingletonManager<PromptBoxManager>.Instance.Open("32");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
                 }
                 else if (stateCode == 1008)
                 {
                     CloseChallenge();
-                    SingletonManager<PromptBoxManager>.Instance.Open("33");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
                 }
                 else if (stateCode == 500)
                 {
                     CloseChallenge();
-                    SingletonManager<PromptBoxManager>.Instance.Open("34");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
                 }
             });
         });

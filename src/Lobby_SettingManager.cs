@@ -49,7 +49,7 @@ public class Lobby_SettingManager : MonoBehaviour
     {
         // Logout goes ahead only on Confirm; the loading screen covers the wait for the server's
         // reply.
-        SingletonManager<PromptBoxManager>.Instance.Open("43", (ePromptBoxOperationType operationType) =>
+        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.IsLogoutAccount, (ePromptBoxOperationType operationType) =>
         {
             if (operationType == ePromptBoxOperationType.Confirm)
             {
@@ -71,7 +71,7 @@ public class Lobby_SettingManager : MonoBehaviour
                     }
                     else
                     {
-                        SingletonManager<PromptBoxManager>.Instance.Open("45");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.LogoutFailure);
                     }
                 });
             }

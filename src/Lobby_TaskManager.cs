@@ -69,7 +69,7 @@ public class Lobby_TaskManager : MonoBehaviour
     {
         if (CourseManager.Instance != null)
         {
-            CourseManager.Instance.Open("7");
+            CourseManager.Instance.Open(CourseIdManager.Course_7);
         }
     }
 
@@ -110,7 +110,7 @@ public class Lobby_TaskManager : MonoBehaviour
             // scrolls.
             for (int i = 0; i < maxVisibleItems; i++)
             {
-                GameObject tmpGo = (GameObject)GameObject.Instantiate(itemPrefab);
+                GameObject tmpGo = GameObject.Instantiate(itemPrefab);
                 tmpGo.transform.parent = scrollableArea.contentContainer.transform;
                 tmpGo.transform.localScale = Vector3.one;
                 tmpGo.transform.localPosition = Vector2.zero;
