@@ -67,7 +67,7 @@ public class NetworkData_ChallengeManager
 
                     if (null != callBack)
                     {
-                        callBack(code, (JsonObject)null);
+                        callBack(code, null);
                     }
                 }
             }
@@ -79,7 +79,7 @@ public class NetworkData_ChallengeManager
 
                 if (null != callBack)
                 {
-                    callBack(500, (JsonObject)null);
+                    callBack(500, null);
                 }
             }
         });
@@ -133,7 +133,7 @@ public class NetworkData_ChallengeManager
 
                     if (null != callBack)
                     {
-                        callBack(code, (JsonObject)null);
+                        callBack(code, null);
                     }
                 }
             }
@@ -143,7 +143,7 @@ public class NetworkData_ChallengeManager
 
                 if (null != callBack)
                 {
-                    callBack(500, (JsonObject)null);
+                    callBack(500, null);
                 }
             }
         });
@@ -198,7 +198,7 @@ public class NetworkData_ChallengeManager
 
                     if (null != callBack)
                     {
-                        callBack(code, (JsonObject)null);
+                        callBack(code, null);
                     }
                 }
             }
@@ -208,7 +208,7 @@ public class NetworkData_ChallengeManager
 
                 if (null != callBack)
                 {
-                    callBack(500, (JsonObject)null);
+                    callBack(500, null);
                 }
             }
         });
@@ -262,7 +262,7 @@ public class NetworkData_ChallengeManager
 
                     if (null != callBack)
                     {
-                        callBack(code, (JsonObject)null);
+                        callBack(code, null);
                     }
                 }
             }
@@ -272,7 +272,7 @@ public class NetworkData_ChallengeManager
 
                 if (null != callBack)
                 {
-                    callBack(500, (JsonObject)null);
+                    callBack(500, null);
                 }
             }
         });
@@ -323,7 +323,7 @@ public class NetworkData_ChallengeManager
 
                     if (null != callBack)
                     {
-                        callBack(code, (JsonObject)null);
+                        callBack(code, null);
                     }
                 }
             }
@@ -333,7 +333,7 @@ public class NetworkData_ChallengeManager
 
                 if (null != callBack)
                 {
-                    callBack(500, (JsonObject)null);
+                    callBack(500, null);
                 }
             }
         });

@@ -139,7 +139,7 @@ public class NetworkManager : MonoBehaviour
         else 
         {
             connectState = eConnectState.GetConfigFailure;
-            SingletonManager<PromptBoxManager>.Instance.Open("2", PromptBoxCallback);
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkConnectFailure, PromptBoxCallback);
         }
     }
 
