@@ -439,43 +439,43 @@ public class BattleManagerByChallenge : MonoBehaviour
                     string oherPlayerId = key;
 
                     //玩家选择的答案索引
-                    int @select = Convert.ToInt32(userJsonData["select"]);
+                    int answerIndex = Convert.ToInt32(userJsonData["select"]);
 
                     //分数
                     int score = Convert.ToInt32(userJsonData["score"]);
 
                     //展示箭头答案箭头
-                    answerManager.DesplayArrow(@select, score > 0, eRoleCamp.Enemy);
+                    answerManager.DesplayArrow(answerIndex, score > 0, eRoleCamp.Enemy);
 
                     //展示答案背景
-                    answerManager.DesplayBackground(@select, score > 0);
+                    answerManager.DesplayBackground(answerIndex, score > 0);
 
                     //添加角色分数
                     enemyRoleInfo.AddScore(score);
 
                     //角色动画
-                    eRoleAnimation eRoleAnimation;
+                    eRoleAnimation roleAnimation;
                     // A select of -1 means the opponent ran out of time. It always plays the wrong
                     // animation, whatever the score.
-                    if (@select != -1)
+                    if (answerIndex != -1)
                     {
                         //回答正确
                         if (score > 0)
                         {
-                            eRoleAnimation = eRoleAnimation.Correct;
+                            roleAnimation = eRoleAnimation.Correct;
                         }
 
                         //回答错误
                         else
                         {
-                            eRoleAnimation = eRoleAnimation.Wrong;
+                            roleAnimation = eRoleAnimation.Wrong;
                         }
                     }
                     else
                     {
-                        eRoleAnimation = eRoleAnimation.Wrong;
+                        roleAnimation = eRoleAnimation.Wrong;
                     }
-                    enemyRoleInfo.PlayAnimation(eRoleAnimation, false);
+                    enemyRoleInfo.PlayAnimation(roleAnimation, false);
                 }
             }
 
