@@ -65,17 +65,17 @@ public class ProgressBar_Circle : MonoBehaviour
 		{
 			this.Initial();
 		}
-		float num = 0f;
+		float invert = 0f;
 		if (invertSwitch)
 		{
-			num = 1f;
+			invert = 1f;
 		}
 		// Every animation frame and the default collection get the same _Invert.
 		foreach (tk2dSpriteCollectionData collectionData in this.collectionDatas)
 		{
-			collectionData.materials[0].SetFloat("_Invert", num);
+			collectionData.materials[0].SetFloat("_Invert", invert);
 		}
-		this.defaultSpriteCollectionData.materials[0].SetFloat("_Invert", num);
+		this.defaultSpriteCollectionData.materials[0].SetFloat("_Invert", invert);
 	}
 
 	public void SetValue(float progressValue)
@@ -147,12 +147,12 @@ public class ProgressBar_Circle : MonoBehaviour
 			// materials.
 			gameObject.hideFlags = HideFlags.DontSave;
 			Vector2 anchorOffset = tk2dSpriteGeomGen.GetAnchorOffset(anchor, texture.width, texture.height);
-			result = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(gameObject, texture, spriteCollectionSize, new Vector2((float)texture.width, (float)texture.height), new string[]
+			result = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(gameObject, texture, spriteCollectionSize, new Vector2(texture.width, texture.height), new string[]
 			{
 				"unnamed"
 			}, new Rect[]
 			{
-				new Rect(0f, 0f, (float)texture.width, (float)texture.height)
+				new Rect(0f, 0f, texture.width, texture.height)
 			}, null, new Vector2[]
 			{
 				anchorOffset
@@ -167,11 +167,11 @@ public class ProgressBar_Circle : MonoBehaviour
 
 	public void ForceClear()
 	{
-		foreach (tk2dSpriteCollectionData tk2dSpriteCollectionData in this.collectionDatas)
+		foreach (tk2dSpriteCollectionData collectionData in this.collectionDatas)
 		{
-			if (tk2dSpriteCollectionData != null)
+			if (collectionData != null)
 			{
-				this.ForceClear(tk2dSpriteCollectionData);
+				this.ForceClear(collectionData);
 			}
 		}
 		// Also destroys the sprite's own collection, which Initial parented under this object.

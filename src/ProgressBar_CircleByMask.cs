@@ -162,10 +162,10 @@ public class ProgressBar_CircleByMask : MonoBehaviour {
 			Vector2 anchorOffset = tk2dSpriteGeomGen.GetAnchorOffset(anchor, texture.width, texture.height);
 
 			// One sprite covering the whole texture, offset by the anchor.
-			spriteCollectionData = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(go, texture, spriteCollectionSize, new Vector2((float)texture.width, (float)texture.height), new string[] {
+			spriteCollectionData = tk2dRuntime.SpriteCollectionGenerator.CreateFromTexture(go, texture, spriteCollectionSize, new Vector2(texture.width, texture.height), new string[] {
 				"unnamed"
 			}, new Rect[] {
-				new Rect(0f, 0f, (float)texture.width, (float)texture.height)
+				new Rect(0f, 0f, texture.width, texture.height)
 			}, null, new Vector2[] {
 				anchorOffset
 			}, new bool[1]);

@@ -33,44 +33,44 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	/// </summary>
 	private static int Settk2dDTIntegrationNativeAniamtion(Component component, int? layer = null)
 	{
-		tk2dDynamicTextIntegrationNativeAnimation tk2dDynamicTextIntegrationNativeAnimation = component as tk2dDynamicTextIntegrationNativeAnimation;
+		tk2dDynamicTextIntegrationNativeAnimation textAnimation = component as tk2dDynamicTextIntegrationNativeAnimation;
 		if (layer != null)
 		{
-			tk2dDynamicTextIntegrationNativeAnimation.textLayer = layer.Value;
+			textAnimation.textLayer = layer.Value;
 		}
-		return (int)tk2dDynamicTextIntegrationNativeAnimation.textLayer;
+		return (int)textAnimation.textLayer;
 	}
 
 	private static int SetSpriteIntegrationNativeAnimation(Component component, int? layer = null)
 	{
-		tk2dSpriteIntegrationNativeAnimation tk2dSpriteIntegrationNativeAnimation = component as tk2dSpriteIntegrationNativeAnimation;
+		tk2dSpriteIntegrationNativeAnimation spriteAnimation = component as tk2dSpriteIntegrationNativeAnimation;
 		if (layer != null)
 		{
-			tk2dSpriteIntegrationNativeAnimation.spriteLayer = layer.Value;
+			spriteAnimation.spriteLayer = layer.Value;
 		}
-		return (int)tk2dSpriteIntegrationNativeAnimation.spriteLayer;
+		return (int)spriteAnimation.spriteLayer;
 	}
 
 	private static int SetSprite(Component component, int? layer = null)
 	{
-		tk2dBaseSprite tk2dBaseSprite = component as tk2dBaseSprite;
+		tk2dBaseSprite sprite = component as tk2dBaseSprite;
 		if (layer != null)
 		{
-			tk2dBaseSprite.SortingOrder = layer.Value;
-			tk2dBaseSprite.ForceBuild();
+			sprite.SortingOrder = layer.Value;
+			sprite.ForceBuild();
 		}
-		return tk2dBaseSprite.SortingOrder;
+		return sprite.SortingOrder;
 	}
 
 	private static int SetDT(Component component, int? layer = null)
 	{
-		tk2dDynamicText tk2dDynamicText = component as tk2dDynamicText;
+		tk2dDynamicText dynamicText = component as tk2dDynamicText;
 		if (layer != null)
 		{
-			tk2dDynamicText.OrderLayer = layer.Value;
-			tk2dDynamicText.ForceUpdate();
+			dynamicText.OrderLayer = layer.Value;
+			dynamicText.ForceUpdate();
 		}
-		return tk2dDynamicText.OrderLayer;
+		return dynamicText.OrderLayer;
 	}
 
 	/// <summary>
@@ -89,8 +89,8 @@ public class tk2dLayerAnalysis : MonoBehaviour
 		this.componentList.Clear();
 		// These sentinels let the first component set both bounds. If nothing is found, start
 		// stays above end.
-		this.m_startLayer = 2147483647;
-		this.m_endLayer = -2147483648;
+		this.m_startLayer = int.MaxValue;
+		this.m_endLayer = int.MinValue;
 	}
 
 	/// <summary>
@@ -99,12 +99,12 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	/// </summary>
 	public int GetComponentLayer(Component component)
 	{
-		int result = -2147483648;
+		int result = int.MinValue;
 		for (int i = 0; i < this.m_delegateSize; i++)
 		{
-			if (this.m_checkIsDelegates[i].Invoke(component))
+			if (this.m_checkIsDelegates[i](component))
 			{
-				result = this.m_setLayerDelegate[i].Invoke(component, null);
+				result = this.m_setLayerDelegate[i](component, null);
 			}
 		}
 		return result;
@@ -114,18 +114,18 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	{
 		for (int i = 0; i < this.m_delegateSize; i++)
 		{
-			if (this.m_checkIsDelegates[i].Invoke(component))
+			if (this.m_checkIsDelegates[i](component))
 			{
-				this.m_setLayerDelegate[i].Invoke(component, new int?(layer));
+				this.m_setLayerDelegate[i](component, layer);
 			}
 		}
 	}
 
 	public void GetStarEndLayerNum()
 	{
-		this.componentList.ForEach(delegate(Component tr)
+		this.componentList.ForEach(delegate(Component component)
 		{
-			int componentLayer = this.GetComponentLayer(tr);
+			int componentLayer = this.GetComponentLayer(component);
 			this.m_startLayer = ((this.m_startLayer < componentLayer) ? this.m_startLayer : componentLayer);
 			this.m_endLayer = ((this.m_endLayer > componentLayer) ? this.m_endLayer : componentLayer);
 		});
@@ -139,13 +139,12 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	{
 		for (int i = 0; i < this.m_delegateSize; i++)
 		{
-			Component component = this.m_checkDelegates[i].Invoke(node);
+			Component component = this.m_checkDelegates[i](node);
 			if (component != null)
 			{
-				int? num = this.m_setLayerDelegate[i].Invoke(component, null);
+				int layer = this.m_setLayerDelegate[i](component, null);
 				// Example: a read of 10 with m_addLayer 3 writes 13.
-				num = ((num == null) ? null : new int?(num.GetValueOrDefault() + this.m_addLayer));
-				this.m_setLayerDelegate[i].Invoke(component, num);
+				this.m_setLayerDelegate[i](component, layer + this.m_addLayer);
 				this.componentList.Add(component);
 			}
 		}
@@ -159,37 +158,37 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	/// The three arrays are parallel: index i must name the same type in each, and all must have
 	/// m_checkDelegates' length.
 	/// </summary>
-	private tk2dLayerAnalysis.CheckComponentDelegate[] m_checkDelegates = new tk2dLayerAnalysis.CheckComponentDelegate[]
+	private CheckComponentDelegate[] m_checkDelegates = new CheckComponentDelegate[]
 	{
-		new tk2dLayerAnalysis.CheckComponentDelegate(tk2dLayerAnalysis.CheckComponent<tk2dBaseSprite>),
-		new tk2dLayerAnalysis.CheckComponentDelegate(tk2dLayerAnalysis.CheckComponent<tk2dDynamicTextIntegrationNativeAnimation>),
-		new tk2dLayerAnalysis.CheckComponentDelegate(tk2dLayerAnalysis.CheckComponent<tk2dSpriteIntegrationNativeAnimation>),
-		new tk2dLayerAnalysis.CheckComponentDelegate(tk2dLayerAnalysis.CheckComponent<tk2dDynamicText>)
+		CheckComponent<tk2dBaseSprite>,
+		CheckComponent<tk2dDynamicTextIntegrationNativeAnimation>,
+		CheckComponent<tk2dSpriteIntegrationNativeAnimation>,
+		CheckComponent<tk2dDynamicText>
 	};
 
-	private tk2dLayerAnalysis.CheckIsComponent[] m_checkIsDelegates = new tk2dLayerAnalysis.CheckIsComponent[]
+	private CheckIsComponent[] m_checkIsDelegates = new CheckIsComponent[]
 	{
-		new tk2dLayerAnalysis.CheckIsComponent(tk2dLayerAnalysis.IsComponent<tk2dBaseSprite>),
-		new tk2dLayerAnalysis.CheckIsComponent(tk2dLayerAnalysis.IsComponent<tk2dDynamicTextIntegrationNativeAnimation>),
-		new tk2dLayerAnalysis.CheckIsComponent(tk2dLayerAnalysis.IsComponent<tk2dSpriteIntegrationNativeAnimation>),
-		new tk2dLayerAnalysis.CheckIsComponent(tk2dLayerAnalysis.IsComponent<tk2dDynamicText>)
+		IsComponent<tk2dBaseSprite>,
+		IsComponent<tk2dDynamicTextIntegrationNativeAnimation>,
+		IsComponent<tk2dSpriteIntegrationNativeAnimation>,
+		IsComponent<tk2dDynamicText>
 	};
 
-	private tk2dLayerAnalysis.SetLayerDelegate[] m_setLayerDelegate = new tk2dLayerAnalysis.SetLayerDelegate[]
+	private SetLayerDelegate[] m_setLayerDelegate = new SetLayerDelegate[]
 	{
-		new tk2dLayerAnalysis.SetLayerDelegate(tk2dLayerAnalysis.SetSprite),
-		new tk2dLayerAnalysis.SetLayerDelegate(tk2dLayerAnalysis.Settk2dDTIntegrationNativeAniamtion),
-		new tk2dLayerAnalysis.SetLayerDelegate(tk2dLayerAnalysis.SetSpriteIntegrationNativeAnimation),
-		new tk2dLayerAnalysis.SetLayerDelegate(tk2dLayerAnalysis.SetDT)
+		SetSprite,
+		Settk2dDTIntegrationNativeAniamtion,
+		SetSpriteIntegrationNativeAnimation,
+		SetDT
 	};
 
 	public List<Component> componentList = new List<Component>();
 
 	public int m_addLayer;
 
-	public int m_startLayer = 2147483647;
+	public int m_startLayer = int.MaxValue;
 
-	public int m_endLayer = -2147483648;
+	public int m_endLayer = int.MinValue;
 
 	private delegate Component CheckComponentDelegate(Transform node);
 

@@ -15,15 +15,15 @@ public class tk2dLayerHelper : MonoBehaviour
 		}
 		set
 		{
-			int addLayer = this.m_addLayer;
+			int previousAddLayer = this.m_addLayer;
 			this.m_addLayer = value;
 			// Setting the same value changes no layers and clears IsAddLayerChanged.
-			this.IsAddLayerChanged = (addLayer != this.m_addLayer);
+			this.IsAddLayerChanged = (previousAddLayer != this.m_addLayer);
 			if (this.IsAddLayerChanged)
 			{
 				// This pass uses the previous offset, so the subtraction exactly reverses the
 				// earlier addition.
-				this.ParseChildren(base.transform, this.m_startLayer + addLayer, false);
+				this.ParseChildren(base.transform, this.m_startLayer + previousAddLayer, false);
 				// Only the second pass's maximum is kept as the new end layer.
 				this.m_endLayer = this.ParseChildren(base.transform, this.m_startLayer + this.m_addLayer, true);
 			}
@@ -78,13 +78,13 @@ public class tk2dLayerHelper : MonoBehaviour
 	/// </summary>
 	public int ParseChildren(Transform node, int curLayer, bool isPlus = true)
 	{
-		int num = curLayer;
+		int maxLayer = curLayer;
 		for (int i = 0; i < this.m_delegateSize; i++)
 		{
-			if (this.m_checkDelegates[i].Invoke(node))
+			if (this.m_checkDelegates[i](node))
 			{
-				int num2 = this.m_setLayerDelegate[i].Invoke(node, curLayer, isPlus);
-				num = ((num2 >= num) ? num2 : num);
+				int layer = this.m_setLayerDelegate[i](node, curLayer, isPlus);
+				maxLayer = ((layer >= maxLayer) ? layer : maxLayer);
 			}
 		}
 		for (int j = 0; j < node.childCount; j++)
@@ -95,34 +95,34 @@ public class tk2dLayerHelper : MonoBehaviour
 			{
 				component.m_startLayer = curLayer;
 				component.m_endLayer = this.ParseChildren(child, curLayer, isPlus);
-				num = ((component.m_endLayer <= num) ? num : component.m_endLayer);
+				maxLayer = ((component.m_endLayer <= maxLayer) ? maxLayer : component.m_endLayer);
 			}
 			else
 			{
-				int num3 = this.ParseChildren(child, curLayer, isPlus);
-				num = ((num3 <= num) ? num : num3);
+				int childLayer = this.ParseChildren(child, curLayer, isPlus);
+				maxLayer = ((childLayer <= maxLayer) ? maxLayer : childLayer);
 			}
 		}
-		return num;
+		return maxLayer;
 	}
 
 	/// <summary>
 	/// Parallel to m_setLayerDelegate: index i must check and set the same type.
 	/// </summary>
-	private tk2dLayerHelper.CheckComponentDelegate[] m_checkDelegates = new tk2dLayerHelper.CheckComponentDelegate[]
+	private CheckComponentDelegate[] m_checkDelegates = new CheckComponentDelegate[]
 	{
-		new tk2dLayerHelper.CheckComponentDelegate(tk2dLayerHelper.CheckComponent<tk2dBaseSprite>),
-		new tk2dLayerHelper.CheckComponentDelegate(tk2dLayerHelper.CheckComponent<tk2dDynamicTextIntegrationNativeAnimation>),
-		new tk2dLayerHelper.CheckComponentDelegate(tk2dLayerHelper.CheckComponent<tk2dSpriteIntegrationNativeAnimation>),
-		new tk2dLayerHelper.CheckComponentDelegate(tk2dLayerHelper.CheckComponent<tk2dDynamicText>)
+		CheckComponent<tk2dBaseSprite>,
+		CheckComponent<tk2dDynamicTextIntegrationNativeAnimation>,
+		CheckComponent<tk2dSpriteIntegrationNativeAnimation>,
+		CheckComponent<tk2dDynamicText>
 	};
 
-	private tk2dLayerHelper.SetLayerDelegate[] m_setLayerDelegate = new tk2dLayerHelper.SetLayerDelegate[]
+	private SetLayerDelegate[] m_setLayerDelegate = new SetLayerDelegate[]
 	{
-		new tk2dLayerHelper.SetLayerDelegate(tk2dLayerHelper.SetSprite),
-		new tk2dLayerHelper.SetLayerDelegate(tk2dLayerHelper.Settk2dDTIntegrationNativeAniamtion),
-		new tk2dLayerHelper.SetLayerDelegate(tk2dLayerHelper.SetSpriteIntegrationNativeAnimation),
-		new tk2dLayerHelper.SetLayerDelegate(tk2dLayerHelper.SetDT)
+		SetSprite,
+		Settk2dDTIntegrationNativeAniamtion,
+		SetSpriteIntegrationNativeAnimation,
+		SetDT
 	};
 
 	public int m_startLayer;

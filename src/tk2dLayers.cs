@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class tk2dLayers : MonoBehaviour
 {
-	public tk2dLayers.eComponentType GetComponentType()
+	public eComponentType GetComponentType()
 	{
 		return this.componentType;
 	}
@@ -13,21 +13,17 @@ public class tk2dLayers : MonoBehaviour
 	/// </summary>
 	public void SetLayer(int currentLayer)
 	{
-		tk2dLayer[] array = this.componentLayers;
-		for (int i = 0; i < array.Length; i++)
+		foreach (tk2dLayer componentLayer in this.componentLayers)
 		{
-			tk2dLayer tk2dLayer = array[i];
-			tk2dLayer.SortingOrder = currentLayer;
+			componentLayer.SortingOrder = currentLayer;
 		}
-		tk2dParticleProperty[] array2 = this.particleLayers;
-		for (int j = 0; j < array2.Length; j++)
+		foreach (tk2dParticleProperty particleLayer in this.particleLayers)
 		{
-			tk2dParticleProperty tk2dParticleProperty = array2[j];
-			tk2dParticleProperty.SortingOrder = currentLayer;
+			particleLayer.SortingOrder = currentLayer;
 		}
 	}
 
-	public tk2dLayers.eComponentType componentType;
+	public eComponentType componentType;
 
 	public tk2dLayer[] componentLayers;
 
