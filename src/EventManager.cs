@@ -21,13 +21,13 @@ public class EventManager : SingletonManager<EventManager>
 
     public void Register(eEventType eventType, System.Action callBack)
     {
-        List<System.Action> removeEvents = null;
+        List<System.Action> registeredEvents = null;
         // A handler already present is not added again. Delegate equality means the same method on
         // the same target counts as a duplicate.
-        if (gameEventByNoParameters.TryGetValue(eventType, out removeEvents))
+        if (gameEventByNoParameters.TryGetValue(eventType, out registeredEvents))
         {
             bool isAdd = false;
-            foreach(var item in removeEvents)
+            foreach(var item in registeredEvents)
             {
                 if (item == callBack)
                 {
@@ -38,24 +38,24 @@ public class EventManager : SingletonManager<EventManager>
             // The list keeps registration order, and handlers fire in that order.
             if (isAdd == false)
             {
-                removeEvents.Add(callBack);
+                registeredEvents.Add(callBack);
             }
         }
         else
         {
-            removeEvents = new List<System.Action>();
-            removeEvents.Add(callBack);
-            gameEventByNoParameters.Add(eventType, removeEvents);
+            registeredEvents = new List<System.Action>();
+            registeredEvents.Add(callBack);
+            gameEventByNoParameters.Add(eventType, registeredEvents);
         }
     }
 
     public void Register(eEventType eventType, System.Action<object> callBack)
     {
-        List<System.Action<object>> removeEvents = null;
-        if (gameEventByParameters.TryGetValue(eventType, out removeEvents))
+        List<System.Action<object>> registeredEvents = null;
+        if (gameEventByParameters.TryGetValue(eventType, out registeredEvents))
         {
             bool isAdd = false;
-            foreach (var item in removeEvents)
+            foreach (var item in registeredEvents)
             {
                 if (item == callBack)
                 {
@@ -65,14 +65,14 @@ public class EventManager : SingletonManager<EventManager>
 
             if (isAdd == false)
             {
-                removeEvents.Add(callBack);
+                registeredEvents.Add(callBack);
             }
         }
         else
         {
-            removeEvents = new List<System.Action<object>>();
-            removeEvents.Add(callBack);
-            gameEventByParameters.Add(eventType, removeEvents);
+            registeredEvents = new List<System.Action<object>>();
+            registeredEvents.Add(callBack);
+            gameEventByParameters.Add(eventType, registeredEvents);
         }
     }
 

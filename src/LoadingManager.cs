@@ -20,7 +20,7 @@ public class LoadingManager : MonoBehaviour {
         // Instance is only set in Start, so callers before that frame will see null.
         Instance = this;
         Close();
-        DontDestroyOnLoad ((Object)gameObject);
+        DontDestroyOnLoad (gameObject);
 	}
 
     public void Open() {

@@ -99,7 +99,7 @@ public class LoginManager : MonoBehaviour
             if (!versionBean.appVersion.Equals(Application.version))
             {
                 // 提示更新
-                SingletonManager<PromptBoxManager>.Instance.Open("58", (operationType) =>
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.GameUpdate, (operationType) =>
                 {
                     if (operationType == ePromptBoxOperationType.Confirm)
                     {
@@ -228,7 +228,7 @@ public class LoginManager : MonoBehaviour
 
                 switch (tCode)
                 {
-                    case 200:
+                    case LoginCode.Success:
                          // The local data is reset before the number the server generated is
                          // stored.
                          LocalDataManager.Initial();
@@ -238,13 +238,13 @@ public class LoginManager : MonoBehaviour
                         Instance.GetPlayerInfo(tPlayerId);
                         break;
                     default:
-                        SingletonManager<PromptBoxManager>.Instance.Open("12");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.RegisterFailure);
                         break;
                 }
             }
             else
             {
-                SingletonManager<PromptBoxManager>.Instance.Open("57");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.RegisterTimeOut);
             }
         });
     }
@@ -427,19 +427,19 @@ public class LoginManager : MonoBehaviour
                     else
                     {
                         OpenMain();
-                        SingletonManager<PromptBoxManager>.Instance.Open("23");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                     }
                 }
                 else
                 {
                     OpenMain();
-                    SingletonManager<PromptBoxManager>.Instance.Open("23");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
                 }
             }
             else
             {
                 OpenMain();
-                SingletonManager<PromptBoxManager>.Instance.Open("23");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
             }
         });
     }
@@ -503,7 +503,7 @@ public class LoginManager : MonoBehaviour
             else
             {
                 LoadingManager.Instance.Close();
-                SingletonManager<PromptBoxManager>.Instance.Open("23");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
             }
         });
     }

@@ -59,14 +59,14 @@ public class PlayerLoginManager : MonoBehaviour
         // 检查数据合法性
         if (string.IsNullOrEmpty(textPhoneNumber.GetInputText()))
         {
-            SingletonManager<PromptBoxManager>.Instance.Open("14");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhoneNumberError);
             return;
         }
 
         // 检查验证码合法性
         if (string.IsNullOrEmpty(textVerificationCode.GetInputText()))
         {
-            SingletonManager<PromptBoxManager>.Instance.Open("10");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
             return;
         }
 
@@ -114,13 +114,13 @@ public class PlayerLoginManager : MonoBehaviour
                     DebugManager.Log("登录成功！保存数据，电话号码：" + LocalDataManager.GetPhoneNumber());
                     break;
                 case LoginCode.AccountNotExist:
-                    SingletonManager<PromptBoxManager>.Instance.Open("20");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AccountNotExist);
                     break;
                 case LoginCode.VerificationCodeError:
-                    SingletonManager<PromptBoxManager>.Instance.Open("10");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
                     break;
                 default:
-                    SingletonManager<PromptBoxManager>.Instance.Open("22");
+                    SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.LoginFailure);
                     break;
             }
 
@@ -129,7 +129,7 @@ public class PlayerLoginManager : MonoBehaviour
         }
         else
         {
-            SingletonManager<PromptBoxManager>.Instance.Open("22");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.LoginFailure);
         }
     }
 
@@ -228,19 +228,19 @@ public class PlayerLoginManager : MonoBehaviour
                         currentVerificationCodeTime = verificationCodeTime;
                         break;
                     case LoginCode.AccountNotExist:
-                        SingletonManager<PromptBoxManager>.Instance.Open("20");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AccountNotExist);
                         break;
                     case LoginCode.OperationFrequencyTooFast:
-                        SingletonManager<PromptBoxManager>.Instance.Open("9");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OperationFrequencyTooFast);
                         break;
                     case LoginCode.VerificationCodeError:
-                        SingletonManager<PromptBoxManager>.Instance.Open("10");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
                         break;
                     case LoginCode.VerificationCodeNotExist:
-                        SingletonManager<PromptBoxManager>.Instance.Open("10");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
                         break;
                     default:
-                        SingletonManager<PromptBoxManager>.Instance.Open("7");
+                        SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeSendFailure);
                         break;
                 }
             }
@@ -248,7 +248,7 @@ public class PlayerLoginManager : MonoBehaviour
             {
                 JokerNetwork.RemoveSendCallback("logic.playerHandler.GetVerifyCodeLogin");
 
-                SingletonManager<PromptBoxManager>.Instance.Open("23");
+                SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NetworkTimeout);
             }
 
             LoadingManager.Instance.Close();

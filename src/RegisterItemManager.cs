@@ -99,7 +99,7 @@ public class RegisterItemManager : MonoBehaviour {
 			}
 			for(int i = 0; i < maxVisibleItems; i++)
 			{
-				var contentItem = (GameObject)GameObject.Instantiate(itemPrefab);
+				var contentItem = GameObject.Instantiate(itemPrefab);
 				contentItem.transform.parent = scrollableArea.contentContainer.transform;
 				contentItem.transform.localScale = Vector3.one;
 				contentItem.transform.localPosition = Vector2.zero;
@@ -216,7 +216,7 @@ public class RegisterItemManager : MonoBehaviour {
 		previousOffset = scrollableArea.Value * (scrollableArea.ContentLength - scrollableArea.VisibleAreaLength);
 		firstVisibleItem = Mathf.FloorToInt(previousOffset / itemStride);
 
-		newContentLength = ((float)itemDatas.Count * itemStride) - GetOffsetY();
+		newContentLength = (itemDatas.Count * itemStride) - GetOffsetY();
 		// An empty or very short list still gets a positive length, 15, rather than zero or a
 		// negative value.
 		newContentLength = newContentLength > 0 ? newContentLength : 15f;

@@ -125,7 +125,7 @@ public class RegisterManager : MonoBehaviour {
 			}
 		} else {
 			DebugManager.LogError ("请先选择城市！");
-			SingletonManager<PromptBoxManager>.Instance.Open ("17");
+			SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.PleaseSelectCity);
 		}
 	}
 
@@ -145,7 +145,7 @@ public class RegisterManager : MonoBehaviour {
 			}
 		} else {
 			DebugManager.LogError ("请先选择地区！");
-			SingletonManager<PromptBoxManager>.Instance.Open ("18");
+			SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.PleaseSelectRegion);
 		}
 	}
 
@@ -210,19 +210,16 @@ public class RegisterManager : MonoBehaviour {
 					var data = (JsonObject)jsonObject["info"];
 					foreach(var province in data.Keys)
 					{
-						var provinceObject = province;
 						provinceId = incrementIndex.ToString();
-						var parseProvinceBean = AddProvince(incrementIndex.ToString(), provinceObject);
+						var parseProvinceBean = AddProvince(incrementIndex.ToString(), province);
 						var cityData = (JsonObject)data[province];
 						foreach(var city in cityData.Keys)
 						{
-							var cityObject = city;
-							var parseCityBean = AddCity(incrementIndex.ToString(), cityObject, parseProvinceBean.id);
+							var parseCityBean = AddCity(incrementIndex.ToString(), city, parseProvinceBean.id);
 							var regionData = (JsonObject)cityData[city];
 							foreach(var region in regionData.Keys)
 							{
-								var regionObejct = region;
-								var parseRegionBean = AddRegion(incrementIndex.ToString(), regionObejct, parseCityBean.id);
+								var parseRegionBean = AddRegion(incrementIndex.ToString(), region, parseCityBean.id);
 								var companyData = (JsonArray)regionData[region];
 								foreach(string companyName in companyData)
 								{
@@ -375,30 +372,30 @@ public class RegisterManager : MonoBehaviour {
 	private void RegisterEvent()
 	{
 		if (string.IsNullOrEmpty(cityId)) {
-			SingletonManager<PromptBoxManager>.Instance.Open("17");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PleaseSelectCity);
 			return;
 		}
 		if (string.IsNullOrEmpty (regionId)) {
-			SingletonManager<PromptBoxManager>.Instance.Open("18");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PleaseSelectRegion);
 			return;
 		}
 		if (string.IsNullOrEmpty (companyId)) {
-			SingletonManager<PromptBoxManager>.Instance.Open("19");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PleaseSelectCompany);
 			return;
 		}
 		if(string.IsNullOrEmpty(textNickname.GetInputText()))
 		{
-			SingletonManager<PromptBoxManager>.Instance.Open("13");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NicknameError);
 			return;
 		}
 		if(string.IsNullOrEmpty(textPhoneNumber.GetInputText()))
 		{
-			SingletonManager<PromptBoxManager>.Instance.Open("14");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhoneNumberError);
 			return;
 		}
 		if(string.IsNullOrEmpty(textVerificationCode.GetInputText()))
 		{
-			SingletonManager<PromptBoxManager>.Instance.Open("10");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
 			return;
 		}
 		LoadingManager.Instance.Open();
@@ -419,7 +416,7 @@ public class RegisterManager : MonoBehaviour {
 			int statusCode = Convert.ToInt32(data["code"]);
 			switch(statusCode)
 			{
-			case 200:
+			case LoginCode.Success:
 				// On success the phone number and verification code are stored locally before the
 				// player info is requested.
 				LocalDataManager.Initial();
@@ -431,22 +428,22 @@ public class RegisterManager : MonoBehaviour {
 				CloseEvent();
 				break;
 			case 1006:
-				SingletonManager<PromptBoxManager>.Instance.Open("8");
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AccountAlreadyExist);
 				break;
 			case 1007:
-				SingletonManager<PromptBoxManager>.Instance.Open("15");
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.NicknameAlreadyExist);
 				break;
-			case 1009:
-				SingletonManager<PromptBoxManager>.Instance.Open("9");
+			case LoginCode.OperationFrequencyTooFast:
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OperationFrequencyTooFast);
 				break;
-			case 1010:
-				SingletonManager<PromptBoxManager>.Instance.Open("10");
+			case LoginCode.VerificationCodeError:
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
 				break;
-			case 1011:
-				SingletonManager<PromptBoxManager>.Instance.Open("10");
+			case LoginCode.VerificationCodeNotExist:
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
 				break;	
 			default:
-				SingletonManager<PromptBoxManager>.Instance.Open("7");
+				SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeSendFailure);
 				break;	
 			}
 			LoadingManager.Instance.Close();
@@ -538,35 +535,35 @@ public class RegisterManager : MonoBehaviour {
 						int statusCode = Convert.ToInt32(data["code"]);
 						switch(statusCode)
 						{
-						case 200:
+						case LoginCode.Success:
 							currentVerificationCodeTime = verificationCodeTime;
-							SingletonManager<PromptBoxManager>.Instance.Open ("6");
+							SingletonManager<PromptBoxManager>.Instance.Open (PromptIdManager.VerificationCodeSendSuccess);
 							break;
 						case 1006:
-							SingletonManager<PromptBoxManager>.Instance.Open("8");
+							SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.AccountAlreadyExist);
 							break;
-						case 1009:
-							SingletonManager<PromptBoxManager>.Instance.Open("9");
+						case LoginCode.OperationFrequencyTooFast:
+							SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OperationFrequencyTooFast);
 							break;
-						case 1010:
-							SingletonManager<PromptBoxManager>.Instance.Open("10");
+						case LoginCode.VerificationCodeError:
+							SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
 							break;
-						case 1011:
-							SingletonManager<PromptBoxManager>.Instance.Open("10");
+						case LoginCode.VerificationCodeNotExist:
+							SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeError);
 							break;	
 						default:
-							SingletonManager<PromptBoxManager>.Instance.Open("7");
+							SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeSendFailure);
 							break;	
 						}
 					}else
 					{
-						SingletonManager<PromptBoxManager>.Instance.Open("7");
+						SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.VerificationCodeSendFailure);
 					}
 					LoadingManager.Instance.Close ();
 				});
 		}else{
 			//请输入手机号码
-			SingletonManager<PromptBoxManager>.Instance.Open("14");
+			SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhoneNumberError);
 		}
 	}
 

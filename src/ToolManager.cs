@@ -159,7 +159,7 @@ public class ToolManager {
     /// </summary>
     public static bool CheckMatchData(JsonObject jsonObject) {
         if (jsonObject == null || string.IsNullOrEmpty(jsonObject.ToString()) || !jsonObject.ContainsKey("code")) {
-            SingletonManager<PromptBoxManager>.Instance.Open("31");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.MatchFailure);
             return false;
         }
         // Throws if "code" is not numeric.
@@ -168,19 +168,19 @@ public class ToolManager {
             return true;
         }
         else if (tCode == 1014) {//无分享战局信息
-            SingletonManager<PromptBoxManager>.Instance.Open("32");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.EnemyMatching);
             return false;
         }
         else if (tCode == 1008) {//已经挑战过该信息
-            SingletonManager<PromptBoxManager>.Instance.Open("33");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.PhysicalNoEnough);
             return false;
         }
         else if (tCode == 500) {
-            SingletonManager<PromptBoxManager>.Instance.Open("34");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
             return false;
         }
         else {
-            SingletonManager<PromptBoxManager>.Instance.Open("34");
+            SingletonManager<PromptBoxManager>.Instance.Open(PromptIdManager.OtherError);
             return false;
         }
     }

@@ -282,7 +282,7 @@ namespace UnityEngine
 				frame.transform.SetParent (parent, false);
 				GameObject go = new GameObject (name) { isPlaceholder = true };
 				go.transform.SetParent (frame.transform, false);
-				return type == typeof (GameObject) ? (Object)go : go.GetComponent (type);
+				return type == typeof (GameObject) ? go : go.GetComponent (type);
 			}
 			Object asset = (Object)Activator.CreateInstance (type, true);
 			asset.name = name;
