@@ -839,8 +839,8 @@ public class BattleManagerByChallenge : MonoBehaviour
     /// </summary>
     private void InitialAnimation()
     {
-        ourRoleInfo.SerScoreState(true);
-        enemyRoleInfo.SerScoreState(true);
+        ourRoleInfo.SetScoreState(true);
+        enemyRoleInfo.SetScoreState(true);
     }
 
     /// <summary>
@@ -911,8 +911,8 @@ public class BattleManagerByChallenge : MonoBehaviour
     private void CountdownByAppear()
     {
         //分数重置
-        ourRoleInfo.SerScoreState(false);
-        enemyRoleInfo.SerScoreState(false);
+        ourRoleInfo.SetScoreState(false);
+        enemyRoleInfo.SetScoreState(false);
 
         //角色分数
         ourRoleInfo.SetScore(0);

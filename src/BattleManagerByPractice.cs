@@ -535,8 +535,8 @@ public class BattleManagerByPractice : MonoBehaviour
 
 	private void InitialAnimation()
 	{
-		ourRoleInfo.SerScoreState(true);
-		enemyRoleInfo.SerScoreState(true);
+		ourRoleInfo.SetScoreState(true);
+		enemyRoleInfo.SetScoreState(true);
 	}
 
 	private void QuestionAnimationByAppearFinish()
@@ -581,8 +581,8 @@ public class BattleManagerByPractice : MonoBehaviour
 
 	private void CountdownByAppear()
 	{
-		ourRoleInfo.SerScoreState(false);
-		enemyRoleInfo.SerScoreState(false);
+		ourRoleInfo.SetScoreState(false);
+		enemyRoleInfo.SetScoreState(false);
 		ourRoleInfo.SetScore(0);
 		enemyRoleInfo.SetScore(0);
 		countdownAnimation.gameObject.SetActive(true);

@@ -168,8 +168,8 @@ public class BattleManagerByWatch : MonoBehaviour
     /// </summary>
     private void InitialAnimation()
     {
-        ourRoleInfo.SerScoreState(true);
-        enemyRoleInfo.SerScoreState(true);
+        ourRoleInfo.SetScoreState(true);
+        enemyRoleInfo.SetScoreState(true);
     }
 
     /// <summary>
@@ -178,8 +178,8 @@ public class BattleManagerByWatch : MonoBehaviour
     private void CountdownByAppear()
     {
         // 重置角色积分
-        ourRoleInfo.SerScoreState(false);
-        enemyRoleInfo.SerScoreState(false);
+        ourRoleInfo.SetScoreState(false);
+        enemyRoleInfo.SetScoreState(false);
 
         // 重置角色数值
         ourRoleInfo.SetScore(0);

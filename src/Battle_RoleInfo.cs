@@ -239,7 +239,7 @@ public class Battle_RoleInfo : MonoBehaviour
 	/// 设置得分状态
 	/// </summary>
 	/// <param name="stateSwitch">状态</param>
-	public void SerScoreState( bool stateSwitch ) 
+	public void SetScoreState( bool stateSwitch ) 
 	{
 		// Resets the alpha animation after toggling it so it starts fresh instead of resuming
 		// mid-fade.
