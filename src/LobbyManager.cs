@@ -96,12 +96,12 @@ public class LobbyManager : MonoBehaviour
         // this lobby.
         Instance = this;
 
-        DealyOpenNotice();
+        DelayOpenNotice();
 
         // The match prompt is activated on every entry to the lobby.
         uiMatchPrompt.SetActive(true);
 
-        RegisteretworkEvent();
+        RegisterNetworkEvent();
 
         //只要进入大厅必须清空所有状态数据，以免下次战斗出错
         if (Battle_ResultManager.Instance != null)
@@ -652,7 +652,7 @@ public class LobbyManager : MonoBehaviour
     * 公告展示功能：新玩家只展示任务，不展示公告；普通玩家展示公告
     * 
     **/
-    private void DealyOpenNotice()
+    private void DelayOpenNotice()
     {
 
         // If the PVE course switch is off, the notice opens once. NoticeSwitch is set before the
@@ -901,7 +901,7 @@ public class LobbyManager : MonoBehaviour
     #endregion
 
     #region 接收对方取消挑战
-    private void ReceiveCalcelNewChallenge()
+    private void ReceiveCancelNewChallenge()
     {
 
         JokerNetwork.Receive("onCancelChallengeFriend", (JsonObject jsonObject) =>
@@ -912,7 +912,7 @@ public class LobbyManager : MonoBehaviour
 
                 DebugManager.Log("对方取消了新的挑战");
 
-                CalcelChallengeCallback();
+                CancelChallengeCallback();
 
             }
 
@@ -973,7 +973,7 @@ public class LobbyManager : MonoBehaviour
             sendData.Add("playerId", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerId());
             sendData.Add("spine", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerRole());
             sendData.Add("clothe", PlayerInfoManager.GetSelfPlayerInfo().GetPlayerClothe());
-            // The challenger's id is read before CalcelChallengeCallback below clears the bean;
+            // The challenger's id is read before CancelChallengeCallback below clears the bean;
             // swapping these two steps would leave newChallengeBean null here.
             sendData.Add("friendId", newChallengeBean.playerId);
             sendData.Add("questionTypeId", newChallengeBean.questionTypeId);
@@ -982,7 +982,7 @@ public class LobbyManager : MonoBehaviour
                 sendData,
                 (JsonObject jsonObject) => { });
 
-            CalcelChallengeCallback();
+            CancelChallengeCallback();
 
         }
 
@@ -990,7 +990,7 @@ public class LobbyManager : MonoBehaviour
     #endregion
 
     #region 取消挑战回调函数
-    private void CalcelChallengeCallback()
+    private void CancelChallengeCallback()
     {
 
         // Clearing the bean makes OpenNewChallenge do nothing and sends a later Confirm to the
@@ -1068,7 +1068,7 @@ public class LobbyManager : MonoBehaviour
                         {
 
                             CloseNewChallenge();
-                            CalcelChallengeCallback();
+                            CancelChallengeCallback();
 
                         }
 
@@ -1079,7 +1079,7 @@ public class LobbyManager : MonoBehaviour
                         // On timeout the challenge is torn down the same way as on a refusal, so a
                         // late onMatchBegin cannot start a battle.
                         CloseNewChallenge();
-                        CalcelChallengeCallback();
+                        CancelChallengeCallback();
 
                     }
 
@@ -1127,14 +1127,14 @@ public class LobbyManager : MonoBehaviour
     #endregion
 
     #region 注册网络事件
-    private void RegisteretworkEvent()
+    private void RegisterNetworkEvent()
     {
 
         //接收新的挑战
         ReceiveNewChallenge();
 
         //接收对方取消挑战
-        ReceiveCalcelNewChallenge();
+        ReceiveCancelNewChallenge();
 
     }
     #endregion

@@ -134,7 +134,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
     GameObject itemPrefab;
 
     //之前选中的条目
-    private GameObject perviouSelectItem;
+    private GameObject previousSelectItem;
 
     //选中的条目
     private GameObject selectItem;
@@ -155,7 +155,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
     private eSnapBackDirection snapBackDirection;
 
     //容错值
-    private float faulTolerant = 10f;
+    private float faultTolerance = 10f;
 
     //滚动区域初始位置
     private Vector2 beginPosition;
@@ -545,7 +545,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
             if (snapBackDirection == eSnapBackDirection.Left)
             {
                 // The content moves at snapBackSpeed pixels per second until the selected item is
-                // within faulTolerant of the centre X, -47 ± 10.
+                // within faultTolerance of the centre X, -47 ± 10.
                 scrollableArea.contentContainer.transform.localPosition = new Vector2(scrollableArea.contentContainer.transform.localPosition.x - Time.deltaTime * snapBackSpeed, scrollableArea.contentContainer.transform.localPosition.y);
             }
             else if (snapBackDirection == eSnapBackDirection.Right)
@@ -555,16 +555,16 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
 
             // The direction is worked out after the move, so the first frame after a drag does not
             // move anything and only chooses a direction.
-            if (selectItem.transform.position.x > resourcesPositionX - faulTolerant && selectItem.transform.position.x < resourcesPositionX + faulTolerant)
+            if (selectItem.transform.position.x > resourcesPositionX - faultTolerance && selectItem.transform.position.x < resourcesPositionX + faultTolerance)
             {
                 snapBackDirection = eSnapBackDirection.None;
                 snapBackSwitch = false;
             }
-            else if (selectItem.transform.position.x < resourcesPositionX - faulTolerant)
+            else if (selectItem.transform.position.x < resourcesPositionX - faultTolerance)
             {
                 snapBackDirection = eSnapBackDirection.Right;
             }
-            else if (selectItem.transform.position.x > resourcesPositionX + faulTolerant)
+            else if (selectItem.transform.position.x > resourcesPositionX + faultTolerance)
             {
                 snapBackDirection = eSnapBackDirection.Left;
             }
@@ -579,7 +579,7 @@ public class Lobby_ChallengeSelectQuestionTypeManager : MonoBehaviour
     {
         if (Input.GetMouseButtonDown(0))
         {
-            perviouSelectItem = selectItem;
+            previousSelectItem = selectItem;
             snapBackDownPosition = Input.mousePosition;
             beginPosition = scrollableArea.contentContainer.transform.localPosition;
 

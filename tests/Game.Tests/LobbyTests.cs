@@ -348,7 +348,7 @@ namespace Game.Tests
             bean.SetValue(lobby, new Lobby_NewChallengeBean { playerId = "nobody", questionTypeId = "1" });
             lobby.SendMessage("NewChallengeEvent");
             RunUntil(() => MatchBeginListeners() == 1);
-            lobby.SendMessage("CalcelChallengeCallback");
+            lobby.SendMessage("CancelChallengeCallback");
             find.SendMessage("CancelEvent");
             Assert.False(Child(find, "findContext").activeSelf);
         }
