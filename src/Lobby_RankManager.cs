@@ -253,7 +253,7 @@ public class Lobby_RankManager : MonoBehaviour
                 {
                     this.itemDatas.Add(i);
                 }
-                textCompanyIndex.SetText(itemDataByCompanys.companyRaning.ToString());
+                textCompanyIndex.SetText(itemDataByCompanys.companyRanking.ToString());
                 textCompanyPlayerCount.SetText(itemDataByCompanys.playerCount.ToString());
                 InitialScrollable();
             });

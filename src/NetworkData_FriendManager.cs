@@ -27,7 +27,7 @@ public class NetworkData_FriendManager
     /// Seconds before another list request may reach the server. Calls made during that window get
     /// the cached bean instead.
     /// </summary>
-    private static float dealyTime = 5;
+    private static float delayTime = 5;
 
     /// <summary>
     /// 获取好友
@@ -91,7 +91,7 @@ public class NetworkData_FriendManager
 
             // The window opens when the request is sent, not when the reply arrives, so a slow
             // reply can still be pending after the window closes.
-            countdownId = CountdownManager.Instance.StartCountdown(dealyTime, () =>
+            countdownId = CountdownManager.Instance.StartCountdown(delayTime, () =>
             {
                 countdownId = -1;
             });

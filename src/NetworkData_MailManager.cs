@@ -25,7 +25,7 @@ public class NetworkData_MailManager
     /// Regular mail is fetched at most once every 180 seconds; calls in between return the cached
     /// list.
     /// </summary>
-    private static float dealyTimeByNormal = 180;
+    private static float delayTimeByNormal = 180;
 
     private static int countdownIdByNewChallenge = -1;
 
@@ -33,14 +33,14 @@ public class NetworkData_MailManager
     /// New challenge mail has only a 1-second window, so it refreshes almost every time it is
     /// requested.
     /// </summary>
-    private static float dealyTimeByNewChallenge = 1;
+    private static float delayTimeByNewChallenge = 1;
 
     private static int countdownIdByChallengeHistory = -1;
 
     /// <summary>
     /// Match result mail uses the same 180-second window as regular mail.
     /// </summary>
-    private static float dealyTimeByChallengeHistory = 180;
+    private static float delayTimeByChallengeHistory = 180;
 
     /// <summary>
     /// 获取邮件 - 常规
@@ -118,7 +118,7 @@ public class NetworkData_MailManager
 
             // The window opens when the request is sent. A call inside it can return the list
             // before this request's reply has filled it.
-            countdownIdByNormal = CountdownManager.Instance.StartCountdown(dealyTimeByNormal, () =>
+            countdownIdByNormal = CountdownManager.Instance.StartCountdown(delayTimeByNormal, () =>
             {
                 countdownIdByNormal = -1;
             });
@@ -206,7 +206,7 @@ public class NetworkData_MailManager
                 }
             });
 
-            countdownIdByNewChallenge = CountdownManager.Instance.StartCountdown(dealyTimeByNewChallenge, () =>
+            countdownIdByNewChallenge = CountdownManager.Instance.StartCountdown(delayTimeByNewChallenge, () =>
             {
                 countdownIdByNewChallenge = -1;
             });
@@ -300,7 +300,7 @@ public class NetworkData_MailManager
                 }
             });
 
-            countdownIdByChallengeHistory = CountdownManager.Instance.StartCountdown(dealyTimeByChallengeHistory, () =>
+            countdownIdByChallengeHistory = CountdownManager.Instance.StartCountdown(delayTimeByChallengeHistory, () =>
             {
                 countdownIdByChallengeHistory = -1;
             });

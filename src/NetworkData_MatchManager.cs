@@ -19,7 +19,7 @@ public class NetworkData_MatchManager
     /// A delay of 0 leaves the window open only until the countdown fires, so in practice nearly
     /// every call sends a new request.
     /// </summary>
-    private static float dealyTime = 0;
+    private static float delayTime = 0;
 
     /// <summary>
     /// 获取比赛
@@ -72,7 +72,7 @@ public class NetworkData_MatchManager
                 }
             });
 
-            countdownId = CountdownManager.Instance.StartCountdown(dealyTime, () =>
+            countdownId = CountdownManager.Instance.StartCountdown(delayTime, () =>
             {
                 countdownId = -1;
             });

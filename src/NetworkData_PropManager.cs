@@ -6,7 +6,7 @@ using Joker.JokerJson;
 
 /// <summary>
 /// Item holdings. Local data is shown first, then server counts are merged in, and the server is
-/// asked again at most once every dealyTime seconds.
+/// asked again at most once every delayTime seconds.
 /// </summary>
 public class NetworkData_PropManager
 {
@@ -25,7 +25,7 @@ public class NetworkData_PropManager
     /// <summary>
     /// 倒计时时间
     /// </summary>
-    private static float dealyTime = 3 * 60;
+    private static float delayTime = 3 * 60;
 
     /// <summary>
     /// 获取道具
@@ -75,7 +75,7 @@ public class NetworkData_PropManager
                 #endregion
             });
             //启动倒计时器
-            countdownId = CountdownManager.Instance.StartCountdown(dealyTime, () => { countdownId = -1; });
+            countdownId = CountdownManager.Instance.StartCountdown(delayTime, () => { countdownId = -1; });
         }
         else
         {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class NetworkData_RankCompanyBean
 {
-    public int companyRaning;
+    public int companyRanking;
     public int playerCount;
     public List<NetworkData_RankCompanyItemBean> itemBeans = new List<NetworkData_RankCompanyItemBean>();
 
@@ -15,7 +15,7 @@ public class NetworkData_RankCompanyBean
     /// </summary>
     public void Initial()
     {
-        this.companyRaning = 0;
+        this.companyRanking = 0;
         this.playerCount = 0;
         this.itemBeans.Clear();
     }

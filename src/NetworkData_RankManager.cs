@@ -27,7 +27,7 @@ public class NetworkData_RankManager
     /// <summary>
     /// 倒计时时间
     /// </summary>
-    private static float dealyTimeByPersonal = 0;
+    private static float delayTimeByPersonal = 0;
     /// <summary>
     /// 倒计时器Id
     /// </summary>
@@ -35,7 +35,7 @@ public class NetworkData_RankManager
     /// <summary>
     /// 倒计时时间
     /// </summary>
-    private static float dealyTimeByCompany = 0;
+    private static float delayTimeByCompany = 0;
 
     /// <summary>
     /// 获取个人排行榜
@@ -95,7 +95,7 @@ public class NetworkData_RankManager
                 #endregion
             });
             //启动倒计时器
-            countdownIdByPersonal = CountdownManager.Instance.StartCountdown(dealyTimeByPersonal, () => { countdownIdByPersonal = -1; });
+            countdownIdByPersonal = CountdownManager.Instance.StartCountdown(delayTimeByPersonal, () => { countdownIdByPersonal = -1; });
         }
         else
         {
@@ -133,7 +133,7 @@ public class NetworkData_RankManager
                     if (jsonObjectS.ContainsKey("rank"))
                     {
                         var rank = (JsonArray)jsonObjectS["rank"];
-                        rankCompanyBean.companyRaning = Convert.ToInt32(jsonObjectS["institutionRank"]);
+                        rankCompanyBean.companyRanking = Convert.ToInt32(jsonObjectS["institutionRank"]);
                         rankCompanyBean.playerCount = Convert.ToInt32(jsonObjectS["institutionCount"]);
                         for (int i = 0; i < rank.Count; i++)
                         {
@@ -162,7 +162,7 @@ public class NetworkData_RankManager
                 #endregion
             });
             //启动倒计时器
-            countdownIdByCompany = CountdownManager.Instance.StartCountdown(dealyTimeByCompany, () => { countdownIdByCompany = -1; });
+            countdownIdByCompany = CountdownManager.Instance.StartCountdown(delayTimeByCompany, () => { countdownIdByCompany = -1; });
         }
         else
         {
