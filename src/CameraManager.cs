@@ -12,7 +12,7 @@ public class CameraManager : MonoBehaviour
     /// <summary>
     /// 默认位置
     /// </summary>
-    private Vector3 defultPosition;
+    private Vector3 defaultPosition;
     /// <summary>
     /// 游戏摄像头
     /// </summary>
@@ -28,7 +28,7 @@ public class CameraManager : MonoBehaviour
     {
         Instance = this;
         // The camera's position at Awake is the rest point that every shake starts from.
-        defultPosition = gameCamera.transform.position;
+        defaultPosition = gameCamera.transform.position;
     }
 
     /// <summary>
@@ -46,7 +46,7 @@ public class CameraManager : MonoBehaviour
 
         // The camera is snapped back to rest before a new shake, so overlapping shakes do not move
         // it away from where it started.
-        gameCamera.transform.position = defultPosition;
+        gameCamera.transform.position = defaultPosition;
         iTween.ShakePosition(gameCamera.gameObject, shakePosition, shakeTime);
     }
 

@@ -31,7 +31,7 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	/// of the as-cast, a component of another type throws, so callers check it with the matching
 	/// IsComponent entry first.
 	/// </summary>
-	private static int Settk2dDTIntegrationNativeAniamtion(Component component, int? layer = null)
+	private static int SetDTIntegrationNativeAnimation(Component component, int? layer = null)
 	{
 		tk2dDynamicTextIntegrationNativeAnimation textAnimation = component as tk2dDynamicTextIntegrationNativeAnimation;
 		if (layer != null)
@@ -177,7 +177,7 @@ public class tk2dLayerAnalysis : MonoBehaviour
 	private SetLayerDelegate[] m_setLayerDelegate = new SetLayerDelegate[]
 	{
 		SetSprite,
-		Settk2dDTIntegrationNativeAniamtion,
+		SetDTIntegrationNativeAnimation,
 		SetSpriteIntegrationNativeAnimation,
 		SetDT
 	};

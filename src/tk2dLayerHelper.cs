@@ -43,7 +43,7 @@ public class tk2dLayerHelper : MonoBehaviour
 		return node.GetComponent<T>() != null;
 	}
 
-	private static int Settk2dDTIntegrationNativeAniamtion(Transform node, int addLayer, bool isPlus)
+	private static int SetDTIntegrationNativeAnimation(Transform node, int addLayer, bool isPlus)
 	{
 		tk2dDynamicTextIntegrationNativeAnimation component = node.GetComponent<tk2dDynamicTextIntegrationNativeAnimation>();
 		component.textLayer += (isPlus ? addLayer : (-addLayer));
@@ -120,7 +120,7 @@ public class tk2dLayerHelper : MonoBehaviour
 	private SetLayerDelegate[] m_setLayerDelegate = new SetLayerDelegate[]
 	{
 		SetSprite,
-		Settk2dDTIntegrationNativeAniamtion,
+		SetDTIntegrationNativeAnimation,
 		SetSpriteIntegrationNativeAnimation,
 		SetDT
 	};
