@@ -7,11 +7,11 @@ using System.Collections;
 public class SplashManager : MonoBehaviour {
 	private AsyncOperation asyncOperation;
 	private int progressValue;
-	private float dealyTime = 0.5f;
+	private float delayTime = 0.5f;
 
 	private void Awake() {
         // A value of -1 tells Unity never to let the screen sleep.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
 	void Start() {
@@ -21,14 +21,14 @@ public class SplashManager : MonoBehaviour {
     
     /// <summary>
     /// StartCoroutine runs LoadScene up to its first yield, so asyncOperation is already set when
-    /// this check runs. Activation is then re-enabled after dealyTime.
+    /// this check runs. Activation is then re-enabled after delayTime.
     /// </summary>
     void Event_LoadScene() {		
         StartCoroutine("LoadScene");
         if (asyncOperation != null) {
             asyncOperation.allowSceneActivation = false;
         }
-        StartCoroutine("LoadingDealy");
+        StartCoroutine("LoadingDelay");
 	}
 
 	IEnumerator LoadScene() {
@@ -36,8 +36,8 @@ public class SplashManager : MonoBehaviour {
 		yield return asyncOperation;
 	}
 
-	IEnumerator LoadingDealy() {
-		yield return new WaitForSeconds(dealyTime);
+	IEnumerator LoadingDelay() {
+		yield return new WaitForSeconds(delayTime);
 		if (asyncOperation != null) {
 			asyncOperation.allowSceneActivation = true;
 		}

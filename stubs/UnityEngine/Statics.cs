@@ -113,6 +113,11 @@ namespace UnityEngine
 		public static int sleepTimeout { get; set; }
 	}
 
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+	}
+
 	/// <summary>A key/value store saved as JSON under Application.persistentDataPath.</summary>
 	public static class PlayerPrefs
 	{
