@@ -1,8 +1,10 @@
+using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Joker.JokerJson;
 using Joker.Network;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +32,21 @@ namespace Game.Tests
 
             Assert.Equal(server.Port, System.Convert.ToInt32(reply["port"]));
             Assert.Equal(Thread.CurrentThread.ManagedThreadId, thread);
+        }
+
+        [Fact]
+        public void RequestsSentWhileRepliesArriveAreAllAnswered()
+        {
+            Connect();
+            int sent = 0, replies = 0;
+            Stopwatch clock = Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 500)
+            {
+                JokerNetwork.Send("gate.gateHandler.queryEntry", new JsonObject(), r => replies++);
+                sent++;
+                if (sent % 50 == 0) Engine.RunFrame();
+            }
+            RunUntil(() => replies == sent);
         }
 
         [Fact]

@@ -375,7 +375,8 @@ namespace Joker.Network
                         }
                         if (message.operationCode == null) return;
                     }
-                    peer.ProcessMessage(message);
+                    // 交给主线程处理，事件管理器的回调列表只在主线程读写
+                    JokerNetworkCountdown.Instance.StartCountdown(0, () => peer.ProcessMessage(message));
                     break;
                 case PackageType.Kick:
                     JokerNetworkDebug.Log("被服务器断开连接");
