@@ -25,7 +25,7 @@ public class tk2dUISpriteButton : tk2dUIBaseItemControl
 	/// </summary>
 	void OnEnable()
 	{
-        if ((bool)uiItem)
+        if (uiItem)
 		{
 			uiItem.OnDown += ButtonDown;
 
@@ -39,7 +39,7 @@ public class tk2dUISpriteButton : tk2dUIBaseItemControl
 	
 	void OnDisable()
 	{
-        if ((bool)uiItem)
+        if (uiItem)
 		{
 			uiItem.OnDown -= ButtonDown;
 
